@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// An empty component with no data or behaviour.
+/// </summary>
+public class CostumeManager : MonoBehaviour {
+
+}

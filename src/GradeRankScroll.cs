@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// All scrolling behaviour comes from RankScollBase.
+/// </summary>
+public class GradeRankScroll : RankScollBase {
+
+}

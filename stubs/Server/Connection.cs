@@ -1,7 +1,8 @@
 // Part of the in-process stand-in of the game's KBEngine server: the "network" between the client plugin
 // stand-in (stubs/KBEngine, KBEngineApp) and the server. Requests go straight into the server (GameServer.
 // Login, BaseCall...); the server's answers are ServerMessages queued here, which the client takes and
-// applies on its next KBEngineApp.process(), as replies arriving over a socket would be.
+// applies on its next KBEngineApp.process(), as replies arriving over a socket would be. Taking them also
+// lets the server do its clock-driven work (GameServer.Poll: energy refills, a new day, a new week).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -85,9 +86,20 @@ namespace StandIn.Server
             m_Queue.Add(message);
         }
 
-        /// <summary>The messages sent so far, in order; the queue is emptied.</summary>
+        /// <summary>The messages sent so far, in order; the queue is emptied. The server's clock-driven work (GameServer.Poll) runs first.</summary>
         public List<ServerMessage> Take()
         {
+            if (Open)
+            {
+                try
+                {
+                    Server.Poll();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
             List<ServerMessage> taken = new List<ServerMessage>(m_Queue);
             m_Queue.Clear();
             return taken;

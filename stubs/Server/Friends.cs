@@ -1,10 +1,30 @@
 // Part of the in-process stand-in of the game's KBEngine server: friendships. A login pushes the account's
 // friends with onFriendListResp({"values": [friend...]}, 0); a friend is the dictionary the game's
 // FriendSystem reads: name (nickname), dbid (Int64), level, state (0 offline, 1 online, 2 in a race) and
-// giftTime (Unix seconds of the last gift, 0 = never). Friendships are mutual. Applying, accepting,
-// deleting, notes, search and status pushes are for later (reqFriendAdd, reqFriendAccept...).
+// giftTime (Unix seconds of this account's last gift to that friend, 0 = never). Friendships are mutual.
+//   reqFriendAdd(dbid): an application kept by the other account until it answers; delivered at once with
+//     onFriendRecvBeAddResp({"values": [{name, dbid, level}]}) when it is online, else with all its pending
+//     applications at its next login. A refusal (no such account, oneself, already friends, a full list)
+//     answers the applicant onFriendListAddResp({"values": []}, error). Applying to an account that has
+//     already applied to you makes you friends at once.
+//   reqFriendAccept(dbid): both become friends: the accepter gets onFriendAcceptResp(dbid, 0) and
+//     onFriendListAddResp({"values": [applicant]}, 0), the applicant (online) onFriendListAddResp({"values":
+//     [accepter]}, 0). Without a pending application: onFriendAcceptResp(dbid, error).
+//   reqFriendReject(dbid): the application is dropped (the client has no answer for it).
+//   reqFriendDel(dbid): both lose each other: onFriendDelResp(dbid, error) and onFriendListRemoveResp(dbid) to
+//     the deleter, onFriendListRemoveResp(deleter's dbid) to the other side when it is online.
+//   reqFriendBless(dbid): today's gift, once a day per friend (the link's giftTime): a friend mail (reason 1,
+//     from_name "name,dbid") made from settings.json "friendGift"; it counts for the give-gift activity.
+//   reqFriendSendNote(dbid, text): a message to a friend: onFriendSendNoteResp(error) to the sender; the
+//     friend gets onFriendRecvNoteResp({dbid, name, text, time}) at once when online, else the note waits for
+//     its next login or its reqFriendReadNote(dbid) (0 = from everyone).
+//   reqFriendResearch(dbid, name): onFriendResearchReqResp({"values": [{name, dbid, level, state, headImg,
+//     gender}...]}): the account of that dbid, else the accounts whose nickname contains name (not oneself).
+//   onFriendStatus(dbid, state) reaches the online friends of an account when it logs in or out.
+// Error codes: FriendError* below.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace StandIn.Server
 {
@@ -14,9 +34,20 @@ namespace StandIn.Server
         public int GiftTime;
     }
 
+    public sealed class FriendNote
+    {
+        public long FromDbid;
+        public string Text = "";
+        public int Time;
+    }
+
     public sealed partial class AccountRecord
     {
         public readonly List<FriendLink> Friends = new List<FriendLink>();
+        /// <summary>dbids of the accounts that applied to be this account's friends and got no answer yet, oldest first.</summary>
+        public readonly List<long> FriendApplications = new List<long>();
+        /// <summary>Notes from friends not delivered yet.</summary>
+        public readonly List<FriendNote> Notes = new List<FriendNote>();
 
         public FriendLink FriendLinkTo(long dbid)
         {
@@ -65,16 +96,283 @@ namespace StandIn.Server
             if (b.FriendLinkTo(a.Dbid) == null) b.Friends.Add(new FriendLink { Dbid = a.Dbid });
         }
 
-        /// <summary>accounts.json "friends": ["<account name>", ...].</summary>
+        public const int FriendErrorNone = 0;
+        public const int FriendErrorNoAccount = 1;
+        public const int FriendErrorAlreadyFriends = 2;
+        public const int FriendErrorSelf = 3;
+        public const int FriendErrorNotFriends = 4;
+        public const int FriendErrorNoApplication = 5;
+        public const int FriendErrorListFull = 6;
+        public const int FriendErrorEmptyNote = 7;
+
+        /// <summary>Friends an account may have (settings.json friends.max).</summary>
+        int MaxFriends { get { return IntOf(Section("friends"), "max", 50); } }
+
+        static Dictionary<string, object> ApplicantDict(AccountRecord a)
+        {
+            return new Dictionary<string, object> { { "name", a.Name }, { "dbid", a.Dbid }, { "level", a.Level } };
+        }
+
+        /// <summary>Makes two accounts friends and tells both clients (the list addition).</summary>
+        void BefriendAndTell(AccountRecord a, AccountRecord b)
+        {
+            MakeFriends(a, b);
+            a.FriendApplications.Remove(b.Dbid);
+            b.FriendApplications.Remove(a.Dbid);
+            if (a.Session != null) a.Session.Call("onFriendListAddResp", Session.Values(new List<object> { FriendDict(b, a.FriendLinkTo(b.Dbid)) }), FriendErrorNone);
+            if (b.Session != null) b.Session.Call("onFriendListAddResp", Session.Values(new List<object> { FriendDict(a, b.FriendLinkTo(a.Dbid)) }), FriendErrorNone);
+            Debug.Log("[server] " + a + " and " + b + " are friends");
+        }
+
+        [Request("reqFriendAdd")]
+        void ReqFriendAdd(Session s, Args a)
+        {
+            AccountRecord r = s.Account;
+            AccountRecord other = FindByDbid(a.Long(0));
+            int error = FriendErrorNone;
+            if (other == null) error = FriendErrorNoAccount;
+            else if (other == r) error = FriendErrorSelf;
+            else if (r.FriendLinkTo(other.Dbid) != null) error = FriendErrorAlreadyFriends;
+            else if (r.Friends.Count >= MaxFriends || other.Friends.Count >= MaxFriends) error = FriendErrorListFull;
+            if (error != FriendErrorNone)
+            {
+                Debug.Log("[server] " + r + ": reqFriendAdd " + a.Long(0) + " refused (" + error + ")");
+                s.Call("onFriendListAddResp", Session.Values(new List<object>()), error);
+                return;
+            }
+            if (r.FriendApplications.Contains(other.Dbid))
+            {
+                // Each applied to the other: that is a yes from both.
+                BefriendAndTell(r, other);
+                return;
+            }
+            if (!other.FriendApplications.Contains(r.Dbid)) other.FriendApplications.Add(r.Dbid);
+            Debug.Log("[server] " + r + " applies to be a friend of " + other + (other.Session != null ? "" : " (kept until its next login)"));
+            if (other.Session != null) other.Session.Call("onFriendRecvBeAddResp", Session.Values(new List<object> { ApplicantDict(r) }));
+        }
+
+        [Request("reqFriendAccept")]
+        void ReqFriendAccept(Session s, Args a)
+        {
+            AccountRecord r = s.Account;
+            long dbid = a.Long(0);
+            AccountRecord other = FindByDbid(dbid);
+            int error = FriendErrorNone;
+            if (other == null) error = FriendErrorNoAccount;
+            else if (r.FriendLinkTo(dbid) != null) error = FriendErrorAlreadyFriends;
+            else if (!r.FriendApplications.Contains(dbid)) error = FriendErrorNoApplication;
+            else if (r.Friends.Count >= MaxFriends || other.Friends.Count >= MaxFriends) error = FriendErrorListFull;
+            if (error != FriendErrorNone)
+            {
+                r.FriendApplications.Remove(dbid);
+                Debug.Log("[server] " + r + ": reqFriendAccept " + dbid + " refused (" + error + ")");
+                s.Call("onFriendAcceptResp", dbid, error);
+                return;
+            }
+            s.Call("onFriendAcceptResp", dbid, FriendErrorNone);
+            BefriendAndTell(r, other);
+        }
+
+        [Request("reqFriendReject")]
+        void ReqFriendReject(Session s, Args a)
+        {
+            long dbid = a.Long(0);
+            if (s.Account.FriendApplications.Remove(dbid)) Debug.Log("[server] " + s.Account + " rejects the application of " + dbid);
+            else Debug.Log("[server] " + s.Account + ": reqFriendReject " + dbid + ": no such application");
+        }
+
+        [Request("reqFriendDel")]
+        void ReqFriendDel(Session s, Args a)
+        {
+            AccountRecord r = s.Account;
+            long dbid = a.Long(0);
+            FriendLink link = r.FriendLinkTo(dbid);
+            if (link == null)
+            {
+                s.Call("onFriendDelResp", dbid, FriendErrorNotFriends);
+                return;
+            }
+            r.Friends.Remove(link);
+            AccountRecord other = FindByDbid(dbid);
+            if (other != null)
+            {
+                FriendLink back = other.FriendLinkTo(r.Dbid);
+                if (back != null) other.Friends.Remove(back);
+                if (other.Session != null) other.Session.Call("onFriendListRemoveResp", r.Dbid);
+            }
+            Debug.Log("[server] " + r + " is no longer a friend of " + dbid);
+            s.Call("onFriendDelResp", dbid, FriendErrorNone);
+            s.Call("onFriendListRemoveResp", dbid);
+        }
+
+        [Request("reqFriendBless")]
+        void ReqFriendBless(Session s, Args a)
+        {
+            AccountRecord r = s.Account;
+            long dbid = a.Long(0);
+            FriendLink link = r.FriendLinkTo(dbid);
+            AccountRecord friend = FindByDbid(dbid);
+            if (link == null || friend == null)
+            {
+                Debug.Log("[server] " + r + ": reqFriendBless " + dbid + ": not a friend");
+                return;
+            }
+            if (DayOfUnix(link.GiftTime) == Today)
+            {
+                Debug.Log("[server] " + r + ": reqFriendBless " + dbid + ": already sent a gift today");
+                return;
+            }
+            link.GiftTime = (int)UnixTime;
+            Dictionary<string, object> gift = Section("friendGift");
+            object attachment;
+            string attachmentText = gift.TryGetValue("attachment", out attachment) && attachment != null
+                ? (attachment is string ? (string)attachment : MiniJSON.Json.Serialize(attachment)) : "";
+            AddMail(friend, MailFromFriend, r.Name + "," + r.Dbid,
+                StrOf(gift, "title", "").Replace("{name}", r.Name), StrOf(gift, "text", "").Replace("{name}", r.Name),
+                attachmentText, IntOf(gift, "days", MailDays));
+            Debug.Log("[server] " + r + " sends today's gift to " + friend);
+            CountActivityProgress(s, ActivityGiveGift, 1);
+        }
+
+        [Request("reqFriendSendNote")]
+        void ReqFriendSendNote(Session s, Args a)
+        {
+            AccountRecord r = s.Account;
+            long dbid = a.Long(0);
+            string text = a.Str(1);
+            AccountRecord friend = FindByDbid(dbid);
+            int error = FriendErrorNone;
+            if (friend == null) error = FriendErrorNoAccount;
+            else if (r.FriendLinkTo(dbid) == null) error = FriendErrorNotFriends;
+            else if (text.Trim() == "") error = FriendErrorEmptyNote;
+            if (error == FriendErrorNone)
+            {
+                FriendNote note = new FriendNote { FromDbid = r.Dbid, Text = text, Time = (int)UnixTime };
+                if (friend.Session != null) friend.Session.Call("onFriendRecvNoteResp", NoteDict(note));
+                else friend.Notes.Add(note);
+            }
+            s.Call("onFriendSendNoteResp", error);
+        }
+
+        [Request("reqFriendReadNote")]
+        void ReqFriendReadNote(Session s, Args a)
+        {
+            DeliverNotes(s, a.Long(0));
+        }
+
+        /// <summary>Sends the waiting notes from that account (0: from every account), oldest first, and forgets them.</summary>
+        void DeliverNotes(Session s, long fromDbid)
+        {
+            List<FriendNote> notes = s.Account.Notes.FindAll(n => fromDbid == 0 || n.FromDbid == fromDbid);
+            foreach (FriendNote n in notes)
+            {
+                s.Account.Notes.Remove(n);
+                s.Call("onFriendRecvNoteResp", NoteDict(n));
+            }
+        }
+
+        Dictionary<string, object> NoteDict(FriendNote n)
+        {
+            AccountRecord from = FindByDbid(n.FromDbid);
+            return new Dictionary<string, object>
+            {
+                { "dbid", n.FromDbid },
+                { "name", from == null ? "" : from.Name },
+                { "text", n.Text },
+                { "time", n.Time },
+            };
+        }
+
+        [Request("reqFriendResearch")]
+        void ReqFriendResearch(Session s, Args a)
+        {
+            AccountRecord r = s.Account;
+            long dbid = a.Long(0);
+            string name = a.Has(1) ? a.Str(1).Trim() : "";
+            List<object> found = new List<object>();
+            if (dbid != 0)
+            {
+                AccountRecord other = FindByDbid(dbid);
+                if (other != null && other != r) found.Add(SearchDict(other));
+            }
+            else if (name != "")
+            {
+                List<AccountRecord> matches = new List<AccountRecord>();
+                foreach (AccountRecord other in Accounts)
+                    if (other != r && other.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0) matches.Add(other);
+                // Exact names first, then by dbid.
+                matches.Sort((x, y) =>
+                {
+                    int ex = x.Name == name ? 0 : 1, ey = y.Name == name ? 0 : 1;
+                    return ex != ey ? ex.CompareTo(ey) : x.Dbid.CompareTo(y.Dbid);
+                });
+                int max = IntOf(Section("friends"), "searchMax", 20);
+                for (int i = 0; i < matches.Count && i < max; i++) found.Add(SearchDict(matches[i]));
+            }
+            s.Call("onFriendResearchReqResp", Session.Values(found));
+        }
+
+        static Dictionary<string, object> SearchDict(AccountRecord a)
+        {
+            return new Dictionary<string, object>
+            {
+                { "name", a.Name },
+                { "dbid", a.Dbid },
+                { "level", a.Level },
+                { "state", FriendState(a) },
+                { "headImg", a.Str("headImg") },
+                { "gender", a.Int("gender") },
+            };
+        }
+
+        /// <summary>At login: the waiting applications and notes, and the friends learn that the account is online.</summary>
+        void FriendsAfterLogin(Session s)
+        {
+            AccountRecord r = s.Account;
+            List<object> applications = new List<object>();
+            foreach (long dbid in r.FriendApplications)
+            {
+                AccountRecord applicant = FindByDbid(dbid);
+                if (applicant != null) applications.Add(ApplicantDict(applicant));
+            }
+            if (applications.Count > 0) s.Call("onFriendRecvBeAddResp", Session.Values(applications));
+            DeliverNotes(s, 0);
+            TellFriendsStatus(r);
+        }
+
+        /// <summary>Each online friend of the account gets onFriendStatus(its dbid, its state).</summary>
+        void TellFriendsStatus(AccountRecord r)
+        {
+            int state = FriendState(r);
+            foreach (FriendLink link in r.Friends)
+            {
+                AccountRecord friend = FindByDbid(link.Dbid);
+                if (friend != null && friend.Session != null) friend.Session.Call("onFriendStatus", r.Dbid, state);
+            }
+        }
+
+        /// <summary>accounts.json "friends": ["<account name>", ...], "applications": [accounts that applied to it], "notes":
+        /// [{"from": account, "text"}] waiting for it.</summary>
         void SeedFriends(AccountRecord r, Dictionary<string, object> seed)
         {
-            object v;
-            if (!seed.TryGetValue("friends", out v) || !(v is List<object>)) return;
-            foreach (object o in (List<object>)v)
+            foreach (object o in ListOf(seed, "friends"))
             {
                 AccountRecord other = Find(o as string);
-                if (other == null) UnityEngine.Debug.LogWarning("[server] accounts.json: " + r.AccountName + " names an unknown friend " + o);
+                if (other == null) Debug.LogWarning("[server] accounts.json: " + r.AccountName + " names an unknown friend " + o);
                 else MakeFriends(r, other);
+            }
+            foreach (object o in ListOf(seed, "applications"))
+            {
+                AccountRecord other = Find(o as string);
+                if (other == null || other == r) Debug.LogWarning("[server] accounts.json: " + r.AccountName + " names an unknown applicant " + o);
+                else if (r.FriendLinkTo(other.Dbid) == null && !r.FriendApplications.Contains(other.Dbid)) r.FriendApplications.Add(other.Dbid);
+            }
+            foreach (object o in ListOf(seed, "notes"))
+            {
+                Dictionary<string, object> d = o as Dictionary<string, object>;
+                AccountRecord from = d == null ? null : Find(StrOf(d, "from", null));
+                if (from == null) Debug.LogWarning("[server] accounts.json: " + r.AccountName + " has a note from an unknown account");
+                else r.Notes.Add(new FriendNote { FromDbid = from.Dbid, Text = StrOf(d, "text", ""), Time = (int)UnixTime });
             }
         }
     }

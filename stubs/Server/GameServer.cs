@@ -3,8 +3,10 @@
 // expects back. It keeps accounts in memory, seeded from accounts.json beside it, and computes every answer
 // from its state and the request. This file holds the core: the accounts, the connections and sessions, the
 // dispatcher from a request name to its handler (methods marked [Request("name")] in the feature files
-// Login.cs, Player.cs, SaveData.cs, Mail.cs, Friends.cs, Pvp.cs, Activity.cs...) and the hooks tests and the
-// host use to push server-side events to a logged-in client (Kick, Disconnect, SetPayState, CallClient).
+// Login.cs, Player.cs, Energy.cs, SaveData.cs, Mail.cs, Friends.cs, Chat.cs, Rooms.cs, PlayerCard.cs,
+// Ranks.cs, Lottery.cs, UseEvent.cs, Activity.cs, Pvp.cs, DownloadLink.cs; ServerClock.cs runs the clock-driven
+// work, Settings.cs reads the server-wide rules and grants awards) and the hooks tests and the host use to
+// push server-side events to a logged-in client (Kick, Disconnect, SetPayState, CallClient, Announce).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,6 +79,7 @@ namespace StandIn.Server
 
         public GameServer()
         {
+            LoadServerData();
             LoadAccounts();
             LoadFeatureData();
         }
@@ -171,9 +174,11 @@ namespace StandIn.Server
 
         void EndSession(Session s)
         {
-            if (ReferenceEquals(s.Account.Session, s)) s.Account.Session = null;
+            bool wasCurrent = ReferenceEquals(s.Account.Session, s);
+            if (wasCurrent) s.Account.Session = null;
             if (ReferenceEquals(s.Connection.Session, s)) s.Connection.Session = null;
             Debug.Log("[server] " + s.Account + " is offline");
+            if (wasCurrent) AfterLogout(s.Account);
         }
 
         /// <summary>The session key a login hands out.</summary>
@@ -277,10 +282,18 @@ namespace StandIn.Server
 
         // Each feature file seeds its part of an account and reads its own data files; a new feature adds its line here.
 
+        /// <summary>The server-wide data files the accounts' seeds refer to (read before the accounts).</summary>
+        void LoadServerData()
+        {
+            LoadSettings();
+            LoadActivities();
+        }
+
         /// <summary>An account's own seed data (its entry in accounts.json).</summary>
         void SeedFeatures(AccountRecord r, Dictionary<string, object> seed)
         {
             SeedMails(r, seed);
+            SeedActivities(r, seed);
         }
 
         /// <summary>Seed data that names other accounts (read once every account exists).</summary>
@@ -289,10 +302,13 @@ namespace StandIn.Server
             SeedFriends(r, seed);
         }
 
-        /// <summary>The server-wide data files of the features.</summary>
+        /// <summary>The server-wide data files of the features (read once the accounts exist).</summary>
         void LoadFeatureData()
         {
             LoadPvpGames();
+            LoadShop();
+            LoadLottery();
+            LoadRanks();
         }
 
         static JsonDocument ReadData(string file)

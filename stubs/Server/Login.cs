@@ -2,7 +2,9 @@
 // the name and password (an unknown name makes a new account), then creates the client's Account entity with
 // its defined properties, calls onAccountInfo and onFirstLogin, and pushes the lists the client loads at
 // login (props, special data, selection, tasks, mounts, eggs, mail, friends, arena games, pay state,
-// characters, costumes, activities), each built from the account's state by its feature file.
+// characters, costumes, activities), each built from the account's state by its feature file; then what
+// waited for it (friend applications, notes), and its online friends get onFriendStatus. A logout (or any end
+// of the session) leaves its room and tells its friends.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,6 +64,8 @@ namespace StandIn.Server
             // This connection's former session (another account, or this one again) ends.
             if (c.Session != null) EndSession(c.Session);
 
+            // What accrued while the account was offline (energy refills) is settled before its values are sent.
+            RefillEnergy(r);
             Session s = StartSession(c, r);
             int flag = r.LoginCount == 0 ? 0 : 1;
             r.LoginCount++;
@@ -79,6 +83,20 @@ namespace StandIn.Server
             s.Call("onAccountInfo", ServerVersion);
             s.Call("onFirstLogin", flag);
             PushLoginLists(s);
+            AfterLogin(s);
+        }
+
+        /// <summary>After the login lists: what waited for the account (friend applications, notes) and its friends learn it is online.</summary>
+        void AfterLogin(Session s)
+        {
+            FriendsAfterLogin(s);
+        }
+
+        /// <summary>The account's session ended (logout, kick, a dropped connection, another login).</summary>
+        void AfterLogout(AccountRecord r)
+        {
+            LeaveRoom(r);
+            TellFriendsStatus(r);
         }
 
         void Refuse(Connection c, UInt16 code)

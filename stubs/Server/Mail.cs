@@ -3,8 +3,16 @@
 // onReveiveMailResp(mail). A mail is the dictionary the game's MailSystem reads: id (Int64), state (0 unread,
 // 1 read, 2 deleted: the client skips 2), reason (0 system, 1 friend: MailSource), title, text, from_name
 // ("name,dbid" for a friend's mail), time and timeout (Unix seconds), attachment ("" or JSON text
-// {"<AwardType number>": count}). Reading, taking attachments and sending are for later (reqMailRead ->
-// onMailReadReq(mail, UInt16 error), sendMailAll).
+// {"<AwardType number>": count}; a mail already read is sent without it, its attachment was taken).
+//   reqMailRead(mailid) -> onMailReadReq(mail, error): the client reads a mail when it takes it out of its
+//     box (MailManagerBase.ReadMail destroys the bar, MailManager.ReadMailCallBack grants the coins and
+//     diamonds of the attachment itself), so a read mail becomes 2 (deleted) and is skipped from then on;
+//     the server grants only the award types it grants itself (settings.json serverGrants: energy). Errors:
+//     1 no such mail (or already read), 2 expired (it is deleted).
+//   sendMailAll(title, name, text, fromname, attachment): a GM mail (the account needs permission > 0) to the
+//     account whose nickname is name, or to every account when name is ""; no answer but the new mail.
+// Friend gifts (reqFriendBless, Friends.cs) arrive as friend mail (reason 1) made from settings.json
+// "friendGift".
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -56,7 +64,13 @@ namespace StandIn.Server
             return m;
         }
 
+        /// <summary>The mail as the client reads it (the attachment only while it is unread).</summary>
         public static Dictionary<string, object> MailDict(MailRecord m)
+        {
+            return MailDict(m, m.State == MailUnread);
+        }
+
+        static Dictionary<string, object> MailDict(MailRecord m, bool withAttachment)
         {
             return new Dictionary<string, object>
             {
@@ -68,14 +82,82 @@ namespace StandIn.Server
                 { "from_name", m.FromName },
                 { "time", m.Time },
                 { "timeout", m.Timeout },
-                { "attachment", m.Attachment },
+                { "attachment", withAttachment ? m.Attachment : "" },
             };
         }
 
-        static List<object> MailList(AccountRecord r)
+        public const int MailUnread = 0;
+        public const int MailRead = 1;
+        public const int MailDeleted = 2;
+        public const UInt16 MailErrorNotFound = 1;
+        public const UInt16 MailErrorExpired = 2;
+
+        /// <summary>reqMailRead(mailid): the mail is taken out of the box (2); onMailReadReq(mail, error).</summary>
+        [Request("reqMailRead")]
+        void ReqMailRead(Session s, Args a)
         {
+            AccountRecord r = s.Account;
+            long id = a.Long(0);
+            MailRecord m = r.Mails.Find(x => x.Id == id);
+            if (m == null || m.State == MailDeleted)
+            {
+                Debug.Log("[server] " + r + ": reqMailRead " + id + ": no such mail");
+                s.Call("onMailReadReq", new Dictionary<string, object> { { "id", id } }, MailErrorNotFound);
+                return;
+            }
+            if (m.Timeout > 0 && m.Timeout <= UnixTime)
+            {
+                m.State = MailDeleted;
+                Debug.Log("[server] " + r + ": mail " + id + " has expired");
+                s.Call("onMailReadReq", MailDict(m, false), MailErrorExpired);
+                return;
+            }
+            bool unread = m.State == MailUnread;
+            m.State = MailDeleted;
+            if (unread) GrantServerAwards(r, AwardsOf(m.Attachment), "mail " + id);
+            s.Call("onMailReadReq", MailDict(m, unread), ErrorCodes.Success);
+        }
+
+        /// <summary>sendMailAll(title, name, text, fromname, attachment): a GM's system mail to one account by nickname, or to all ("").</summary>
+        [Request("sendMailAll")]
+        void SendMailAll(Session s, Args a)
+        {
+            AccountRecord r = s.Account;
+            if (r.Int("permission") <= 0)
+            {
+                Debug.LogWarning("[server] " + r + ": sendMailAll needs permission: refused");
+                return;
+            }
+            string title = a.Str(0), name = a.Str(1), text = a.Str(2), fromName = a.Str(3), attachment = a.Str(4);
+            if (attachment.Trim() != "" && !(MiniJSON.Json.Deserialize(attachment) is Dictionary<string, object>))
+            {
+                Debug.LogWarning("[server] sendMailAll: the attachment is not a JSON object: refused");
+                return;
+            }
+            int days = MailDays;
+            int sent = 0;
+            foreach (AccountRecord to in new List<AccountRecord>(Accounts))
+            {
+                if (name != "" && to.Name != name) continue;
+                AddMail(to, MailFromSystem, fromName, title, text, attachment, days);
+                sent++;
+            }
+            Debug.Log("[server] " + r + ": sendMailAll \"" + title + "\" to " + (name == "" ? "everyone" : name) + ": " + sent + " mail(s)");
+        }
+
+        /// <summary>Days a new mail stays (settings.json mail.days).</summary>
+        int MailDays { get { return IntOf(Section("mail"), "days", 7); } }
+
+        /// <summary>The account's mails as a login sends them; a mail past its timeout is deleted (2) first.</summary>
+        List<object> MailList(AccountRecord r)
+        {
+            uint now = UnixTime;
             List<object> list = new List<object>();
-            foreach (MailRecord m in r.Mails) list.Add(MailDict(m));
+            foreach (MailRecord m in r.Mails)
+            {
+                if (m.Timeout > 0 && m.Timeout <= now) m.State = MailDeleted;
+                list.Add(MailDict(m));
+            }
             return list;
         }
 

@@ -3,8 +3,9 @@
 // energy (reqUseGold/reqUseDiamond/reqUseEnergy(value, final): value is what is spent, negative for a gain,
 // final the total the client expects after it, kept only for reconnects; the server applies value when the
 // account can afford it and refuses otherwise); experience, arena credit and cups (reqAddExp/
-// reqAddPvpCredit/reqAddCupNum(value, final)). Every change reaches the client as a property change, then
-// set_<name>(old).
+// reqAddPvpCredit/reqAddCupNum(value, final)); the counters the server changes of its own accord (awards,
+// prices: AddCounter/TakeCounter). Every change reaches the client as a property change, then
+// set_<name>(old); a change of energy also restarts its refill (Energy.cs).
 using System;
 using UnityEngine;
 
@@ -66,6 +67,7 @@ namespace StandIn.Server
         public bool Spend(Session s, string property, int value, int final)
         {
             AccountRecord r = s.Account;
+            if (property == "energy") RefillEnergy(r);
             long current = r.Int(property);
             long next = current - value;
             if (next < 0 || next > int.MaxValue)
@@ -75,7 +77,7 @@ namespace StandIn.Server
             }
             if (next != final)
                 Debug.Log("[server] " + r + ": " + property + " " + current + " - " + value + " = " + next + " (the client expected " + final + ")");
-            SetProperty(r, property, (int)next);
+            SetCounter(r, property, (int)next);
             return true;
         }
 
@@ -83,10 +85,43 @@ namespace StandIn.Server
         public void Gain(Session s, string property, int value, int final)
         {
             AccountRecord r = s.Account;
+            if (property == "energy") RefillEnergy(r);
             long next = Math.Max(0L, Math.Min(int.MaxValue, (long)r.Int(property) + value));
             if (next != final)
                 Debug.Log("[server] " + r + ": " + property + " + " + value + " = " + next + " (the client expected " + final + ")");
-            SetProperty(r, property, (int)next);
+            SetCounter(r, property, (int)next);
+        }
+
+        /// <summary>The server adds value (at least 0) to a counter of its own accord (an award, a purchase).</summary>
+        public void AddCounter(AccountRecord r, string property, int value)
+        {
+            if (value <= 0) return;
+            if (property == "energy") RefillEnergy(r);
+            SetCounter(r, property, (int)Math.Min(int.MaxValue, (long)r.Int(property) + value));
+        }
+
+        /// <summary>The server takes value from a counter of its own accord (a price, a fee); false, and nothing taken, when the account has less.</summary>
+        public bool TakeCounter(AccountRecord r, string property, int value)
+        {
+            if (value < 0) return false;
+            if (property == "energy") RefillEnergy(r);
+            if (r.Int(property) < value) return false;
+            SetCounter(r, property, r.Int(property) - value);
+            return true;
+        }
+
+        /// <summary>True when the account has at least value of the counter (energy counted with its refills so far).</summary>
+        public bool CanAfford(AccountRecord r, string property, int value)
+        {
+            if (property == "energy") RefillEnergy(r);
+            return value >= 0 && r.Int(property) >= value;
+        }
+
+        void SetCounter(AccountRecord r, string property, int value)
+        {
+            int before = r.Int(property);
+            SetProperty(r, property, value);
+            if (property == "energy") EnergyChanged(r, before);
         }
     }
 }

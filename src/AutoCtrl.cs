@@ -42,7 +42,7 @@ public class AutoCtrl : MonoSingleton<AutoCtrl> {
 		// Retries the other-login button every 2 s while idle, failed or timed out.
 		while(true){
 			yield return new WaitForSeconds(2);
-			if(UILogin.instance.loginState == UILogin.UILoginState.None || UILogin.instance.loginState == UILogin.UILoginState.LogonFailure || UILogin.instance.loginState == UILogin.UILoginState.LogonOverTime){
+			if(UILogin.instance.loginState == UILogin.UILoginState.NotLoggedIn || UILogin.instance.loginState == UILogin.UILoginState.LogonFailure || UILogin.instance.loginState == UILogin.UILoginState.LogonOverTime){
 				UILogin.instance.OnBtnClick(UILogin.instance.Btn_other);
 			}
 		}

@@ -342,7 +342,7 @@ public class CharacterAttribute_UI : MonoBehaviour
 	{
 		CurrencyType currencyName = Singleton<LoadingResources>.Instance.roleSaveData[(BaseCharacterID)(CurrentCharacterNum + 1)].roleData[RoleAttributes.level - 1].currencyName;
 		int currencyNumber = Singleton<LoadingResources>.Instance.roleSaveData[(BaseCharacterID)(CurrentCharacterNum + 1)].roleData[RoleAttributes.level - 1].currencyNumber;
-		if (currencyName == CurrencyType.Gold)
+		if (currencyName == CurrencyType.Coin)
 		{
 			AttributeUpgradeBtn.transform.FindChild("PriceUnit").GetComponent<tk2dSprite>().SetSprite("Coin");
 		}
@@ -364,6 +364,8 @@ public class CharacterAttribute_UI : MonoBehaviour
 			AttributeUpgradeBtn.transform.FindChild("PriceUnit").gameObject.SetActive(false);
 		}
 	}
+
+	public void FreshAttributeData(int Index) { FreshAttributeData(Index, true); }
 
 	/// <summary>
 	/// Rebuilds the whole character panel for the character at Index. RoleAttributes and RoleDatas
@@ -571,7 +573,7 @@ public class CharacterAttribute_UI : MonoBehaviour
 		if (!flag && !flag2)
 		{
 			int num_ = Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(charaterIndex + 1), skillIndex).num_1;
-			if (Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(charaterIndex + 1), skillIndex).currency_1 == CurrencyType.Gold)
+			if (Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(charaterIndex + 1), skillIndex).currency_1 == CurrencyType.Coin)
 			{
 				SkillUpGradePriceSprites[skillIndex].SetSprite("Coin");
 			}

@@ -89,7 +89,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
     void Start()
     {
         //若是生存模式或单机排位赛，需要将角色移动与物理表现通过kbe记录
-        if (GlobalData.gameModeType == GameModeType.Survival || GlobalData.gameModeType == GameModeType.PVPLadder)
+        if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
         {
             account = (KBEngine.Account)KBEngine.KBEngineApp.app.player();
             if (account != null)
@@ -244,7 +244,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
 
             // Online modes report the finish to the server and let it decide the rank; other modes
             // work out the rank locally and end the game here.
-            if (GlobalData.gameModeType == GameModeType.Survival || GlobalData.gameModeType == GameModeType.PVPLadder)
+            if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
             {
                 character.SetRankMessage((int)characterAttribute.dbid);
                 CharacterAttributeOfMainPlayer.instance.mRunFinish = true;
@@ -398,7 +398,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
             // reqTriggerEvent argument, "1" or "2", tells the server which.
             if (characterController.isGrounded)
             {
-                if (GlobalData.gameModeType == GameModeType.Survival || GlobalData.gameModeType == GameModeType.PVPLadder)
+                if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
                 {
                     if (account != null && mainTransform != null)
                     {
@@ -411,7 +411,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
             }
             else
             {
-                if (GlobalData.gameModeType == GameModeType.Survival || GlobalData.gameModeType == GameModeType.PVPLadder)
+                if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
                 {
                     if (account != null && mainTransform != null)
                     {
@@ -462,7 +462,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
             {
                 if (isHaveSkill)
                 {
-                    if ((GlobalData.gameModeType == GameModeType.Survival || GlobalData.gameModeType == GameModeType.PVPLadder) && requestEnable)
+                    if ((GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder) && requestEnable)
                     {
                         // Stops repeat requests within 0.5 s; ReturnSkill1Flag clears the flag.
                         if (!reqReleaseSkill1)
@@ -501,7 +501,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
             {
                 if (_IsHaveSkill)
                 {
-                    if ((GlobalData.gameModeType == GameModeType.Survival || GlobalData.gameModeType == GameModeType.PVPLadder) && _RequestEnable)
+                    if ((GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder) && _RequestEnable)
                     {
                         if (!reqReleaseSkill2)
                         {

@@ -53,6 +53,7 @@ public enum CompetitionModeType
 	Kill =2,//战斗擂台
 	Star= 3,//星星争夺
 	Crazy= 4,//疯狂星球
+	OffLine = 5,//离线
 }
 /// <summary>
 /// 装扮的属性
@@ -631,7 +632,8 @@ public enum TaskGoalType
 	Game,
 	Character,
 	Mount,
-	Egg
+	Egg,
+	Dialog
 }
 public enum TaskType
 {

@@ -36,11 +36,11 @@ public class DebugergerManager : MonoBehaviour
         // saved.
         if (!m_isEnableDebugerOut)
         {
-            Debugerger.EnableLog = m_isEnableDebugerOut;
+            Debuger.EnableLog = m_isEnableDebugerOut;
             return;
         }
 
-        Debugerger.EnableLog = m_isEnableDebugerOut;
+        Debuger.EnableLog = m_isEnableDebugerOut;
         //注册debugerLog回调
         Application.RegisterLogCallback(HandleLog);
         // Scale against a 640-pixel-wide reference: a 1280-wide screen gives 2, so the scroll area

@@ -103,7 +103,7 @@ public class EggBreakAni : MonoBehaviour
         yield return new WaitForSeconds(0.15f);
         Util_zh.DoTweenHandle(mITweenType.ScaleTo, Ease.OutCirc, 0.15f, Vector3.one, petTrans.gameObject);
         // During the guide the block is kept on, so the guide decides when input returns.
-        if (UIGuideControl.isGuide == false)
+        if (GuideUI.isGuide == false)
         {
             UISceneManager.refuseExitScene = false;
             UISceneManager.Instance.refuseInputPanel.SetActive(false);

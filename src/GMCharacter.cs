@@ -294,6 +294,6 @@ public class GMCharacter : MonoBehaviour
 
         // Every call spawns a new skill object at the origin, tied to the player's transform.
         GameObject skillobj = Instantiate(skillObj[skillIndex], Vector3.zero, Quaternion.identity) as GameObject;
-        skillobj.GetComponent<SkillManager>().Init(roleObj.transform);
+        skillobj.GetComponent<SkillManager>().Init(roleObj.transform, null);
     }
 }

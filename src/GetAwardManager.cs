@@ -58,7 +58,7 @@ public class GetAwardManager : MonoBehaviour {
             // currencies are shown but not granted.
             if (isAddAward)
             {
-                if (awardList[i].currency == CurrencyType.Gold)
+                if (awardList[i].currency == CurrencyType.Coin)
                 {
                     AccountInformation.Instance.Coin += awardList[i].num;
                 }

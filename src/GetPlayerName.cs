@@ -118,7 +118,7 @@ public class GetPlayerName : MonoBehaviour {
 			// The top bar label is set before the name is saved, and the guide is checked only
 			// after closing the panel.
 			GlobalData.SetPlayerName(playerName);
-			UIGuideControl.instance.JudgeGuide();
+			GuideUI.instance.JudgeGuide();
 		}
 	}
 	

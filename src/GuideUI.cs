@@ -178,7 +178,7 @@ public class GuideUI : MonoBehaviour
         }
         UISceneManager.Instance.refuseInputPanel.SetActive(true);
         UISceneManager.refuseExitScene = true;
-        UIGuideControl.isGuide = true;
+        GuideUI.isGuide = true;
         yield return new WaitForSeconds(0.1f);
         Util_zh.AlphaTo(BG.gameObject, 0, 0.7f, 0.3f);
         GetPlayerName.instance.OpenPanel();

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class NoticeManager : MonoBehaviour
 {
     private static bool isFirstLogin = true;
-    private string NoticeURL = "http://203.0.113.10:8000/Announcements/";
+    public string NoticeURL = "http://203.0.113.10:8000/Announcements/";
     #region/*公告面板*/
     public Transform serverMaintenance;//服务器维护
     public TextMesh serverMaintenanceTitleText;

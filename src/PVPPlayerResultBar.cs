@@ -71,7 +71,7 @@ public class PVPPlayerResultBar : MonoBehaviour
         string str = string.Empty;
         string strEX = string.Empty;
         string strPvpCredit = string.Empty;
-        if (gameType == GameModeType.BattleLadder)
+        if (gameType == GameModeType.PVPNormal)
         {
             if (awardInfo.Contains("|"))
             {
@@ -174,7 +174,7 @@ public class PVPPlayerResultBar : MonoBehaviour
             addFriendBtn.gameObject.SetActive(true);
         }
 
-        if (gameType == GameModeType.BattleLadder)
+        if (gameType == GameModeType.PVPNormal)
         {
             pvpCreditText.transform.parent.gameObject.SetActive(false);
             cupNumText.transform.parent.gameObject.SetActive(false);

@@ -91,7 +91,7 @@ public class RoomControl : MonoBehaviour
 			}
 			break;
 		case ROOMSTATE.readyMatch:
-			if(!UIGuideControl.isGuide)
+			if(!GuideUI.isGuide)
 			{
 				UISceneManager.refuseExitScene = false;
 			}
@@ -113,7 +113,7 @@ public class RoomControl : MonoBehaviour
 
 			break;
 		case ROOMSTATE.isMatching:
-			if(!UIGuideControl.isGuide)
+			if(!GuideUI.isGuide)
 			{
 				UISceneManager.refuseExitScene = true;
 			}

@@ -248,7 +248,7 @@ public class RoomPlayerManager : SenceModuleMove
 
                 // Only the owner asks the server for scene 1 here.
                 if (isRoomOwner)
-                    MonoSingleton<KBEMgr>.Instance.reqEnterScene(1);
+                    MonoSingleton<KBEMgr>.Instance.reqEnterScene(1, gameID);
 
                 break;
             case PVPMODE.ladder:

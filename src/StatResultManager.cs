@@ -82,7 +82,7 @@ public class StatResultManager : MonoBehaviour
         {
             NovicePractise.intance.GetEndEvent();
         }
-        else if (GlobalData.gameModeType == GameModeType.BattleLadder || GlobalData.gameModeType == GameModeType.PVPLadder)
+        else if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
         {
             StartCoroutine("WaitForPVPBackToUI");
         }
@@ -121,7 +121,7 @@ public class StatResultManager : MonoBehaviour
             yield return new WaitForSeconds(1);
         }
         
-        if (GlobalData.gameModeType == GameModeType.BattleLadder || GlobalData.gameModeType == GameModeType.PVPLadder)
+        if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
         {
             yield return new WaitForSeconds(5);
             if (!PVPEndStat.instance.isShow)
@@ -149,7 +149,7 @@ public class StatResultManager : MonoBehaviour
         {
             str = "比赛模式：关卡模式";
         }
-        else if (GlobalData.gameModeType == GameModeType.BattleLadder)
+        else if (GlobalData.gameModeType == GameModeType.PVPNormal)
         {
             str = "比赛模式：常规模式";
         }

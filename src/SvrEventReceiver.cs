@@ -25,7 +25,7 @@ public class SvrEventReceiver : MonoBehaviour
 		set{ 
 			if(value != isConnetSvr){
 				isConnetSvr = value;
-				if (!UIGuideControl.isGuide) {
+				if (!GuideUI.isGuide) {
 					UISceneManager.Instance.refuseInputPanel.SetActive(isConnetSvr);
 					UISceneManager.refuseExitScene = isConnetSvr;
 				}

@@ -22,8 +22,6 @@ public class TaskBar : MonoBehaviour
                 switch (_taskState)
                 {
                     case UITaskState.InProgress:
-                        break;
-                    case UITaskState.GetReward:
                         // Dialog quests show no go-to button while in this state.
                         if (taskGoalType == TaskGoalType.Dialog)
                         { }
@@ -32,7 +30,7 @@ public class TaskBar : MonoBehaviour
                             goFinishBtn.gameObject.SetActive(true);
                         }
                         break;
-                    case UITaskState.Awarded:
+                    case UITaskState.GetReward:
                         getWardBtn.gameObject.SetActive(true);
                         break;
                     case UITaskState.Finish:

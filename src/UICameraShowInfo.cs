@@ -37,7 +37,7 @@ public class UICameraShowInfo : MonoBehaviour {
 	}
 
 	void Start () {
-		if(GlobalData.gameModeType == GameModeType.PVP || GlobalData.gameModeType == GameModeType.PVPLadder){
+		if(GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder){
 			GameManager.intance.HandOpen += HandOpen;
 		}else{
 			// Outside PVP modes the character list is read right away; in PVP it waits for the

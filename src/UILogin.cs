@@ -59,8 +59,7 @@ public class UILogin : MonoBehaviour
                     btnContent.gameObject.SetActive(false);
                     break;
                 case UILoginState.LogonFailure:
-                    // errorID is read here, but SetLoggedState assigns it after this setter runs,
-                    // so the message shown is for the previous error code.
+                    // errorID is read here; SetLoggedState assigns it before this setter runs.
                     ShowErrorText(errorID);
                     loadingSprite.renderer.enabled = false;
                     btnContent.gameObject.SetActive(true);//登录失败将显示显示登录按钮
@@ -295,10 +294,9 @@ public class UILogin : MonoBehaviour
     /// </summary>
     public void SetLoggedState(UILoginState state, int errorID = -1)
     {
-        // The state setter runs before errorID is updated, so a failure shows the message for the
-        // previous code.
-        loginState = state;
+        // errorID is stored before the state setter runs, so a failure shows the message for this code.
         this.errorID = errorID;
+        loginState = state;
     }
 
     /// <summary>

@@ -197,7 +197,7 @@ public class UIPetEnergyProgress : MonoBehaviour {
 		if(CharacterAttributeOfMainPlayer.instance.mainPlayer.GetComponent<CharacterAttribute>().mountID == 0){
 			mountNum = 0;
 		}else{
-			mountNum = CharacterAttributeOfMainPlayer.instance.mainPlayer.GetComponent<CharacterAttribute>().mountID - 1;
+			mountNum = (int)CharacterAttributeOfMainPlayer.instance.mainPlayer.GetComponent<CharacterAttribute>().mountID - 1;
 		}
 		PetSprite.SetSprite(string.Format("Pet_{0}_0",mountNum));
 		PetSprite.scale = Vector3.one;

@@ -319,7 +319,7 @@ public class UISceneManager : MonoBehaviour
 	{
 		//点击返回键
 		if(Input.GetKeyDown(KeyCode.Escape)
-			&& !refuseExitScene && !UIGuideControl.isGuide
+			&& !refuseExitScene && !GuideUI.isGuide
 			)
 		{
 			// Escape closes only the top-most open panel per press, in this order, before it

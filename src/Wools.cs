@@ -18,7 +18,7 @@ public class Wools : SkillManager {
     // Use this for initialization
     void Start()
     {
-        if (conjure.gameObject.GetComponent<CharacterAttribute>().roleID == RoleID.NPC)
+        if (conjure.gameObject.GetComponent<CharacterAttribute>().roleID == BaseCharacterID.none)
         {
             wool = Resources.Load("Prefab/NPCWool") as GameObject;
             level = conjure.gameObject.GetComponent<CharacterAttribute>().roleLevel;

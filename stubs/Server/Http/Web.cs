@@ -72,6 +72,17 @@ namespace StandIn.Server
             }
         }
 
+        /// <summary>Stops listening, as the program's end would.</summary>
+        public static void Stop()
+        {
+            lock (s_Lock)
+            {
+                if (s_Listener == null) return;
+                s_Listener.Stop();
+                s_Listener = null;
+            }
+        }
+
         static void AcceptLoop(TcpListener listener)
         {
             while (true)

@@ -1,0 +1,313 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// 角色界面的角色展示：当前查看的角色（CurShowEleNum，从0开始，角色ID为其加1）和出战角色
+/// （SelectCharacterNum）。
+/// Changing the shown character loads its saved attributes and level table, dresses the model in
+/// that character's saved costume and raises CurShowNumEvent. Changing the selected character makes
+/// it the one that races: GlobalData takes its costume and level, the server is told, and
+/// SelectCharacterNumEvent is raised. The costume managers preview items on the model with
+/// Change*, and SaveChange keeps an owned item on the shown character and saves it.
+/// </summary>
+public class CharacterShow : MonoBehaviour
+{
+	public delegate void CharacterNumEvent(int num);
+	/// <summary>
+	/// 查看的角色变化
+	/// </summary>
+	public static event CharacterNumEvent CurShowNumEvent;
+	/// <summary>
+	/// 出战角色变化
+	/// </summary>
+	public static event CharacterNumEvent SelectCharacterNumEvent;
+
+	public CharacterAnimationControl characterPre;
+	public Transform characterTrans;
+	public Vector3 characterPos = new Vector3(0f, -1.15f, -0.03f);
+	public Vector3 characterScale = new Vector3(0.8f, 0.8f, 0.01f);
+
+	/// <summary>
+	/// 未解锁角色的购买面板
+	/// </summary>
+	public Transform BuyPanel;
+
+	/// <summary>
+	/// 升级特效
+	/// </summary>
+	public ParticleSystem gradeUpEffectPre;
+
+	private CharacterAnimationControl characterTmp;
+	private bool isCharacterReady;
+
+	//各角色当前穿戴（下标为角色序号）
+	private int[] clothIDs;
+	private int[] hatIDs;
+	private int[] faceIDs;
+	private int[] effectIDs;
+
+	private RoleAttribute _roleAttributes;
+	/// <summary>
+	/// 查看中角色的属性（存档中的同一对象，修改即修改存档）
+	/// </summary>
+	public RoleAttribute RoleAttributes
+	{
+		get { return _roleAttributes; }
+	}
+
+	private List<RoleDataManager> _roleDatas;
+	/// <summary>
+	/// 查看中角色的各等级数据
+	/// </summary>
+	public List<RoleDataManager> RoleDatas
+	{
+		get { return _roleDatas; }
+	}
+
+	private int _curShowEleNum;
+	/// <summary>
+	/// 当前查看的角色序号
+	/// </summary>
+	public int CurShowEleNum
+	{
+		get { return _curShowEleNum; }
+		set
+		{
+			_curShowEleNum = Mathf.Clamp(value, 0, CharacterCount - 1);
+			LoadRoleData();
+			ShowCharacter();
+			if (CurShowNumEvent != null)
+			{
+				CurShowNumEvent(_curShowEleNum);
+			}
+		}
+	}
+
+	private int _selectCharacterNum;
+	/// <summary>
+	/// 出战角色序号
+	/// </summary>
+	public int SelectCharacterNum
+	{
+		get { return _selectCharacterNum; }
+		set
+		{
+			_selectCharacterNum = Mathf.Clamp(value, 0, CharacterCount - 1);
+			ApplySelectCharacter(true);
+			if (SelectCharacterNumEvent != null)
+			{
+				SelectCharacterNumEvent(_selectCharacterNum);
+			}
+		}
+	}
+
+	/// <summary>
+	/// 角色数量
+	/// </summary>
+	int CharacterCount
+	{
+		get { return GlobalData.ClothIDs.Length; }
+	}
+
+	public static CharacterShow instance;
+
+	void Awake()
+	{
+		instance = this;
+
+		// 出战角色来自服务器（onSelectItem），默认先查看出战角色
+		_selectCharacterNum = Mathf.Clamp(GlobalData.CharacterTypeNum - 1, 0, CharacterCount - 1);
+		_curShowEleNum = _selectCharacterNum;
+		LoadRoleData();
+	}
+
+	void Start()
+	{
+		// GlobalData.GetData() has filled the costume arrays by now (UISceneManager.Awake).
+		clothIDs = (int[])GlobalData.ClothIDs.Clone();
+		hatIDs = (int[])GlobalData.HatIDs.Clone();
+		faceIDs = (int[])GlobalData.FaceIDs.Clone();
+		effectIDs = (int[])GlobalData.EffectIDs.Clone();
+
+		ApplySelectCharacter(false);
+
+		if (characterPre != null)
+		{
+			StartCoroutine(CreateCharacter());
+		}
+	}
+
+	void LoadRoleData()
+	{
+		BaseCharacterID id = (BaseCharacterID)(_curShowEleNum + 1);
+		_roleAttributes = LoadingSaveData.GetInstance().roleDynamicData[id];
+		_roleDatas = Singleton<LoadingResources>.Instance.roleSaveData[id].roleData;
+	}
+
+	/// <summary>
+	/// 出战角色的装扮和等级写入GlobalData；send为true时通知服务器并存档
+	/// </summary>
+	void ApplySelectCharacter(bool send)
+	{
+		int num = _selectCharacterNum;
+		if (clothIDs != null)
+		{
+			GlobalData.ClothID = clothIDs[num];
+			GlobalData.HatID = hatIDs[num];
+			GlobalData.FaceID = faceIDs[num];
+			GlobalData.EffectID = effectIDs[num];
+		}
+		GlobalData.CharacterLevel = LoadingSaveData.GetInstance().roleDynamicData[(BaseCharacterID)(num + 1)].level;
+		if (send)
+		{
+			GlobalData.CharacterTypeNum = num + 1;
+			GlobalData.SaveData();
+		}
+	}
+
+	IEnumerator CreateCharacter()
+	{
+		characterTmp = Instantiate(characterPre) as CharacterAnimationControl;
+		characterTmp.characterType = CharacterAnimationControl.CharacterType.click;
+		characterTmp.transform.parent = characterTrans != null ? characterTrans : transform;
+		characterTmp.transform.localPosition = characterPos;
+		characterTmp.transform.localScale = characterScale;
+		// 等待模型初始化（Start）完成后再换装
+		yield return 1;
+		yield return 1;
+		isCharacterReady = true;
+		ShowCharacter();
+	}
+
+	/// <summary>
+	/// 模型显示查看中角色及其已保存的装扮
+	/// </summary>
+	void ShowCharacter()
+	{
+		if (!isCharacterReady || characterTmp == null || clothIDs == null)
+		{
+			return;
+		}
+		int num = _curShowEleNum;
+		characterTmp.SetCharacterNum(num + 1);
+		characterTmp.InitCharacter(num + 1, clothIDs[num], faceIDs[num], hatIDs[num], effectIDs[num]);
+	}
+
+	#region 预览装扮
+
+	public void ChangeHats(int id)
+	{
+		if (isCharacterReady && characterTmp != null)
+		{
+			characterTmp.ChangeHats(id);
+		}
+	}
+
+	public void ChangeFaces(int id)
+	{
+		if (isCharacterReady && characterTmp != null)
+		{
+			characterTmp.ChangeFaces(id);
+		}
+	}
+
+	public void ChangeEffects(int id)
+	{
+		if (isCharacterReady && characterTmp != null)
+		{
+			characterTmp.ChangeEffects(id);
+		}
+	}
+
+	#endregion
+
+	/// <summary>
+	/// 保存查看中角色的装扮：type 0帽子，1脸饰，2衣服，3尾气特效
+	/// </summary>
+	public void SaveChange(int type, int id)
+	{
+		if (clothIDs == null)
+		{
+			return;
+		}
+		int num = _curShowEleNum;
+		bool isSelect = num == _selectCharacterNum;
+		switch (type)
+		{
+			case 0:
+				hatIDs[num] = id;
+				GlobalData.HatIDs[num] = id;
+				if (isSelect) GlobalData.HatID = id;
+				break;
+			case 1:
+				faceIDs[num] = id;
+				GlobalData.FaceIDs[num] = id;
+				if (isSelect) GlobalData.FaceID = id;
+				break;
+			case 2:
+				clothIDs[num] = id;
+				GlobalData.ClothIDs[num] = id;
+				if (isSelect) GlobalData.ClothID = id;
+				break;
+			case 3:
+				effectIDs[num] = id;
+				GlobalData.EffectIDs[num] = id;
+				if (isSelect) GlobalData.EffectID = id;
+				break;
+			default:
+				return;
+		}
+		// 写入存档并同步到服务器
+		GlobalData.SaveData();
+		MonoSingleton<KBEMgr>.Instance.reqUpdateCharacterInfo(num, _roleAttributes.ConvertToSavedDictionary(), _roleAttributes);
+	}
+
+	/// <summary>
+	/// 角色或技能升级的特效
+	/// </summary>
+	public void CharacterGradeUpEffect(int index)
+	{
+		if (index != _curShowEleNum)
+		{
+			return;
+		}
+		if (gradeUpEffectPre != null)
+		{
+			ParticleSystem effect = Instantiate(gradeUpEffectPre) as ParticleSystem;
+			effect.transform.SetParent(characterTmp != null ? characterTmp.transform : (characterTrans != null ? characterTrans : transform));
+			effect.transform.localPosition = Vector3.back * 0.1f;
+			effect.Play();
+			Destroy(effect.gameObject, 2f);
+		}
+		if (isCharacterReady && characterTmp != null)
+		{
+			characterTmp.ChangeAnimation(5);
+		}
+	}
+
+	/// <summary>
+	/// 隐藏尾气特效预览（离开服饰界面时）
+	/// </summary>
+	public void HideEffect()
+	{
+		if (isCharacterReady && characterTmp != null)
+		{
+			characterTmp.StopCoroutine("RunAnimations");
+			characterTmp.ChangeAnimation(0);
+		}
+	}
+
+	/// <summary>
+	/// 打开角色解锁面板（关闭在 CharacterAttribute_UI.CloseUnlockSkillPanel）
+	/// </summary>
+	public void OpenUnlockPanel()
+	{
+		Transform panel = CharacterAttribute_UI.instance.UnlockSkillPanel;
+		// 面板打开期间不能离开界面
+		UISceneManager.refuseExitScene = true;
+		panel.gameObject.SetActive(true);
+		panel.localScale = new Vector3(0.2f, 0.2f, 1f);
+		Util_zh.DoTweenHandle(mITweenType.ScaleTo, DG.Tweening.Ease.OutBack, 0.3f, Vector3.one, panel.gameObject);
+	}
+}

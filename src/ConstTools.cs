@@ -1,0 +1,15 @@
+/// <summary>
+/// 常量
+/// </summary>
+public static class ConstTools
+{
+    /// <summary>
+    /// 场景编号，AutoCtrl.SetScene 按它选择自动测试流程。
+    /// </summary>
+    public static class Scene_Name
+    {
+        public const int LOGIN_SCENE = 0;
+        public const int UI_SCENE = 1;
+        public const int GAME_SCENE = 2;
+    }
+}

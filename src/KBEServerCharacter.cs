@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 房间名单里一名玩家出战角色的数据。服务器转发的是客户端自己上传的角色存档字符串
+/// （RoleAttribute.ConvertToSavedDictionary 写出的格式），所以这里用 RoleAttribute 的字符串构造读回来。
+/// </summary>
+public class KBEServerCharacter
+{
+    public BaseCharacterID baseCharacterID;                 //角色
+    public ClothID currentCloth;                            //衣服
+    public FaceAccessoryID currentFace;                     //脸部装扮
+    public HeadAccessoryID currentHead;                     //帽子
+    public ExhaustAccessoryID currentExhaust;               //排气孔特效
+    public int level;                                       //角色等级
+    public List<int> level_skill = new List<int>();         //各技能等级
+
+    public void ParseData(string info)
+    {
+        if (string.IsNullOrEmpty(info))
+        {
+            return;
+        }
+        RoleAttribute attribute = new RoleAttribute(info);
+        // 经 int 转换，存档里的字段是枚举还是数字都能对上。
+        baseCharacterID = (BaseCharacterID)(int)attribute.baseCharacterID;
+        currentCloth = (ClothID)(int)attribute.currentCloth;
+        currentFace = (FaceAccessoryID)(int)attribute.currentFace;
+        currentHead = (HeadAccessoryID)(int)attribute.currentHead;
+        currentExhaust = (ExhaustAccessoryID)(int)attribute.currentExhaust;
+        level = (int)attribute.level;
+        level_skill = new List<int>();
+        if (attribute.level_skill != null)
+        {
+            foreach (int skillLevel in attribute.level_skill)
+            {
+                level_skill.Add(skillLevel);
+            }
+        }
+    }
+}

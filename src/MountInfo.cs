@@ -1,0 +1,28 @@
+/// <summary>
+/// 坐骑说明（配表 Data/MountInfo 的一行）
+/// </summary>
+public class MountInfo
+{
+	public MOUNTID mountID;
+
+	/// <summary>
+	/// 坐骑名字
+	/// </summary>
+	public string Name;
+
+	/// <summary>
+	/// 坐骑介绍
+	/// </summary>
+	public string introduce;
+
+	/// <summary>
+	/// Row: mount (MOUNTID name),name,introduce.
+	/// </summary>
+	public MountInfo(string str)
+	{
+		string[] strs = str.Split(',');
+		mountID = (MOUNTID)System.Enum.Parse(typeof(MOUNTID), strs[0]);
+		Name = strs[1];
+		introduce = strs[2];
+	}
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using StandIn;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Does the Unity player's part: registers the scene builders, loads the first scene, runs frames at a
+    /// fixed step and carries out typed commands, printing the game's log and what each command shows.
+    /// </summary>
+    public class Player
+    {
+        /// <summary>Frames run after a command that acts on the game, so it can react.</summary>
+        const float SettleSeconds = 0.1f;
+
+        readonly TextWriter output;
+
+        public Player(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        public bool Quit { get { return Engine.QuitRequested; } }
+
+        /// <summary>Resets the engine, builds the named scene and lets it run its first second.</summary>
+        public void Start(string scene)
+        {
+            Engine.Reset();
+            Engine.Log -= Print;
+            Engine.Log += Print;
+            Scenes.Register();
+            Engine.LoadScene(scene);
+            Scenes.Boot();
+            Engine.Run(1f);
+        }
+
+        void Print(string message, string stackTrace, LogType type)
+        {
+            switch (type)
+            {
+                case LogType.Log: output.WriteLine("[log] " + message); break;
+                case LogType.Warning: output.WriteLine("[warning] " + message); break;
+                case LogType.Exception: output.WriteLine("[exception] " + message + "\n" + stackTrace); break;
+                default: output.WriteLine("[error] " + message); break;
+            }
+        }
+
+        /// <summary>Carries out one typed command.</summary>
+        public void Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return;
+            string[] parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            string verb = parts[0].ToLowerInvariant();
+            string arg = parts.Length > 1 ? parts[1] : null;
+            switch (verb)
+            {
+                case "click":
+                    Click(arg);
+                    break;
+                case "type":
+                    Type(arg, parts.Length > 2 ? parts[2] : "");
+                    break;
+                case "key":
+                    Key(arg);
+                    break;
+                case "wait":
+                    float seconds;
+                    if (arg == null || !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                        output.WriteLine("wait <seconds>");
+                    else Engine.Run(seconds);
+                    break;
+                case "show":
+                    output.Write(Show());
+                    break;
+                case "quit":
+                    Application.Quit();
+                    break;
+                default:
+                    output.WriteLine("commands: click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, show, quit");
+                    break;
+            }
+        }
+
+        void Click(string name)
+        {
+            GameObject go = Find(name);
+            if (go == null) return;
+            tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+            if (item != null) item.SimulateClick();
+            else UnityEngine.EventSystems.ExecuteEvents.Click(go);
+            Engine.Run(SettleSeconds);
+        }
+
+        void Type(string name, string text)
+        {
+            GameObject go = Find(name);
+            if (go == null) return;
+            UITextInput_zh input = go.GetComponent<UITextInput_zh>();
+            if (input == null)
+            {
+                output.WriteLine("'" + name + "' takes no typing");
+                return;
+            }
+            input.Text = text;
+            Engine.Run(SettleSeconds);
+        }
+
+        void Key(string name)
+        {
+            KeyCode key;
+            if (name == null || !Enum.TryParse(name, true, out key))
+            {
+                output.WriteLine("no such key: " + name);
+                return;
+            }
+            Input.Press(key);
+            Engine.Run(SettleSeconds);
+        }
+
+        /// <summary>An active object by path from the root ("A/B/C") or by name, else null with a message.</summary>
+        public GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                output.WriteLine("which object?");
+                return null;
+            }
+            List<GameObject> active = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
+            GameObject found = active.FirstOrDefault(g => PathOf(g) == name)
+                ?? active.FirstOrDefault(g => PathOf(g).EndsWith("/" + name))
+                ?? active.FirstOrDefault(g => g.name == name);
+            if (found == null) output.WriteLine("no active object '" + name + "'");
+            return found;
+        }
+
+        public static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            return path;
+        }
+
+        /// <summary>The scene's visible text, one line per text object, by path.</summary>
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("== " + Engine.LoadedScene);
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                Renderer r = go.GetComponent<Renderer>();
+                if (r != null && !r.enabled) continue;
+                string text = null;
+                TextMesh tm = go.GetComponent<TextMesh>();
+                if (tm != null) text = tm.text;
+                tk2dTextMesh tk = go.GetComponent<tk2dTextMesh>();
+                if (tk != null) text = tk.text;
+                if (string.IsNullOrEmpty(text)) continue;
+                sb.AppendLine(PathOf(go) + ": " + text.Replace("\n", "\\n"));
+            }
+            return sb.ToString();
+        }
+    }
+}

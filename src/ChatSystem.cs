@@ -25,7 +25,7 @@ public class ChatSystem
 	/// <summary>
 	/// 每个频道（每个好友会话）最多保留的消息数
 	/// </summary>
-	public const int maxMsgNum = 50;
+	private const int maxMsgNum = 50;
 
 	private static List<ChatMsg> worldMsgList = new List<ChatMsg>();
 	private static List<ChatMsg> roomMsgList = new List<ChatMsg>();

@@ -1,55 +1,21 @@
-using System;
 using StandIn;
 using UnityEngine;
 
 namespace Host
 {
-    /// <summary>
-    /// The scene builders: each makes the objects its scene's components need and adds the real components
-    /// from src, setting the Inspector fields the engine's filler does not (arrays, numbers, project
-    /// components, children looked up with FindChild). They hold no game logic.
-    /// </summary>
     public static partial class Scenes
     {
-        public static void Register()
-        {
-            Engine.SceneBuilders["LoginScene"] = LoginScene;
-            Engine.SceneBuilders["PVELoadingScene"] = PVELoadingScene;
-        }
-
-        /// <summary>
-        /// What the player does once, at its start, that no scene script does: the KBEngine client plugin is
-        /// initialised (ClientMain.Init) and the game's server subsystems register their handlers
-        /// (KBEMgr.Setup).
-        /// </summary>
-        public static void Boot()
-        {
-            ClientMain client = UnityEngine.Object.FindObjectOfType<ClientMain>();
-            if (client == null || client.gameapp != null) return;
-            client.Init();
-            MonoSingleton<KBEMgr>.Instance.Setup();
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            return Child(parent, name).AddComponent<T>();
-        }
-
         static void LoginScene()
         {
-            // The plugin's object and the login system live across scene loads: made once.
+            // The plugin's object with the login system, the SDK initialiser and the server bridge live
+            // across scene loads: made once.
             if (UnityEngine.Object.FindObjectOfType<ClientMain>() == null)
             {
                 GameObject main = new GameObject("ClientMain");
                 main.AddComponent<ClientMain>();
                 main.AddComponent<LoginSystem>();
+                new GameObject("LORVOTEC").AddComponent<LORVOTEC>();
+                new GameObject("KBEMgr").AddComponent<KBEMgr>();
             }
 
             GameObject camera = new GameObject("Main Camera");
@@ -85,11 +51,6 @@ namespace Host
             manager.noticePanel.gameObject.SetActive(false);
             manager.maskBG = Child<tk2dSlicedSprite>(notice, "maskBG");
             manager.maskBG.gameObject.SetActive(false);
-        }
-
-        static void PVELoadingScene()
-        {
-            new GameObject("PVELoading").AddComponent<PVELoading>();
         }
     }
 }

@@ -12,6 +12,7 @@
 //   1 freshman login (PrmFreshmanLogin): "loginArr" (per login day: 0 not reached, 1 reached, -1 taken), from
 //     the number of days the account logged in while it runs (a day passing while online counts).
 //   3 give gifts (PrmGiveGiftToFrd): "giveGiftValue", the gifts sent to friends (reqFriendBless) while it runs.
+//   5 first in PVP (PrmFirstInPVP): "getFirstValue", the arena races won (Race.cs) while it runs.
 //   7 question (PrmQuestion): "answerArr", one answer per question ("" none yet).
 // The rest of userData is the client's (progress and taken tiers of types 2..5 as "taskCur"...).
 //   login -> onActivityInfoReq({"values": [activity...]}) with the activities running today.
@@ -228,6 +229,9 @@ namespace StandIn.Server
                 }
                 case ActivityGiveGift:
                     p.UserData["giveGiftValue"] = p.Counter;
+                    break;
+                case ActivityFirstInPvp:
+                    p.UserData["getFirstValue"] = p.Counter;
                     break;
                 case ActivityQuestion:
                 {

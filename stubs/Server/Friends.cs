@@ -59,10 +59,10 @@ namespace StandIn.Server
 
     public sealed partial class GameServer
     {
-        /// <summary>0 offline, 1 online (2, in a race, is for the room feature).</summary>
+        /// <summary>0 offline, 1 online, 2 in a race (Race.cs).</summary>
         public static int FriendState(AccountRecord friend)
         {
-            return friend.Online ? 1 : 0;
+            return friend.Online ? (friend.InRace ? 2 : 1) : 0;
         }
 
         public static Dictionary<string, object> FriendDict(AccountRecord friend, FriendLink link)

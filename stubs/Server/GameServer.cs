@@ -3,8 +3,9 @@
 // expects back. It keeps accounts in memory, seeded from accounts.json beside it, and computes every answer
 // from its state and the request. This file holds the core: the accounts, the connections and sessions, the
 // dispatcher from a request name to its handler (methods marked [Request("name")] in the feature files
-// Login.cs, Player.cs, Energy.cs, SaveData.cs, Mail.cs, Friends.cs, Chat.cs, Rooms.cs, PlayerCard.cs,
-// Ranks.cs, Lottery.cs, UseEvent.cs, Activity.cs, Pvp.cs, DownloadLink.cs; ServerClock.cs runs the clock-driven
+// Login.cs, Player.cs, Energy.cs, SaveData.cs, Mail.cs, Friends.cs, Chat.cs, PlayerCard.cs, Ranks.cs,
+// Lottery.cs, UseEvent.cs, Activity.cs, Pvp.cs, DownloadLink.cs, and the PVP rooms: Rooms.cs, RoomRequests.cs,
+// Matching.cs, Race.cs; ServerClock.cs runs the clock-driven
 // work, Settings.cs reads the server-wide rules and grants awards) and the hooks tests and the host use to
 // push server-side events to a logged-in client (Kick, Disconnect, SetPayState, CallClient, Announce).
 using System;
@@ -294,6 +295,8 @@ namespace StandIn.Server
         {
             SeedMails(r, seed);
             SeedActivities(r, seed);
+            SeedRooms(r, seed);
+            SeedMounts(r, seed);
         }
 
         /// <summary>Seed data that names other accounts (read once every account exists).</summary>
@@ -309,6 +312,7 @@ namespace StandIn.Server
             LoadShop();
             LoadLottery();
             LoadRanks();
+            LoadRooms();
         }
 
         static JsonDocument ReadData(string file)

@@ -48,6 +48,17 @@ namespace StandIn.Server
         [Request("reqUpdateTaskInfo")]
         void ReqUpdateTaskInfo(Session s, Args a) { s.Account.Tasks[a.Int(0)] = a.Str(1); }
 
+        /// <summary>accounts.json "mounts": the account's mounts in slot order, each as the client saves it
+        /// ({"mountId", "level", "skillLevel"}).</summary>
+        void SeedMounts(AccountRecord r, Dictionary<string, object> seed)
+        {
+            object v;
+            if (!seed.TryGetValue("mounts", out v) || !(v is List<object>)) return;
+            List<object> mounts = (List<object>)v;
+            for (int i = 0; i < mounts.Count; i++)
+                r.Mounts[i] = mounts[i] as string ?? MiniJSON.Json.Serialize(mounts[i]);
+        }
+
         [Request("reqUpdateMountInfo")]
         void ReqUpdateMountInfo(Session s, Args a) { s.Account.Mounts[a.Int(0)] = a.Str(1); }
 

@@ -63,9 +63,12 @@ namespace StandIn.Server
             return list;
         }
 
-        /// <summary>The server's clock-driven work; runs at most once per server second (Connection.Take calls it).</summary>
+        /// <summary>The server's clock-driven work (Connection.Take calls it): the rooms' due timers each time, the rest at most once per server second.</summary>
         public void Poll()
         {
+            // The rooms' short waits are counted in game time: they are checked on every take.
+            RunRoomTimers();
+
             uint now = UnixTime;
             if (now == m_LastPoll) return;
             m_LastPoll = now;

@@ -1,6 +1,8 @@
-// Stand-ins for the rest of the Unity API the game calls: WWW over HttpClient (or file://), the immediate
+// Stand-ins for the rest of the Unity API the game calls: WWW over HttpClient (or file://; a host named in
+// WWW.Hosts is reached at the stand-in address given there, as a hosts file would send it), the immediate
 // mode GUI the debug window draws with (it records its labels), and the Android bridge, which is a plain
-// device stand-in answering empty values.
+// device stand-in answering empty values (it records the Java methods called and runs the runnables it is
+// handed, as runOnUiThread would).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,11 +19,22 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         bool m_Done;
 
+        /// <summary>Host names that resolve to a stand-in on this machine ("www.example.com" -> "127.0.0.1:port").</summary>
+        public static readonly Dictionary<string, string> Hosts = new Dictionary<string, string>();
+
         public WWW(string url)
         {
             this.url = url;
             if (url.StartsWith("file://")) m_Task = Task.FromResult(File.ReadAllBytes(url.Substring(7)));
-            else m_Task = s_Client.GetByteArrayAsync(url);
+            else m_Task = s_Client.GetByteArrayAsync(Resolve(url));
+        }
+
+        static string Resolve(string url)
+        {
+            Uri uri = new Uri(url);
+            string hostPort;
+            if (!Hosts.TryGetValue(uri.Host, out hostPort)) return url;
+            return uri.Scheme + "://" + hostPort + uri.PathAndQuery;
         }
 
         public string url { get; private set; }
@@ -116,9 +129,20 @@ namespace UnityEngine
     /// <summary>Plain device stand-in: no Java VM here, every call answers an empty value.</summary>
     public class AndroidJavaObject : IDisposable
     {
+        /// <summary>The Java methods called (Call), oldest first.</summary>
+        public static readonly List<string> Calls = new List<string>();
+
         public AndroidJavaObject(string className, params object[] args) { }
 
-        public void Call(string methodName, params object[] args) { }
+        public void Call(string methodName, params object[] args)
+        {
+            Calls.Add(methodName);
+            foreach (object arg in args)
+            {
+                AndroidJavaRunnable runnable = arg as AndroidJavaRunnable;
+                if (runnable != null) runnable();
+            }
+        }
         public T Call<T>(string methodName, params object[] args) { return Empty<T>(); }
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Empty<T>(); }

@@ -199,7 +199,7 @@ namespace UnityEngine
                 foreach (Collider other in solids)
                 {
                     Bounds b = other.bounds;
-                    if (!me.Intersects(b)) continue;
+                    if (!me.Intersects(b) || Touching(me, b, a)) continue;
                     Vector3 p = transform.position;
                     float push = d > 0 ? b.min[a] - me.max[a] : b.max[a] - me.min[a];
                     if (Math.Abs(push) > Math.Abs(d) + 0.001f) continue;
@@ -214,6 +214,14 @@ namespace UnityEngine
             collisionFlags = flags;
             velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             return flags;
+        }
+
+        /// <summary>Only touching across the axis of the move (standing on two boxes side by side), so it does not stop it.</summary>
+        static bool Touching(Bounds me, Bounds b, int axis)
+        {
+            for (int i = 0; i < 3; i++)
+                if (i != axis && Math.Min(me.max[i], b.max[i]) - Math.Max(me.min[i], b.min[i]) < 0.001f) return true;
+            return false;
         }
 
         public bool SimpleMove(Vector3 speed)

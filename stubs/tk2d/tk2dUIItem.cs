@@ -30,10 +30,13 @@ public class tk2dUIItem : MonoBehaviour
 
 	/// <summary>A press and release on the item, as a touch would make: when the item is active in the hierarchy
 	/// and enabled it raises, in this order, OnDown, OnRelease, OnUp and OnClick (each first the plain event, then
-	/// the one with the item, then the message). Returns whether it was clicked.</summary>
+	/// the one with the item, then the message). A touch finds an item through its collider, so an item whose
+	/// collider is switched off cannot be pressed. Returns whether it was clicked.</summary>
 	public bool SimulateClick()
 	{
 		if (!isActiveAndEnabled) return false;
+		Collider hit = GetComponent<Collider>();
+		if (hit != null && !hit.enabled) return false;
 		IsPressed = true;
 		Raise(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
 		IsPressed = false;
@@ -43,12 +46,21 @@ public class tk2dUIItem : MonoBehaviour
 		return true;
 	}
 
+	/// <summary>The UI manager raises the events from its Update, so a handler's exception is logged, as Unity does
+	/// for any script, and the click goes on.</summary>
 	void Raise(Action plain, Action<tk2dUIItem> withItem, string methodName)
 	{
-		if (plain != null) plain();
-		if (withItem != null) withItem(this);
-		if (sendMessageTarget != null && !string.IsNullOrEmpty(methodName))
-			sendMessageTarget.SendMessage(methodName, this, SendMessageOptions.RequireReceiver);
+		try
+		{
+			if (plain != null) plain();
+			if (withItem != null) withItem(this);
+			if (sendMessageTarget != null && !string.IsNullOrEmpty(methodName))
+				sendMessageTarget.SendMessage(methodName, this, SendMessageOptions.RequireReceiver);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
 	}
 }
 

@@ -79,14 +79,6 @@ public class CharacterAttributeOfMainPlayer : MonoBehaviour
         instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (instance == this)
-        {
-            instance = null;
-        }
-    }
-
     void Update()
     {
         if (mainPlayer == null || CharacterMessage.intance == null)

@@ -68,7 +68,7 @@ public class GameEnterInitialize : MonoBehaviour
             character.Add(Character);
         }
 
-        if (GlobalData.gameModeType == GameModeType.Practice || GlobalData.gameModeType == GameModeType.PVPLadder)
+        if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
         {
             KBEPVPPlayerInfo info = KBEMgr.Instance.PVPSystem.GetPlayerInfoByDbid(KBEMgr.Instance.GetDBID());
             int plotID = info.mPlotID;
@@ -266,7 +266,7 @@ public class GameEnterInitialize : MonoBehaviour
             mainPlayer.transform.FindChild("People").FindChild("DisplayName").gameObject.SetActive(false);
 
             //计算玩家属性
-            if (GlobalData.gameModeType == GameModeType.Practice || GlobalData.gameModeType == GameModeType.PVPLadder)
+            if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
             {
                 mainPlayer.gameObject.GetComponent<Character>().isPlayer = true;
                 // In networked modes the character id is the plot, so it matches the ids that

@@ -150,6 +150,24 @@ public class LoadingSaveData
 		}
 	}
 
+	/// <summary>
+	/// 关卡成绩：记下关卡得到的星数（只保留最好成绩），过关（有星）后开放下一关，并上传
+	/// </summary>
+	public void SetCheckLevelStar(int level, int star)
+	{
+		int best;
+		if (!checkLevel.TryGetValue(level, out best) || star > best)
+		{
+			checkLevel[level] = star;
+			MonoSingleton<KBEMgr>.Instance.reqUpdateMissionInfo(level, star.ToString());
+		}
+		if (star > 0 && !checkLevel.ContainsKey(level + 1))
+		{
+			checkLevel[level + 1] = 0;
+			MonoSingleton<KBEMgr>.Instance.reqUpdateMissionInfo(level + 1, "0");
+		}
+	}
+
 	public void SetDailyTask(string dailyTask)
 	{
 		dailyTaskSaveData.Load(dailyTask);

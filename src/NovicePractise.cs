@@ -121,6 +121,7 @@ public class NovicePractise: MonoBehaviour
         // The skip button starts hidden. CheckLocalNet shows it only once the request to the local
         // address finishes without an error.
         skipBtn.gameObject.SetActive(false);
+        StartCoroutine(CheckLocalNet());
 
 
         player.SetActive(false);

@@ -141,6 +141,7 @@ public class ShowRoleRankInGame : MonoBehaviour
 
     void TextMove(int index, int Value)
     {
+        roleNameTexts[index].transform.position = roleNameTextPos[Value].position + Offset;
     }
 
     void Update()

@@ -102,6 +102,14 @@ namespace Host
             GameObject go = Find(name);
             if (go == null) return;
             UITextInput_zh input = go.GetComponent<UITextInput_zh>();
+            tk2dUIScrollbar slider = go.GetComponent<tk2dUIScrollbar>();
+            float value;
+            if (input == null && slider != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            {
+                slider.Value = value;
+                Engine.Run(SettleSeconds);
+                return;
+            }
             if (input == null)
             {
                 output.WriteLine("'" + name + "' takes no typing");

@@ -1,5 +1,6 @@
 /// <summary>
-/// 断线通知：比赛中的角色控制器订阅 onDisableConnect，GameSystem 收到断线时触发。
+/// 断线通知：比赛中的角色控制器订阅 onDisableConnect，GameSystem 收到断线时触发；
+/// 同时打开 KBEMgr 的断线面板，开始检测网络和重连（KBEMgr.ShowOffline）。
 /// </summary>
 public static class GameControl
 {
@@ -12,5 +13,6 @@ public static class GameControl
         {
             onDisableConnect();
         }
+        MonoSingleton<KBEMgr>.Instance.ShowOffline();
     }
 }

@@ -250,7 +250,8 @@ public static class Util_zh
 	/// <summary>
 	/// Wraps str so no line is wider than lineWidth font pixels: a character that would pass the
 	/// width starts a new line, the text's own line breaks are kept, and rich text tags take no
-	/// width and are never split.
+	/// width and are never split. The wrapped text is also shown on the TextMesh (callers such as
+	/// RollingBar and PVPOptionItem rely on that and set no text themselves).
 	/// </summary>
 	static string Layout(TextMesh text, string str, int lineWidth, out int lineNum, out int maxWidth)
 	{
@@ -258,6 +259,10 @@ public static class Util_zh
 		maxWidth = 0;
 		if (string.IsNullOrEmpty(str))
 		{
+			if (text != null)
+			{
+				text.text = string.Empty;
+			}
 			return string.Empty;
 		}
 		int fontSize = (text != null && text.fontSize > 0) ? text.fontSize : DefaultFontSize;
@@ -305,6 +310,10 @@ public static class Util_zh
 			i++;
 		}
 		maxWidth = Mathf.Max(maxWidth, Mathf.CeilToInt(curWidth));
+		if (text != null)
+		{
+			text.text = sb.ToString();
+		}
 		return sb.ToString();
 	}
 

@@ -17,6 +17,9 @@ namespace Host
             Engine.SceneBuilders["PVELoadingScene"] = PVELoadingScene;
             Engine.SceneBuilders["UIScene"] = UIScene;
             Engine.SceneBuilders["GameScene"] = GameScene;
+            Engine.SceneBuilders["GMCharacter"] = GMCharacter;
+            Engine.SceneBuilders["GMMount"] = GMMount;
+            Engine.RegisterPrefab("NetworkOffline/Offline", OfflinePrefab());
         }
 
         /// <summary>
@@ -28,6 +31,8 @@ namespace Host
         {
             ClientMain client = UnityEngine.Object.FindObjectOfType<ClientMain>();
             if (client == null || client.gameapp != null) return;
+            // KBEMgr's reconnect probes this host; here it is the local web stand-in.
+            WWW.Hosts["www.baidu.com"] = StandIn.Server.Web.HostPort;
             client.Init();
             MonoSingleton<KBEMgr>.Instance.Setup();
         }

@@ -172,6 +172,7 @@ namespace Host
                 if (string.IsNullOrEmpty(text)) continue;
                 sb.AppendLine(PathOf(go) + ": " + text.Replace("\n", "\\n"));
             }
+            foreach (string label in GUILayout.Labels) sb.AppendLine("GUI: " + label.Replace("\n", "\\n"));
             return sb.ToString();
         }
     }

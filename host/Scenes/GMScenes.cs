@@ -9,7 +9,7 @@ namespace Host
         /// <summary>
         /// The developer test scene for characters: the UI root it hides, the camera, the test panel with its
         /// buttons (the filler makes them), the racer prefab, the skill prefabs by skill number, and the race's
-        /// managers and ground as the "other" prefab it instantiates.
+        /// managers and ground as the "other" prefab it instantiates; and the debug window with its log file.
         /// </summary>
         static void GMCharacter()
         {
@@ -19,6 +19,9 @@ namespace Host
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
             camera.AddComponent<tk2dCamera>();
+
+            // The debug window, and its log file.
+            new GameObject("DebugergerManager").AddComponent<DebugergerManager>().m_isEnableSaveInText = true;
 
             GMCharacter gm = new GameObject("GMCharacter").AddComponent<GMCharacter>();
             // A racer of this scene is not a networked player.
@@ -36,7 +39,8 @@ namespace Host
                 gm.skillObj[i] = Resources.Load("Skill/" + (SkillName)(i + 1)) as GameObject;
         }
 
-        /// <summary>The developer test scene for mounts: its panel with the spawn and animation buttons.</summary>
+        /// <summary>The developer test scene for mounts: its panel with the spawn and animation buttons, and the
+        /// log file of the run.</summary>
         static void GMMount()
         {
             GamePrefabs.Register();
@@ -44,6 +48,8 @@ namespace Host
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
             new GameObject("GMMount").AddComponent<GMMount>();
+            // The log file of the run.
+            new GameObject("TJDebug").AddComponent<TJDebug>();
         }
     }
 }

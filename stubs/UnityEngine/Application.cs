@@ -60,12 +60,22 @@ namespace UnityEngine
 
         public static void RegisterLogCallback(LogCallback handler) { s_LogCallback = handler; }
 
+        static bool s_InCallback;
+
+        /// <summary>Hands a log line to the callbacks; a line logged by a callback itself is not handed back to
+        /// them, as in Unity.</summary>
         internal static void RaiseLog(string message, string stackTrace, LogType type)
         {
-            LogCallback cb = s_LogCallback;
-            if (cb != null) cb(message, stackTrace, type);
-            LogCallback ev = logMessageReceived;
-            if (ev != null) ev(message, stackTrace, type);
+            if (s_InCallback) return;
+            s_InCallback = true;
+            try
+            {
+                LogCallback cb = s_LogCallback;
+                if (cb != null) cb(message, stackTrace, type);
+                LogCallback ev = logMessageReceived;
+                if (ev != null) ev(message, stackTrace, type);
+            }
+            finally { s_InCallback = false; }
         }
     }
 

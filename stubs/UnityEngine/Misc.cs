@@ -108,7 +108,7 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        /// <summary>The labels drawn, last one last.</summary>
+        /// <summary>The labels drawn in this frame's OnGUI pass, in order.</summary>
         public static readonly List<string> Labels = new List<string>();
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption { m_Value = width }; }

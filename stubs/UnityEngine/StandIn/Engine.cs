@@ -348,6 +348,8 @@ namespace StandIn
             Scheduler.RunInvokes();
             Scheduler.Resume(Scheduler.Phase.Update);
             ForEachBehaviour("LateUpdate");
+            GUILayout.Labels.Clear();
+            ForEachBehaviour("OnGUI");
             Scheduler.Resume(Scheduler.Phase.EndOfFrame);
             RunDestroyQueue();
             Input.EndFrame();

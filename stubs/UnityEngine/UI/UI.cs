@@ -108,7 +108,8 @@ namespace UnityEngine.EventSystems
     {
         public static void Click(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
-            PointerEventData data = new PointerEventData { button = button, pointerPress = target, pointerEnter = target, clickCount = 1 };
+            // A mouse button's pointer id is -1 for the left, -2 for the right, -3 for the middle.
+            PointerEventData data = new PointerEventData { button = button, pointerId = -1 - (int)button, pointerPress = target, pointerEnter = target, clickCount = 1 };
             foreach (IPointerEnterHandler h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
             foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);

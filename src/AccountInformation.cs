@@ -285,6 +285,7 @@ public class AccountInformation : BaseModel
             earg.newValue = value;
             earg.deal = false;
 
+            if (value < this.diamond) Diamonds_used += this.diamond - value;
             this.diamond = value;
             this.DispatchValueUpdateEvent(earg);
         }
@@ -335,6 +336,7 @@ public class AccountInformation : BaseModel
 
         ValueUpdateEventArgs earg = new ValueUpdateEventArgs();
         earg.key = key;
+        earg.oldValue = earg.newValue = crt == CurrencyType.Coin ? this.coin : crt == CurrencyType.Diamonds ? this.diamond : this.energy;
         earg.deal = true;
         this.DispatchValueUpdateEvent(earg);
     }

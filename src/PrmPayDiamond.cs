@@ -146,7 +146,7 @@ public class PrmPayDiamond : PrmTask {
     {
         // Reacts only to real changes of Diamonds_used; other account values and unchanged updates
         // are ignored.
-        if (valueUpdateEventArgs.key == "Diamonds_used" && valueUpdateEventArgs.oldValue != valueUpdateEventArgs.newValue)
+        if (valueUpdateEventArgs.key == "Diamond_used" && valueUpdateEventArgs.oldValue != valueUpdateEventArgs.newValue)
         {
             FreshPanelData();
         }

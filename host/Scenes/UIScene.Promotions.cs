@@ -25,8 +25,10 @@ namespace Host
             });
             prm.getAwardEffectPre = LobbyPrefab<GetAwardEffect>("GetAwardEffect", null);
             prm.giftBoxInfoPanel = Child(go, "giftBoxInfoPanel").transform;
-            for (int i = 0; i < 4; i++) At<TextMesh>(prm.giftBoxInfoPanel.gameObject, "AwardPanel/Award_" + i + "/Num");
-            for (int i = 0; i < 4; i++) At<tk2dSprite>(prm.giftBoxInfoPanel.gameObject, "AwardPanel/Award_" + i);
+            for (int i = 0; i < 3; i++) At<TextMesh>(prm.giftBoxInfoPanel.gameObject, "AwardPanel/Award_" + i + "/Num");
+            for (int i = 0; i < 3; i++) At<tk2dSprite>(prm.giftBoxInfoPanel.gameObject, "AwardPanel/Award_" + i);
+            prm.giftBoxInfoCloseBtn = Child<tk2dUIItem>(prm.giftBoxInfoPanel.gameObject, "giftBoxInfoCloseBtn");
+            prm.giftBoxInfoPanel.gameObject.SetActive(false);
             MainSceneManager main = (MainSceneManager)root.GetComponent<UISceneManager>().Sences[(int)EScene.main];
             prm.newCompleteHint = Dot(main.PromotionBtn.gameObject, "NewHint").transform;
 
@@ -83,6 +85,9 @@ namespace Host
             At<TextMesh>(sign.reSignPanel.gameObject, "Info/PayTypeSprite/PayValueText");
             At<tk2dSprite>(sign.reSignPanel.gameObject, "Info/PayTypeSprite");
             At<TextMesh>(sign.reSignPanel.gameObject, "Info/ReSignTextSprite/ReSignText");
+            sign.reSignPanelConfirmBtn = Child<tk2dUIItem>(sign.reSignPanel.gameObject, "reSignPanelConfirmBtn");
+            sign.reSignPanelCancelBtn = Child<tk2dUIItem>(sign.reSignPanel.gameObject, "reSignPanelCancelBtn");
+            sign.reSignPanel.gameObject.SetActive(false);
         }
 
         /// <summary>A task promotion's scroll of task bars.</summary>
@@ -122,8 +127,18 @@ namespace Host
                 question.awardSpriteTotal[i] = Child<tk2dSprite>(go, "AwardTotal_" + i);
                 question.awardValueTotal[i] = Child<TextMesh>(question.awardSpriteTotal[i].gameObject, "Value");
             }
+            question.GetAllAwardBtn = Child<tk2dUIItem>(go, "GetAllAwardBtn");
+            question.GetAllAwardBtn.gameObject.SetActive(false);
+            question.completeSprite = Child<tk2dSprite>(go, "completeSprite").transform;
+            question.completeSprite.renderer.enabled = false;
+            question.introduction = Child<tk2dSprite>(go, "introduction").transform;
             question.PrmQuestionBarPre = LobbyPrefab<PrmQuestionBar>("PrmQuestionBar", b =>
-                b.GetComponent<PrmQuestionBar>().prmQuestionOptionPre = LobbyPrefab<PrmQuestionOption>("PrmQuestionOption", null));
+                b.GetComponent<PrmQuestionBar>().prmQuestionOptionPre = LobbyPrefab<PrmQuestionOption>("PrmQuestionOption", o =>
+                {
+                    PrmQuestionOption option = o.GetComponent<PrmQuestionOption>();
+                    option.selectDot = Child<tk2dSprite>(o, "selectDot").transform;
+                    option.selectDot.renderer.enabled = false;
+                }));
         }
     }
 }

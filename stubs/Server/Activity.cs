@@ -66,7 +66,7 @@ namespace StandIn.Server
         public int LoginDays;
         public int LastLoginDay = int.MinValue;
         public readonly SortedSet<int> Claimed = new SortedSet<int>();
-        /// <summary>Give gifts: gifts sent.</summary>
+        /// <summary>Give gifts: gifts sent; first in PVP: arena races won.</summary>
         public int Counter;
         /// <summary>Question: the answers by question ("" none).</summary>
         public string[] Answers;
@@ -452,8 +452,8 @@ namespace StandIn.Server
         // ---- seeds ---------------------------------------------------------------------------------------
 
         /// <summary>accounts.json "activities": {"&lt;id&gt;": {"state", "userData" (keys over the activity's), "signedDaysAgo",
-        /// "madeUpDaysAgo", "loginDays", "claimed", "gifts", "answers"}}: the account's state so far, applied when the account
-        /// first meets the activity (days count back from that day).</summary>
+        /// "madeUpDaysAgo", "loginDays", "claimed", "gifts" (gifts sent), "wins" (arena races won), "answers"}}: the account's
+        /// state so far, applied when the account first meets the activity (days count back from that day).</summary>
         void SeedActivities(AccountRecord r, Dictionary<string, object> seed)
         {
             foreach (KeyValuePair<string, object> e in DictOf(seed, "activities"))
@@ -490,7 +490,7 @@ namespace StandIn.Server
             }
             p.LoginDays = IntOf(d, "loginDays", 0);
             foreach (object c in ListOf(d, "claimed")) if (c != null) p.Claimed.Add(Convert.ToInt32(c));
-            p.Counter = IntOf(d, "gifts", 0);
+            p.Counter = IntOf(d, "gifts", IntOf(d, "wins", 0));
             List<object> answers = ListOf(d, "answers");
             if (answers.Count > 0)
             {

@@ -12,9 +12,9 @@
 //        taken here.
 //   "2"  a friend-battle room: the caller opens its room (Rooms.cs).
 //   "3:<0 diamonds|1 coins|2 energy>:<pack>"  a shop pack of shop.json: coin and energy packs are paid with
-//        diamonds, which the server takes before adding the pack (0 when the account has too few: the shop
-//        says so itself); diamond packs are bought with money through the channel SDK, of which the server
-//        has no payment, so they answer 0.
+//        diamonds, which the server takes before adding the pack (4 when the account has too few, which
+//        brings the client's "not enough" prompt); diamond packs are bought with money through the channel
+//        SDK, of which the server has no payment, so they answer 0.
 //   "4:<activity id>:<index>[:<more>]"  a claim in an activity (Activity.cs: sign-in, login days, questions).
 // The account's purchases are kept (ShopPurchases), with its activity claims (Activity.cs).
 using System;
@@ -172,7 +172,8 @@ namespace StandIn.Server
                 Debug.Log("[server] " + r + ": shop " + shop + " pack " + pack + " is bought with money; no payment reached the server");
                 return EventRefused;
             }
-            if (AccountRecord.TypeOf(payWith) != typeof(Int32) || !TakeCounter(r, payWith, price)) return EventRefused;
+            if (AccountRecord.TypeOf(payWith) != typeof(Int32)) return EventRefused;
+            if (!TakeCounter(r, payWith, price)) return ShortOf(payWith);
             AddCounter(r, gives, amount);
             string key = shop + ":" + pack;
             int bought;

@@ -15,6 +15,9 @@ namespace Host
             draw.awardPanel = Child(go, "awardPanel").transform;
             At(draw.awardPanel.gameObject, "NormalAwardPanel");
             At(draw.awardPanel.gameObject, "HigherAwardPanel");
+            // The prize list opens with AwardListBtn and closes with its own button.
+            draw.AwardListCloseBtn = Child<tk2dUIItem>(draw.awardPanel.gameObject, "AwardListCloseBtn");
+            draw.awardPanel.gameObject.SetActive(false);
             // One button per price (normal once, normal ten times, higher once, higher ten times).
             draw.LuckyDrawBtns = new tk2dUIItem[4];
             for (int i = 0; i < draw.LuckyDrawBtns.Length; i++)
@@ -33,6 +36,7 @@ namespace Host
             draw.hintDots = Dot(go, "hintDots");
             draw.awardSprite = At<tk2dSprite>(go, "AwardShow/awardSprite");
             At<tk2dSprite>(go, "AwardShow/Frame");
+            draw.valueText = At<TextMesh>(go, "AwardShow/valueText");
             draw.effectBox_tong = LobbyPrefab<Transform>("effectBox_tong", null).gameObject;
             draw.effectBox_jin = LobbyPrefab<Transform>("effectBox_jin", null).gameObject;
             return draw;

@@ -24,11 +24,15 @@ namespace Host
                 for (int i = 0; i < 3; i++) At<tk2dSprite>(go, "AwardPanel/Award_" + i);
             });
             task.TaskObjs = new TaskManagerBase[2];
-            task.TaskObjs[0] = TaskList<TaskDailyMgr>(scene, "DailyTask", bar);
-            task.TaskObjs[1] = TaskList<TaskGrowthMgr>(scene, "GrowthTask", bar);
+            task.TaskObjs[0] = TaskList<TaskDailyMgr>(scene, "DailyTask", TaskType.Daily, bar);
+            task.TaskObjs[1] = TaskList<TaskGrowthMgr>(scene, "GrowthTask", TaskType.Growth, bar);
             TaskDailyMgr daily = (TaskDailyMgr)task.TaskObjs[0];
             daily.giftBoxBtn = Child<tk2dUIItem>(daily.gameObject, "giftBoxBtn");
-            daily.giftBoxBtn.gameObject.AddComponent<tk2dSprite>();
+            // The activity box stays shut (grey) until TaskDailyMgr counts the tasks it needs.
+            daily.giftBoxBtn.gameObject.AddComponent<tk2dSprite>().color = new Color(0.75f, 0.75f, 0.75f, 1f);
+            daily.giftBoxBtn.enabled = false;
+            // The daily tab is open, the growth list waits behind it (TaskSenceManager's HidePos).
+            task.TaskObjs[1].transform.localPosition = Vector3.forward;
             task.TaskHeadBtns = new tk2dUIItem[2];
             task.newHints = new NewMsgHintDot[3];
             for (int i = 0; i < 2; i++)
@@ -42,9 +46,10 @@ namespace Host
             return task;
         }
 
-        static T TaskList<T>(GameObject parent, string name, TaskBar bar) where T : TaskManagerBase
+        static T TaskList<T>(GameObject parent, string name, TaskType type, TaskBar bar) where T : TaskManagerBase
         {
             T list = Child<T>(parent, name);
+            list.taskType = type;
             list.taskPre = bar;
             list.scroll = Scroll(list.gameObject, "Scroll");
             list.Content = list.scroll.contentContainer.transform;

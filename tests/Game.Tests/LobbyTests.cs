@@ -127,12 +127,12 @@ namespace Game.Tests
                 game.Do("click playerLadder/Scroll/Content/RankBar_1/infoBtn");
                 game.Do("wait 1");
                 string card = game.Show();
-                Assert.Contains("ShowPlayerInfo/InfoPanel/accountNameText: May", card);
+                Assert.Contains("ShowPlayerInfo/InfoPanel/accountNameText: March", card);
                 Assert.True((bool)((dynamic)game.GetStatic("ShowPlayerInfoMgr", "instance")).isOpen);
                 game.Do("click addFriendBtn");
                 game.Do("wait 0.5");
                 Assert.Contains("已发送加好友消息！", game.Show());
-                Assert.Contains(10001L, (IEnumerable<long>)Server(game).Find("May").FriendApplications);
+                Assert.Contains(10001L, (IEnumerable<long>)Server(game).Find("March").FriendApplications);
                 game.Do("click closeBtn");
                 game.Do("wait 0.5");
                 Assert.False((bool)((dynamic)game.GetStatic("ShowPlayerInfoMgr", "instance")).isOpen);

@@ -63,6 +63,12 @@ namespace Host
                 case "click":
                     Click(arg);
                     break;
+                case "press":
+                    Press(arg);
+                    break;
+                case "release":
+                    Release();
+                    break;
                 case "type":
                     Type(arg, parts.Length > 2 ? parts[2] : "");
                     break;
@@ -82,7 +88,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    output.WriteLine("commands: click <object>, type <object> <text>, key <KeyCode>, wait <seconds>, show, quit");
+                    output.WriteLine("commands: click <object>, press <object>, release, type <object> <text>, key <KeyCode>, wait <seconds>, show, quit");
                     break;
             }
         }
@@ -94,6 +100,35 @@ namespace Host
             tk2dUIItem item = go.GetComponent<tk2dUIItem>();
             if (item != null) item.SimulateClick();
             else UnityEngine.EventSystems.ExecuteEvents.Click(go);
+            Engine.Run(SettleSeconds);
+        }
+
+        /// <summary>The 2D Toolkit button held by `press` until `release`.</summary>
+        tk2dUIItem pressed;
+
+        /// <summary>Puts a finger on a 2D Toolkit button and keeps it there (a long press) until `release`.</summary>
+        void Press(string name)
+        {
+            GameObject go = Find(name);
+            if (go == null) return;
+            tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+            if (item == null)
+            {
+                output.WriteLine("'" + name + "' takes no press");
+                return;
+            }
+            Release();
+            if (item.SimulatePress()) pressed = item;
+            Engine.Run(SettleSeconds);
+        }
+
+        /// <summary>Lifts the finger that `press` put down.</summary>
+        void Release()
+        {
+            if (pressed == null) return;
+            tk2dUIItem item = pressed;
+            pressed = null;
+            item.SimulateRelease();
             Engine.Run(SettleSeconds);
         }
 

@@ -6,10 +6,12 @@ using System.Collections.Generic;
 /// 角色界面的角色展示：当前查看的角色（CurShowEleNum，从0开始，角色ID为其加1）和出战角色
 /// （SelectCharacterNum）。
 /// Changing the shown character loads its saved attributes and level table, dresses the model in
-/// that character's saved costume and raises CurShowNumEvent. Changing the selected character makes
-/// it the one that races: GlobalData takes its costume and level, the server is told, and
+/// that character's costume (GlobalData.ClothIDs, HatIDs, FaceIDs, EffectIDs, which the costume
+/// managers also write) and raises CurShowNumEvent. Changing the selected character makes it the one
+/// that races: GlobalData takes its costume and level, the server is told, and
 /// SelectCharacterNumEvent is raised. The costume managers preview items on the model with
-/// Change*, and SaveChange keeps an owned item on the shown character and saves it.
+/// Change*; SaveChange keeps an owned item on the shown character, and SaveCostume saves what the
+/// shown character wears.
 /// </summary>
 public class CharacterShow : MonoBehaviour
 {
@@ -40,12 +42,6 @@ public class CharacterShow : MonoBehaviour
 
 	private CharacterAnimationControl characterTmp;
 	private bool isCharacterReady;
-
-	//各角色当前穿戴（下标为角色序号）
-	private int[] clothIDs;
-	private int[] hatIDs;
-	private int[] faceIDs;
-	private int[] effectIDs;
 
 	private RoleAttribute _roleAttributes;
 	/// <summary>
@@ -125,11 +121,6 @@ public class CharacterShow : MonoBehaviour
 	void Start()
 	{
 		// GlobalData.GetData() has filled the costume arrays by now (UISceneManager.Awake).
-		clothIDs = (int[])GlobalData.ClothIDs.Clone();
-		hatIDs = (int[])GlobalData.HatIDs.Clone();
-		faceIDs = (int[])GlobalData.FaceIDs.Clone();
-		effectIDs = (int[])GlobalData.EffectIDs.Clone();
-
 		ApplySelectCharacter(false);
 
 		if (characterPre != null)
@@ -151,13 +142,10 @@ public class CharacterShow : MonoBehaviour
 	void ApplySelectCharacter(bool send)
 	{
 		int num = _selectCharacterNum;
-		if (clothIDs != null)
-		{
-			GlobalData.ClothID = clothIDs[num];
-			GlobalData.HatID = hatIDs[num];
-			GlobalData.FaceID = faceIDs[num];
-			GlobalData.EffectID = effectIDs[num];
-		}
+		GlobalData.ClothID = GlobalData.ClothIDs[num];
+		GlobalData.HatID = GlobalData.HatIDs[num];
+		GlobalData.FaceID = GlobalData.FaceIDs[num];
+		GlobalData.EffectID = GlobalData.EffectIDs[num];
 		GlobalData.CharacterLevel = LoadingSaveData.GetInstance().roleDynamicData[(BaseCharacterID)(num + 1)].level;
 		if (send)
 		{
@@ -185,13 +173,13 @@ public class CharacterShow : MonoBehaviour
 	/// </summary>
 	void ShowCharacter()
 	{
-		if (!isCharacterReady || characterTmp == null || clothIDs == null)
+		if (!isCharacterReady || characterTmp == null)
 		{
 			return;
 		}
 		int num = _curShowEleNum;
 		characterTmp.SetCharacterNum(num + 1);
-		characterTmp.InitCharacter(num + 1, clothIDs[num], faceIDs[num], hatIDs[num], effectIDs[num]);
+		characterTmp.InitCharacter(num + 1, GlobalData.ClothIDs[num], GlobalData.FaceIDs[num], GlobalData.HatIDs[num], GlobalData.EffectIDs[num]);
 	}
 
 	#region 预览装扮
@@ -227,40 +215,39 @@ public class CharacterShow : MonoBehaviour
 	/// </summary>
 	public void SaveChange(int type, int id)
 	{
-		if (clothIDs == null)
-		{
-			return;
-		}
 		int num = _curShowEleNum;
 		bool isSelect = num == _selectCharacterNum;
 		switch (type)
 		{
 			case 0:
-				hatIDs[num] = id;
 				GlobalData.HatIDs[num] = id;
 				if (isSelect) GlobalData.HatID = id;
 				break;
 			case 1:
-				faceIDs[num] = id;
 				GlobalData.FaceIDs[num] = id;
 				if (isSelect) GlobalData.FaceID = id;
 				break;
 			case 2:
-				clothIDs[num] = id;
 				GlobalData.ClothIDs[num] = id;
 				if (isSelect) GlobalData.ClothID = id;
 				break;
 			case 3:
-				effectIDs[num] = id;
 				GlobalData.EffectIDs[num] = id;
 				if (isSelect) GlobalData.EffectID = id;
 				break;
 			default:
 				return;
 		}
-		// 写入存档并同步到服务器
+		SaveCostume();
+	}
+
+	/// <summary>
+	/// 查看中角色的穿戴写入存档并同步到服务器（买下装扮时穿上的也由此保存）
+	/// </summary>
+	public void SaveCostume()
+	{
 		GlobalData.SaveData();
-		MonoSingleton<KBEMgr>.Instance.reqUpdateCharacterInfo(num, _roleAttributes.ConvertToSavedDictionary(), _roleAttributes);
+		MonoSingleton<KBEMgr>.Instance.reqUpdateCharacterInfo(_curShowEleNum, _roleAttributes.ConvertToSavedDictionary(), _roleAttributes);
 	}
 
 	/// <summary>

@@ -138,6 +138,8 @@ public class ClothesSceneManager : MonoBehaviour {
 			}
 			if(callBack != null){
 				callBack(index);
+				//买下即穿上（解锁回调已写入 GlobalData），保存
+				CharacterShow.instance.SaveCostume();
 			}
 		}
 		else if(flag == 0){

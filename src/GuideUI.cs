@@ -58,11 +58,11 @@ public class GuideUI : MonoBehaviour
     {}
     public void JudgeGuide()
     {
-        // A value of 0 starts the guide at step 5; a value of 2 instead makes a pet and sets the
-        // value to 0 without showing the guide.
-        if (AccountInformation.Instance.isNewPlayer_ui == 0) {
+        // A value of 1 (the tutorial finished) starts the guide at step 5; a value of 2 (the
+        // tutorial skipped) instead makes a pet and sets the value to 0 without showing the guide.
+        if (AccountInformation.Instance.isNewPlayer_ui == 1) {
             // Children are looked up here, not in Awake, so every step assumes JudgeGuide ran with
-            // the 0 branch first.
+            // the 1 branch first.
             DialogText = DialogPanel.transform.FindChild("word").GetComponent<TextMesh>();
             DialogArrow = DialogPanel.transform.FindChild("Arrow");
             MaskTrans = transform.FindChild("Guide/Mask");
@@ -316,6 +316,7 @@ public class GuideUI : MonoBehaviour
         BGColor.w = 0;
         BG.color = BGColor;
         yield return new WaitForSeconds(0.3f);
+        curStep++;
     }
     IEnumerator GuideStep9()
     {

@@ -212,8 +212,6 @@ public class PetAttribute : MonoBehaviour {
 			PetManager.instance.SetCurPet(1);
 		}
 		PetManager.instance.DeletePet(sellNum);
-		//DeletePet 不改宠物总数
-		PetManager.instance.PetToltalNum--;
 		SetCurPet(PetManager.instance.GetShowPet().petNum, false);
 	}
 

@@ -220,6 +220,7 @@ public class PetManager : MonoBehaviour {
 		curShowPet = petItemList[0];
 		
 		petItemList.RemoveAt(index);
+		PetToltalNum--;
 		Destroy(tempPetItem.gameObject); 
 
 		for(int i = 0; i < petItemList.Count; i++){

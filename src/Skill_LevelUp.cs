@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 
 /// <summary>
 /// 技能升级规则。角色的第 i 个技能（0 起）是 SkillName 中第 (角色ID - 1) * 6 + i + 1 个技能，与比赛中技能图标的编号相同。
@@ -105,8 +104,8 @@ public class Skill_LevelUp
 
 	/// <summary>
 	/// Skill text with the intro filled in: "{0}", "{1}"... in the intro become the current
-	/// level's values, and the intro is broken into lines of at most lineLength characters
-	/// (0 or less: not broken).
+	/// level's values. The intro is left unbroken: the callers wrap it to their text's width
+	/// (Util_zh.TextOfNewline), and a second break by character count would split its lines again.
 	/// </summary>
 	public SkillStr GetWord(BaseCharacterID id, int index, int lineLength)
 	{
@@ -122,7 +121,7 @@ public class Skill_LevelUp
 		{
 			intro = intro.Replace("{" + i + "}", word.AttributeStr[i]);
 		}
-		word.intro = BreakLines(intro, lineLength);
+		word.intro = intro;
 		return word;
 	}
 
@@ -152,33 +151,5 @@ public class Skill_LevelUp
 			return int.Parse(word.unlockLevel);
 		}
 		return 1;
-	}
-
-	private static string BreakLines(string text, int lineLength)
-	{
-		if (lineLength <= 0 || text.Length <= lineLength)
-		{
-			return text;
-		}
-		StringBuilder builder = new StringBuilder();
-		int count = 0;
-		for (int i = 0; i < text.Length; i++)
-		{
-			if (text[i] == '\n')
-			{
-				count = 0;
-			}
-			else if (count == lineLength)
-			{
-				builder.Append('\n');
-				count = 0;
-			}
-			builder.Append(text[i]);
-			if (text[i] != '\n')
-			{
-				count++;
-			}
-		}
-		return builder.ToString();
 	}
 }

@@ -78,11 +78,19 @@ namespace Host
             At<tk2dTextMesh>(attribute.AttributeUpgradeBtn.gameObject, "PriceUnit/Num");
             At<tk2dSprite>(attribute.AttributeUpgradeBtn.gameObject, "BtnSprite/Sprite");
             attribute.SkillUpGradeParticlePre = LobbyPrefab<ParticleSystem>("SkillUpGradeParticle", null);
+            // The panel a bought character opens, closed by its own button.
+            attribute.UnlockSkillPanel = Child(ui, "UnlockSkillPanel").transform;
+            attribute.CloseUnlockSkillBtn = Child<tk2dUIItem>(attribute.UnlockSkillPanel.gameObject, "CloseUnlockSkillBtn");
+            attribute.UnlockSkillPanel.gameObject.SetActive(false);
         }
 
         static void ClothesPage(GameObject page)
         {
-            page.AddComponent<ClothesSceneManager>();
+            // The price sits on the buy button, which only shows for an item not yet owned.
+            ClothesSceneManager info = page.AddComponent<ClothesSceneManager>();
+            info.BuyBtn = Child<tk2dUIItem>(page, "BuyBtn");
+            info.PriceSprite = Child<tk2dSprite>(info.BuyBtn.gameObject, "PriceSprite");
+            info.PriceText = Child<tk2dTextMesh>(info.BuyBtn.gameObject, "PriceText");
             ClothesManager clothes = Child<ClothesManager>(page, "Clothes");
             clothes.ClothesPrefab = LobbyPrefab<ClothesItem>("ClothesItem", go => go.AddComponent<tk2dUIItem>());
             HatsManager hats = Child<HatsManager>(page, "Hats");
@@ -126,7 +134,11 @@ namespace Host
             pets.pitchOnPetFrame = Child<tk2dSprite>(page, "pitchOnPetFrame").transform;
             pets.pitchOnTextSprite = Child<tk2dSprite>(page, "pitchOnTextSprite").transform;
             pets.clickPitchOnTrans = Child<tk2dSprite>(page, "clickPitchOnTrans").transform;
-            Child<PetAttribute>(page, "PetAttribute");
+            // The upgrade price sits on the upgrade button; at the top level the price is hidden.
+            PetAttribute attribute = Child<PetAttribute>(page, "PetAttribute");
+            attribute.AttriUpGradeBtn = Child<tk2dUIItem>(attribute.gameObject, "AttriUpGradeBtn");
+            attribute.UpGradePriceSprite = Child<tk2dSprite>(attribute.AttriUpGradeBtn.gameObject, "UpGradePriceSprite");
+            attribute.UpGradePriceText = Child<tk2dTextMesh>(attribute.UpGradePriceSprite.gameObject, "UpGradePriceText");
             Child<MountSystemManager>(page, "MountSystemManager");
             pets.petItemPre = LobbyPrefab<PetItem>("PetItem", go => go.AddComponent<tk2dUIItem>());
             pets.IconBGPre = LobbyPrefab<tk2dSprite>("IconBG", null);
@@ -148,10 +160,8 @@ namespace Host
             info.eggBreakAniPre = LobbyPrefab<EggBreakAni>("EggBreakAni", go =>
             {
                 EggBreakAni ani = go.GetComponent<EggBreakAni>();
-                ani.lights = new GameObject[3];
+                ani.lights = new GameObject[5];
                 for (int i = 0; i < ani.lights.Length; i++) ani.lights[i] = Child(go, "Light_" + i);
-                ani.breakLine = new Transform[3];
-                for (int i = 0; i < ani.breakLine.Length; i++) ani.breakLine[i] = Child(go, "BreakLine_" + i).transform;
             });
         }
 

@@ -59,6 +59,14 @@ namespace StandIn.Server
                 r.Mounts[i] = mounts[i] as string ?? MiniJSON.Json.Serialize(mounts[i]);
         }
 
+        /// <summary>accounts.json "eggs": the eggs in the account's nest as the client saves them ({"quality",
+        /// "state", "time"}).</summary>
+        void SeedEggs(AccountRecord r, Dictionary<string, object> seed)
+        {
+            object v;
+            if (seed.TryGetValue("eggs", out v) && v is List<object>) r.MountEggs = MiniJSON.Json.Serialize(v);
+        }
+
         [Request("reqUpdateMountInfo")]
         void ReqUpdateMountInfo(Session s, Args a) { s.Account.Mounts[a.Int(0)] = a.Str(1); }
 

@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit's UI item (tk2dUIItem, a button) and scroll bar (tk2dUIScrollbar), written from
 // the game's calls. There is no touch input: the host's `click` command calls SimulateClick, which raises
-// the events a press and release on the item would raise. As in 2D Toolkit, each event can also be sent
+// the events a press and release on the item would raise (`press` and `release` raise them apart, for a
+// finger held on the item: SimulatePress, SimulateRelease). As in 2D Toolkit, each event can also be sent
 // as a message (named in the Inspector: SendMessageOn...MethodName) to sendMessageTarget; the game wires
 // a few handlers that way (e.g. CharacterMainPlayrtInputAndOutput.SkillReleaseBtnClickDown/Up,
 // SettingSenceManager.SetSliderVolume), which its builders set.
@@ -34,16 +35,31 @@ public class tk2dUIItem : MonoBehaviour
 	/// collider is switched off cannot be pressed. Returns whether it was clicked.</summary>
 	public bool SimulateClick()
 	{
+		if (!SimulatePress()) return false;
+		SimulateRelease();
+		return true;
+	}
+
+	/// <summary>The press alone, a finger put on the item and held: raises OnDown, as SimulateClick would. Returns
+	/// whether it was pressed.</summary>
+	public bool SimulatePress()
+	{
 		if (!isActiveAndEnabled) return false;
 		Collider hit = GetComponent<Collider>();
 		if (hit != null && !hit.enabled) return false;
 		IsPressed = true;
 		Raise(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
+		return true;
+	}
+
+	/// <summary>The finger held since SimulatePress lifted from the item: raises OnRelease, OnUp and OnClick.</summary>
+	public void SimulateRelease()
+	{
+		if (!IsPressed) return;
 		IsPressed = false;
 		Raise(OnRelease, OnReleaseUIItem, SendMessageOnReleaseMethodName);
 		Raise(OnUp, OnUpUIItem, SendMessageOnUpMethodName);
 		Raise(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
-		return true;
 	}
 
 	/// <summary>The UI manager raises the events from its Update, so a handler's exception is logged, as Unity does

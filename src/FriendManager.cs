@@ -273,8 +273,6 @@ public class FriendManager : MonoBehaviour
 		tempFriendBarScript.transform.SetParent(Content);
 		tempFriendBarScript.friendName = friendData.name;
 		tempFriendBarScript.dbID = friendData.dbID;
-		// Points at the friendInfoList slot, which matches only while both lists have the same
-		// length.
 		tempFriendBarScript.friendListIndex = friendBarList.Count;
 		tempFriendBarScript.level = friendData.level;
 		tempFriendBarScript.SetState (friendData.state);
@@ -352,7 +350,7 @@ public class FriendManager : MonoBehaviour
 			//只有拉下列表排序，列表内部顺序不会变， 服务器返回内部顺序会根据ID
 			//故此只能固定index 到FriendBar
 			//Friend[X]对应的FriendBar索引号
-			friendInfoList[friendBarList[i].friendListIndex].friendBarIndex = i;
+			friendInfoList[FriendSystem.friendDBIDList.IndexOf(friendBarList[i].dbID)].friendBarIndex = i;
 		}
 		friendOnlineNum = fOnlineNum;
 		if(isInviting)

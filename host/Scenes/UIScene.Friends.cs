@@ -30,6 +30,10 @@ namespace Host
             list.headMaterial = new Material(Shader.Find("Unlit/Transparent"));
             list.inviteAllBtn = Child<tk2dUIItem>(list.gameObject, "inviteAllBtn");
             At<tk2dSprite>(list.inviteAllBtn.gameObject, "Sprite");
+            // Out of invite mode only the button that starts it shows.
+            list.inviteSendBtn = Child<tk2dUIItem>(list.gameObject, "inviteSendBtn");
+            list.inviteCancelBtn = Child<tk2dUIItem>(list.gameObject, "inviteCancelBtn");
+            foreach (tk2dUIItem b in new[] { list.inviteAllBtn, list.inviteSendBtn, list.inviteCancelBtn }) b.gameObject.SetActive(false);
 
             FriendApplyManager apply = friends.panels[1].gameObject.AddComponent<FriendApplyManager>();
             apply.scroll = Scroll(apply.gameObject, "Scroll");

@@ -15,12 +15,19 @@ namespace Host
             mail.MaskBG = Child<tk2dSlicedSprite>(go, "MaskBG").gameObject;
             mail.MailPanel = mailPanel;
             mail.MailPanel.transform.localScale = Vector3.one * 0.2f;
-            SysMailBar bar = LobbyPrefab<SysMailBar>("SysMailBar", b =>
+            // A bar is touched as a whole: its own item is the mail button.
+            SysMailBar sysBar = LobbyPrefab<SysMailBar>("SysMailBar", b =>
             {
-                b.AddComponent<tk2dUIItem>();
-                for (int i = 0; i < 3; i++) At<TextMesh>(b, "AwardPanel/Award_" + i + "/Num");
-                for (int i = 0; i < 3; i++) At<tk2dSprite>(b, "AwardPanel/Award_" + i);
+                b.GetComponent<SysMailBar>().mailBtn = b.AddComponent<tk2dUIItem>();
+                for (int i = 0; i < 3; i++)
+                {
+                    At<TextMesh>(b, "AwardPanel/Award_" + i + "/Num");
+                    At<tk2dSprite>(b, "AwardPanel/Award_" + i).gameObject.SetActive(false);
+                }
             });
+            // A friend's mail (a gift) shows its sender's title and date only.
+            MailBarBase frdBar = LobbyPrefab<MailBarBase>("FrdMailBar", b => b.GetComponent<MailBarBase>().mailBtn = b.AddComponent<tk2dUIItem>());
+            MailBarBase[] bars = { sysBar, frdBar };
             string[] sources = { "Sys", "Frd" };
             mail.MailPanels = new MailManagerBase[sources.Length];
             mail.MailPanelSwitchBtns = new tk2dUIItem[sources.Length];
@@ -28,7 +35,7 @@ namespace Host
             for (int i = 0; i < sources.Length; i++)
             {
                 MailManagerBase list = Child<MailManagerBase>(mail.MailPanel, sources[i] + "MailPanel");
-                list.mailPre = bar;
+                list.mailPre = bars[i];
                 list.scroll = Scroll(list.gameObject, "Scroll");
                 list.mailContent = list.scroll.contentContainer.transform;
                 mail.MailPanels[i] = list;

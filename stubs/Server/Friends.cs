@@ -222,16 +222,22 @@ namespace StandIn.Server
                 Debug.Log("[server] " + r + ": reqFriendBless " + dbid + ": already sent a gift today");
                 return;
             }
+            SendFriendGift(r, link, friend);
+            Debug.Log("[server] " + r + " sends today's gift to " + friend);
+            CountActivityProgress(s, ActivityGiveGift, 1);
+        }
+
+        /// <summary>Today's gift of an account to its friend (the link from the giver): the friend mail of settings.json "friendGift".</summary>
+        void SendFriendGift(AccountRecord from, FriendLink link, AccountRecord to)
+        {
             link.GiftTime = (int)UnixTime;
             Dictionary<string, object> gift = Section("friendGift");
             object attachment;
             string attachmentText = gift.TryGetValue("attachment", out attachment) && attachment != null
                 ? (attachment is string ? (string)attachment : MiniJSON.Json.Serialize(attachment)) : "";
-            AddMail(friend, MailFromFriend, r.Name + "," + r.Dbid,
-                StrOf(gift, "title", "").Replace("{name}", r.Name), StrOf(gift, "text", "").Replace("{name}", r.Name),
+            AddMail(to, MailFromFriend, from.Name + "," + from.Dbid,
+                StrOf(gift, "title", "").Replace("{name}", from.Name), StrOf(gift, "text", "").Replace("{name}", from.Name),
                 attachmentText, IntOf(gift, "days", MailDays));
-            Debug.Log("[server] " + r + " sends today's gift to " + friend);
-            CountActivityProgress(s, ActivityGiveGift, 1);
         }
 
         [Request("reqFriendSendNote")]
@@ -351,8 +357,8 @@ namespace StandIn.Server
             }
         }
 
-        /// <summary>accounts.json "friends": ["<account name>", ...], "applications": [accounts that applied to it], "notes":
-        /// [{"from": account, "text"}] waiting for it.</summary>
+        /// <summary>accounts.json "friends": ["<account name>", ...], "applications": [accounts that applied to it], "giftsFrom":
+        /// [friends whose gift of today waits in its mailbox], "notes": [{"from": account, "text"}] waiting for it.</summary>
         void SeedFriends(AccountRecord r, Dictionary<string, object> seed)
         {
             foreach (object o in ListOf(seed, "friends"))
@@ -366,6 +372,13 @@ namespace StandIn.Server
                 AccountRecord other = Find(o as string);
                 if (other == null || other == r) Debug.LogWarning("[server] accounts.json: " + r.AccountName + " names an unknown applicant " + o);
                 else if (r.FriendLinkTo(other.Dbid) == null && !r.FriendApplications.Contains(other.Dbid)) r.FriendApplications.Add(other.Dbid);
+            }
+            foreach (object o in ListOf(seed, "giftsFrom"))
+            {
+                AccountRecord from = Find(o as string);
+                FriendLink link = from == null ? null : from.FriendLinkTo(r.Dbid);
+                if (link == null) Debug.LogWarning("[server] accounts.json: " + r.AccountName + " has a gift from " + o + ", not a friend");
+                else SendFriendGift(from, link, r);
             }
             foreach (object o in ListOf(seed, "notes"))
             {

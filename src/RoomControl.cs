@@ -349,6 +349,7 @@ public class RoomControl : MonoBehaviour
 		{
 			GlobalData.gameModeType = GameModeType.PVPLadder;
 		}
+		GlobalData.GameName = gameNameText.text;
 		GlobalData.LoadLevel("PVPLoadingScene","GameScene");
 	}
 

@@ -137,6 +137,7 @@ namespace Host
             StatResultManager stat = results.AddComponent<StatResultManager>();
             stat.countDownPre = GamePrefabs.CountDown();
             stat.progress = Child(upperLeft, "progress").transform;
+            PvpResults(middle);
 
             GameObject levelEnd = Child(middle, "LevelEndStat");
             LevelEndStat end = levelEnd.AddComponent<LevelEndStat>();

@@ -6,7 +6,7 @@ namespace Host
     {
         static void PVELoadingScene()
         {
-            new GameObject("PVELoading").AddComponent<PVELoading>();
+            new GameObject("LevelLoading").AddComponent<LevelLoading>();
         }
     }
 }

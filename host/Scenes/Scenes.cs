@@ -15,6 +15,7 @@ namespace Host
         {
             Engine.SceneBuilders["LoginScene"] = LoginScene;
             Engine.SceneBuilders["PVELoadingScene"] = PVELoadingScene;
+            Engine.SceneBuilders["PVPLoadingScene"] = PVPLoadingScene;
             Engine.SceneBuilders["UIScene"] = UIScene;
             Engine.SceneBuilders["GameScene"] = GameScene;
             Engine.SceneBuilders["GMCharacter"] = GMCharacter;

@@ -32,6 +32,8 @@
 //     with onRoomCallBack(15, "<dbid>[,<dbid>...]"), with the robots when it was the race master, and its
 //     entity leaves the others' clients. After the results each racer going back to the lobby leaves the
 //     room; the room closes when no member with a client is left.
+// Hook for tests and the host: RaceEventFrom(account, eventID, param) makes a racer without a client jump, fire a skill
+// or release its pet as its client would.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -208,6 +210,12 @@ namespace StandIn.Server
                 Debug.Log("[server] " + r + ": reqTriggerEvent " + eventID + " for robot " + botID + ", which it does not drive: ignored");
                 return;
             }
+            RelayEvent(race, r, eventID, botID, param);
+        }
+
+        /// <summary>onTriggerEvent on the sender's entity to the racers' clients (a jump not back to its sender).</summary>
+        void RelayEvent(RaceRecord race, AccountRecord r, int eventID, int botID, string param)
+        {
             bool back = eventID != EventJump && eventID != EventJumpFinish;
             foreach (AccountRecord c in RaceClients(race))
             {
@@ -215,6 +223,21 @@ namespace StandIn.Server
                 float lag = r.TripMs / 2f + c.TripMs / 2f;
                 c.Session.CallOn(r.EntityId, "onTriggerEvent", eventID, botID, param, lag);
             }
+        }
+
+        /// <summary>Hook for tests and the host: a racer without a client (a seeded online member) sends reqTriggerEvent(eventID,
+        /// its dbid, 0, param) as a client would (1 jump "1"|"2", 3 skill "id", 4 pet ""), relayed like any racer's. False when it
+        /// is unknown, has a client or is in no race.</summary>
+        public static bool RaceEventFrom(string account, int eventID, string param)
+        {
+            GameServer server = Current;
+            AccountRecord r = server.Find(account);
+            if (r == null || r.Session != null) return false;
+            RoomRecord room;
+            RaceRecord race = server.RaceOf(r, out room);
+            if (race == null) return false;
+            server.RelayEvent(race, r, eventID, (int)r.Dbid, param);
+            return true;
         }
 
         [Request("reqTriggerRoomEvent")]

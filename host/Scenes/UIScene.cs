@@ -193,6 +193,9 @@ namespace Host
             buy.windows_fail = Child(buy.gameObject, "windows_fail");
             At<TextMesh>(buy.windows_fail, "InfoText");
             buy.btn_fail = Child<tk2dUIItem>(buy.windows_fail, "btn_fail");
+            buy.windows_fail.SetActive(false);
+            // Its sprite's atlas also holds the coin, diamond and stamina icons the lucky draw shows.
+            buy.btn_fail.gameObject.AddComponent<tk2dSprite>();
 
             UISoundMgr sound = Child<UISoundMgr>(root, "UISoundMgr");
             sound.audioSrc = sound.gameObject.AddComponent<AudioSource>();
@@ -209,12 +212,24 @@ namespace Host
             receiver.ConnetSvrHint = Child(receiver.gameObject, "ConnetSvrHint");
             receiver.ConnetSvrHint.SetActive(false);
 
+            // The guide's panel (its dimmed background, spotlight mask, hand and the button over the highlighted
+            // control) shows only while a guide runs; the guide character and its dialog show at each step.
             GuideUI guide = Child<GuideUI>(root, "GuideUI");
             guide.GuidePanel = Child(guide.gameObject, "Guide");
             At<tk2dSlicedSprite>(guide.GuidePanel, "Mask");
-            guide.DialogPanel = Child(guide.gameObject, "DialogPanel");
+            guide.BG = Child<tk2dSlicedSprite>(guide.GuidePanel, "BG");
+            guide.TargetBtn = Child<tk2dUIItem>(guide.GuidePanel, "TargetBtn");
+            guide.clickHint = Child(guide.GuidePanel, "clickHint").transform;
+            guide.Hand = Child<tk2dSprite>(guide.GuidePanel, "Hand").transform;
+            guide.GuidePanel.SetActive(false);
+            guide.persion = Child<tk2dSprite>(guide.gameObject, "persion").gameObject;
+            guide.persion.SetActive(false);
+            guide.DialogPanel = Child<tk2dSprite>(guide.gameObject, "DialogPanel").gameObject;
             At<TextMesh>(guide.DialogPanel, "word");
             At(guide.DialogPanel, "Arrow");
+            guide.DialogBtn = Child<tk2dUIItem>(guide.DialogPanel, "DialogBtn");
+            guide.DialogBtn.gameObject.AddComponent<BoxCollider>();
+            guide.DialogPanel.SetActive(false);
         }
 
         /// <summary>The new player's naming panel (parked off view until it opens).</summary>

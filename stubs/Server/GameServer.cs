@@ -69,8 +69,14 @@ namespace StandIn.Server
         /// <summary>Sent with onAccountInfo.</summary>
         public string ServerVersion = "0.7.15";
 
-        /// <summary>The server's clock (UTC); tests may fix it.</summary>
-        public Func<DateTime> Clock = () => DateTime.UtcNow;
+        /// <summary>The server's clock (UTC): the time the server started, running on with the engine's unscaled time as
+        /// the client's clock (KBEMgr.NetTime) does, so a wait passes for both; tests may fix it.</summary>
+        public Func<DateTime> Clock = RunningClock(DateTime.UtcNow, Time.realtimeSinceStartup);
+
+        static Func<DateTime> RunningClock(DateTime start, float since)
+        {
+            return () => start.AddSeconds(Time.realtimeSinceStartup - since);
+        }
 
         /// <summary>Seconds since 1970-01-01 UTC by Clock.</summary>
         public uint UnixTime
@@ -297,6 +303,7 @@ namespace StandIn.Server
             SeedActivities(r, seed);
             SeedRooms(r, seed);
             SeedMounts(r, seed);
+            SeedEggs(r, seed);
         }
 
         /// <summary>Seed data that names other accounts (read once every account exists).</summary>

@@ -174,12 +174,21 @@ namespace Host
                 output.WriteLine("which object?");
                 return null;
             }
+            // "name#3" is the third of the objects that answer to the name, in the scene's order.
+            int nth = 1;
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+            else nth = 1;
             List<GameObject> active = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
-            GameObject found = active.FirstOrDefault(g => PathOf(g) == name)
-                ?? active.FirstOrDefault(g => PathOf(g).EndsWith("/" + name))
-                ?? active.FirstOrDefault(g => g.name == name);
-            if (found == null) output.WriteLine("no active object '" + name + "'");
-            return found;
+            List<GameObject> found = active.Where(g => PathOf(g) == name).ToList();
+            if (found.Count == 0) found = active.Where(g => PathOf(g).EndsWith("/" + name)).ToList();
+            if (found.Count == 0) found = active.Where(g => g.name == name).ToList();
+            if (found.Count < nth || nth < 1)
+            {
+                output.WriteLine("no active object '" + name + "'" + (nth > 1 ? " #" + nth : ""));
+                return null;
+            }
+            return found[nth - 1];
         }
 
         public static string PathOf(GameObject go)

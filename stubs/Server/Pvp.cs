@@ -3,7 +3,7 @@
 // dictionary the game's PVPSystem.SetPVPAllGameParam reads: nGameID, nEnabledRecommend (1 = recommended),
 // nPlayMode, nEntryType (0 energy, 1 coin, 2 diamond), nEntryFee, sGameName, nBorderType, nStartType,
 // sStartValues, sStartInfo, sAwardValues ("type:count,...;..." with AwardType numbers), nGameOpen (0 = closed).
-// Rooms, matches and races are for later (reqEnterScene -> onPvpStartFailure, reqMatch, onRoomCallBack...).
+// Rooms, matches and races are in Rooms.cs, RoomRequests.cs, Matching.cs and Race.cs.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

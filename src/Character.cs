@@ -51,7 +51,14 @@ public class Character : MonoBehaviour
     public float characterConstantVelocity;            //基础跑速（电脑对手按距离随时调整）
     public float AddBuffSpeed;                          //增益加速（叠加）
     public float SubBuffSpeed = 1f;                     //减益减速（相乘的比例）
-    public int ShieldNum;                               //护盾层数
+    /// <summary>
+    /// 护盾层数：不会少于 0（曲奇每秒消耗一层护盾，没有护盾时不再扣）。
+    /// </summary>
+    public int ShieldNum
+    {
+        get { return mShieldNum; }
+        set { mShieldNum = Mathf.Max(0, value); }
+    }
     public StateStyle stateStyle = StateStyle.Normal;   //状态形式
     public bool isPlayer;                               //是本机玩家操作的角色
     public bool isEndRace;                              //已冲线（或比赛已为它结束）
@@ -80,6 +87,14 @@ public class Character : MonoBehaviour
     /// </summary>
     internal const int CharacterLayer = 8;
     /// <summary>
+    /// Layer of the traps and drops while they fall; racers run through them until they land.
+    /// </summary>
+    private const int FallingSkillLayer = 12;
+    /// <summary>
+    /// Layer of skill objects that are spent (a ball lying on the ground); racers run through them.
+    /// </summary>
+    private const int SpentSkillLayer = 11;
+    /// <summary>
     /// Seconds a running racer may spend off the ground before it counts as falling.
     /// </summary>
     internal const float FallDelay = 0.15f;
@@ -96,6 +111,8 @@ public class Character : MonoBehaviour
     private const float MachinegunInterval = 0.12f; //机枪射击间隔
     private const float MachinegunRange = 12f;      //机枪射程
     private const float DecemagicTime = 60f;        //曲奇减速持续到曲奇消失
+    private const float BeltBoost = 2f;             //加速带上的加速
+    private const float BeltSlow = 0.5f;            //减速带上的速度比例
     private const string SkillPrefabFolder = "Skill/";
     private const string MountPrefabFolder = "Mount/";
     private const string RebornPrefabPath = "Effect/Reborn";
@@ -163,6 +180,9 @@ public class Character : MonoBehaviour
 
     private float mAccelerate;      //技能加速（StartAccelerate 叠加）
     private float mTiedFactor = 1f; //被缠住时的速度比例
+    private int mShieldNum;
+    private bool mOnAccelerationBelt;
+    private bool mOnDecelerationBelt;
     private bool mInvincible;
 
     private DeathStyle mDeathStyle;
@@ -191,6 +211,8 @@ public class Character : MonoBehaviour
         }
         gameObject.layer = CharacterLayer;
         Physics.IgnoreLayerCollision(CharacterLayer, CharacterLayer);
+        Physics.IgnoreLayerCollision(CharacterLayer, FallingSkillLayer);
+        Physics.IgnoreLayerCollision(CharacterLayer, SpentSkillLayer);
         mLastGroundPos = transform.position;
         mFSM.SetCurrentState(Character_ReadyState.Instance());
     }
@@ -255,6 +277,40 @@ public class Character : MonoBehaviour
                 }
                 cookie.SetDestoryCallBack(() => EndBuff(buff));
             }
+        }
+        //混乱力场：踩中的对手一段时间内不能跳
+        Messfiled mess = collision.attachedRigidbody != null ? collision.attachedRigidbody.GetComponent<Messfiled>() : null;
+        if (mess != null && mess.conjure != transform && GetIsNormalNoProtected() && IsAuthority)
+        {
+            float messTime = float.Parse(mess.skillParam[1], CultureInfo.InvariantCulture);
+            Character giver = mess.conjure != null ? mess.conjure.GetComponent<Character>() : null;
+            mBuffMgr.AddBuff(giver, BuffID.DISABLEJUMPONE, messTime, OperateType.JUMPONE.ToString());
+            mBuffMgr.AddBuff(giver, BuffID.DISABLEJUMPTWO, messTime, OperateType.JUMPTWO.ToString());
+            if (CharacterAttributeOfMainPlayer.instance != null)
+            {
+                CharacterAttributeOfMainPlayer.instance.TriggerNonKillEvent(mess.conjure, transform);
+            }
+        }
+        //加速带、减速带：在上面时加速或减速
+        if (collision.GetComponent<AccelerationBelt>() != null)
+        {
+            mOnAccelerationBelt = true;
+        }
+        if (collision.GetComponent<DecelerationBelt>() != null)
+        {
+            mOnDecelerationBelt = true;
+        }
+    }
+
+    void OnTriggerExit(Collider collision)
+    {
+        if (collision.GetComponent<AccelerationBelt>() != null)
+        {
+            mOnAccelerationBelt = false;
+        }
+        if (collision.GetComponent<DecelerationBelt>() != null)
+        {
+            mOnDecelerationBelt = false;
         }
     }
     #endregion
@@ -478,12 +534,12 @@ public class Character : MonoBehaviour
     }
 
     /// <summary>
-    /// 当前跑速：基础速度加上技能加速、增益和骑乘加成（不超过最高速度），再乘以减速比例（减速抵抗可抵消一部分），
-    /// 冲线后逐渐减到 0。
+    /// 当前跑速：基础速度加上技能加速、增益、加速带和骑乘加成（不超过最高速度），再乘以减速比例（减速带、缠住；
+    /// 减速抵抗可抵消一部分），冲线后逐渐减到 0。
     /// </summary>
     internal float RunSpeed()
     {
-        float boost = mAccelerate + AddBuffSpeed;
+        float boost = mAccelerate + AddBuffSpeed + (mOnAccelerationBelt ? BeltBoost : 0f);
         if (mIsMount && characterAttribute != null && characterAttribute.mountBean != null)
         {
             // 骑乘宠物时的速度加成
@@ -494,7 +550,7 @@ public class Character : MonoBehaviour
         {
             speed = Mathf.Min(speed, Mathf.Max(characterAttribute.maxVelocity, characterConstantVelocity));
         }
-        float slow = Mathf.Clamp01(SubBuffSpeed) * mTiedFactor;
+        float slow = Mathf.Clamp01(SubBuffSpeed) * mTiedFactor * (mOnDecelerationBelt ? BeltSlow : 1f);
         float avoid = characterAttribute != null ? characterAttribute.decAvoidVelocity : 0f;
         slow = 1f - (1f - slow) * (1f - avoid);
         speed *= slow;

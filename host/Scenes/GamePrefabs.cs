@@ -6,7 +6,8 @@ namespace Host
 {
     /// <summary>
     /// The prefabs of the race, blank art: the racer, the tutorial's overlay and its trigger, the track chunks
-    /// (ground, the marks racers and the camera meet, stars and prop boxes), the skill objects Character.ReleaseSkill
+    /// (ground, the marks racers and the camera meet, stars and prop boxes; the magnet, the belts, a spring
+    /// and a monster on the first two), the skill objects Character.ReleaseSkill
     /// loads from Skill/, and the pooled projectiles and effects. Each carries the components and children its
     /// scripts look up; the engine's filler makes the rest.
     /// </summary>
@@ -207,6 +208,68 @@ namespace Host
             Box(go, "PropBox_2", 70f - variant);
             Ground(go, "Ledge", 45f, 55f, GroundTop + 2.5f, 0.5f);
             for (int i = 0; i < 6; i++) Star(go, 47f + 1f * i, 2.5f + RacerHeight);
+            if (variant == 1) Pickups(go);
+            if (variant == 2) Hazards(go);
+        }
+
+        /// <summary>The magnet with stars high above the road that only it brings down, then a belt that speeds
+        /// the runner up and one that slows it.</summary>
+        static void Pickups(GameObject go)
+        {
+            GameObject cube = Child(go, "PropMagneticCube");
+            cube.transform.localPosition = new Vector3(4f, GroundTop + RacerHeight, 0f);
+            cube.AddComponent<tk2dSprite>();
+            BoxCollider cubeBox = cube.AddComponent<BoxCollider>();
+            cubeBox.isTrigger = true;
+            cubeBox.size = new Vector3(0.6f, 0.6f, 4f);
+            cube.AddComponent<PropMagneticCube>().propMagneticPre = Make("PropMagnetic", magnet =>
+            {
+                BoxCollider reach = magnet.AddComponent<BoxCollider>();
+                reach.isTrigger = true;
+                reach.size = new Vector3(8f, 12f, 4f);
+                magnet.AddComponent<PropMagnetic>();
+            }).GetComponent<PropMagnetic>();
+            for (int i = 0; i < 5; i++) Star(go, 8f + 0.8f * i, 4.5f);
+            Belt<AccelerationBelt>(go, "AccelerationBelt", 58f, 64f);
+            Belt<DecelerationBelt>(go, "DecelerationBelt", 80f, 86f);
+        }
+
+        /// <summary>A belt on the road: its trigger over the ground and its row of signs.</summary>
+        static void Belt<T>(GameObject parent, string name, float from, float to) where T : Component
+        {
+            GameObject belt = Child(parent, name);
+            belt.transform.localPosition = new Vector3((from + to) / 2f, GroundTop + 0.5f, 0f);
+            BoxCollider box = belt.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(to - from, 1f, 4f);
+            tk2dSprite[] signs = new tk2dSprite[4];
+            for (int i = 0; i < signs.Length; i++) signs[i] = Child(belt, "Sign_" + i).AddComponent<tk2dSprite>();
+            Component script = belt.AddComponent<T>();
+            AccelerationBelt up = script as AccelerationBelt;
+            if (up != null) up.accelerationSgin = signs;
+            DecelerationBelt down = script as DecelerationBelt;
+            if (down != null) down.decelerationSign = signs;
+        }
+
+        /// <summary>A spring pad to jump onto, and a monster on the road.</summary>
+        static void Hazards(GameObject go)
+        {
+            GameObject spring = Child(go, "MapForestSpring");
+            spring.transform.localPosition = new Vector3(6f, GroundTop + 0.2f, 0f);
+            spring.AddComponent<tk2dSprite>();
+            spring.AddComponent<Animation>();
+            BoxCollider pad = spring.AddComponent<BoxCollider>();
+            pad.isTrigger = true;
+            pad.size = new Vector3(1.5f, 0.4f, 4f);
+            spring.AddComponent<MapForestSpring>();
+
+            GameObject monster = Child(go, "Monster");
+            monster.transform.localPosition = new Vector3(40f, GroundTop + 0.4f, 0f);
+            monster.AddComponent<tk2dSprite>();
+            BoxCollider body = monster.AddComponent<BoxCollider>();
+            body.isTrigger = true;
+            body.size = new Vector3(0.8f, 0.8f, 4f);
+            monster.AddComponent<Monster>();
         }
 
         static void Ground(GameObject parent, string name, float from, float to, float top, float thickness = 2f)
@@ -277,10 +340,21 @@ namespace Host
             Skill("Skill/Decemagic", typeof(Decemagics));
             Skill("Skill/Burstmagic", typeof(Burstmagic));
             Skill("Skill/Silentmagic", typeof(Silentmagic));
-            Skill("Skill/Doublemagic", typeof(Doublemagic));
+            Skill("Skill/Doublemagic", typeof(Doublemagic), go =>
+            {
+                // The shield's three pips.
+                Transform[] pips = new Transform[3];
+                for (int i = 0; i < pips.Length; i++) pips[i] = Child(go, "Shield_" + i).transform;
+                go.GetComponent<Doublemagic>().shieldNums = pips;
+            });
             Skill("Skill/Messfiled", typeof(Messfileds));
             Skill("Skill/Doublegear", typeof(Doublegears));
-            Skill("Skill/Machinehook", typeof(ScalingCudgel), "tx");
+            Skill("Skill/Machinehook", typeof(ScalingCudgel), go =>
+            {
+                // The club is a sliced sprite that grows and shrinks; its flash plays on "tx".
+                go.AddComponent<tk2dSlicedSprite>().dimensions = new Vector2(20f, 120f);
+                Child(go, "tx").AddComponent<tk2dSpriteAnimator>();
+            });
             Skill("Skill/Voltrush", typeof(Electric));
             Skill("Skill/GloveRice", typeof(NPCPepper));
             Skill("Skill/Wool", typeof(Wools));
@@ -301,11 +375,11 @@ namespace Host
             Effect("Prefab/DoublegearShadow", typeof(ShurikenShadow));
             Effect("Prefab/BoomerangShadow", typeof(ShurikenShadow));
             Effect("Prefab/BoomerangFeShadow", typeof(ShurikenShadow));
-            Skill("Prefab/Decemagic", typeof(Decemagic));
+            Drop("Prefab/Decemagic", typeof(Decemagic), false);
             Effect("Prefab/SilentmagicEffect", typeof(SilentmagicEffect));
             Effect("Prefab/DoublemagicRole", typeof(DoublemagicEffect));
             Skill("Prefab/Arrow", typeof(Arrow));
-            Skill("Prefab/Messfiled", typeof(Messfiled));
+            Drop("Prefab/Messfiled", typeof(Messfiled), true);
             Skill("Prefab/Doublegear", typeof(Doublegear));
             Skill("Prefab/MachinegunBullet", typeof(Bullet));
             Skill("Prefab/Bullet", typeof(Bullet));
@@ -323,8 +397,8 @@ namespace Host
         }
 
         /// <summary>A skill object: its script on a body that moves only as the script says, with a trigger box,
-        /// a sprite, its animator and particles.</summary>
-        static void Skill(string path, Type script, params string[] animatedChildren)
+        /// a sprite, its animator and particles; build adds what the script looks up besides.</summary>
+        static void Skill(string path, Type script, Action<GameObject> build = null)
         {
             Engine.RegisterPrefab(path, Make(Name(path), go =>
             {
@@ -336,7 +410,27 @@ namespace Host
                 go.AddComponent<tk2dSprite>();
                 go.AddComponent<tk2dSpriteAnimator>();
                 go.AddComponent<ParticleSystem>();
-                foreach (string child in animatedChildren) Child(go, child).AddComponent<tk2dSpriteAnimator>();
+                go.AddComponent(script);
+                if (build != null) build(go);
+            }));
+        }
+
+        /// <summary>A drop that falls as a solid body and settles on the ground (the script turns it into a trap);
+        /// with armed, a trigger child that stays on is what racers meet.</summary>
+        static void Drop(string path, Type script, bool armed)
+        {
+            Engine.RegisterPrefab(path, Make(Name(path), go =>
+            {
+                go.AddComponent<Rigidbody>();
+                go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 4f);
+                go.AddComponent<tk2dSprite>();
+                go.AddComponent<tk2dSpriteAnimator>();
+                if (armed)
+                {
+                    BoxCollider trigger = Child(go, "Collider").AddComponent<BoxCollider>();
+                    trigger.isTrigger = true;
+                    trigger.size = new Vector3(0.8f, 0.7f, 4f);
+                }
                 go.AddComponent(script);
             }));
         }

@@ -1,8 +1,9 @@
 // Stand-in for Unity's 3D physics as the game uses it: box, sphere and character-controller colliders
 // with axis-aligned bounds (rotation is not taken into account), rigidbodies moved by velocity and
-// gravity, a CharacterController that stops on solid colliders, trigger and collision messages between
-// overlapping colliders (one of them must have a rigidbody or character controller, as in Unity), and
-// Raycast.
+// gravity (a falling solid one comes to rest on top of a solid collider that does not move), a
+// CharacterController that stops on solid colliders, trigger and collision messages between overlapping
+// colliders (one of them must have a rigidbody or character controller, as in Unity; they reach the
+// collider's object and its rigidbody's object), and Raycast.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -341,6 +342,8 @@ namespace UnityEngine
                 if (rb == null || rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
                 go.transform.position += rb.velocity * dt;
+                Collider body = go.GetComponent<Collider>();
+                if (body != null && body.Live && !body.isTrigger && rb.velocity.y < 0f) Land(rb, body);
             }
             Gather();
             Collider[] cols = s_Live.ToArray();
@@ -382,6 +385,21 @@ namespace UnityEngine
             s_Touching.UnionWith(now);
         }
 
+        /// <summary>A falling solid body comes to rest on top of a solid collider that does not move (the ground),
+        /// still touching it, so the pair gets its collision message.</summary>
+        static void Land(Rigidbody rb, Collider body)
+        {
+            foreach (Collider c in Solids(body))
+            {
+                if (c.Moves) continue;
+                Bounds b = body.bounds, under = c.bounds;
+                if (!b.Intersects(under) || b.center.y < under.max.y) continue;
+                rb.transform.position += new Vector3(0f, under.max.y - b.min.y, 0f);
+                rb.velocity = new Vector3(rb.velocity.x, 0f, rb.velocity.z);
+                return;
+            }
+        }
+
         static long Key(Collider a, Collider b)
         {
             int x = Math.Min(a.GetInstanceID(), b.GetInstanceID()), y = Math.Max(a.GetInstanceID(), b.GetInstanceID());
@@ -405,14 +423,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>To the collider's object and, as in Unity, to the object of the rigidbody it belongs to.</summary>
         static void Deliver(Collider to, string message, object arg)
         {
             if (to.m_Destroyed || !to.gameObject.activeInHierarchy) return;
-            foreach (Component c in to.gameObject.m_Components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && !mb.m_Destroyed && mb.m_EnableDelivered) Messages.Send(mb, message, arg);
-            }
+            Rigidbody body = to.attachedRigidbody;
+            foreach (GameObject go in body != null && body.gameObject != to.gameObject ? new[] { to.gameObject, body.gameObject } : new[] { to.gameObject })
+                foreach (Component c in go.m_Components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    if (mb != null && !mb.m_Destroyed && mb.m_EnableDelivered) Messages.Send(mb, message, arg);
+                }
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit hit; return Raycast(origin, direction, out hit, float.PositiveInfinity, DefaultRaycastLayers); }

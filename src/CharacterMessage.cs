@@ -174,11 +174,6 @@ public class CharacterMessage : MonoBehaviour
         return null;
     }
 
-    internal bool IsOffLine(Transform value)
-    {
-        return offLine.Contains(value);
-    }
-
     /// <summary>
     /// 当前排名：已冲线的按名次在前，其余按 x 从前往后；onlyRunning 时只算还在比赛中的角色。
     /// </summary>

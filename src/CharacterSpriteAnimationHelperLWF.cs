@@ -35,14 +35,10 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	//拿道具的手在身体LWF动画坐标里的位置
 	public Vector3 heldItemPosition = Vector3.zero;
 
-	private BaseCharacterID baseCharacterID = BaseCharacterID.none;
 	private ClothID clothID = ClothID.none;
-	private BaseCharacterID clothCharacterID = BaseCharacterID.none;
-	private HeadAccessoryID headAccessoryID = HeadAccessoryID.none;
 	private FaceAccessoryID faceAccessoryID = FaceAccessoryID.none;
 
 	private CharacterAnimations currentAnimation = CharacterAnimations.Standing;
-	private string currentAnimationName = string.Empty;
 	private bool isAnimationSet;
 
 	void Awake () {
@@ -122,7 +118,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	#region 换装
 
 	public void ReplaceCharacterBase(BaseCharacterID characterID){
-		baseCharacterID = characterID;
 		if(characterID == BaseCharacterID.none){
 			ReplaceTexture(lwfSprite, BodySlot, null);
 			ReplaceTexture(lwfSpriteHead, HeadSlot, null);
@@ -140,7 +135,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	/// </summary>
 	public void ReplaceCharacterClothes(ClothID cloth, BaseCharacterID characterID){
 		clothID = cloth;
-		clothCharacterID = characterID;
 		if(cloth == ClothID.none){
 			ReplaceTexture(lwfSprite, ClothSlot, null);
 		}
@@ -150,7 +144,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	}
 
 	public void ReplaceCharacterHeadAccessory(HeadAccessoryID headID){
-		headAccessoryID = headID;
 		if(headID == HeadAccessoryID.none){
 			ReplaceTexture(lwfSpriteHead, HatSlot, null);
 		}
@@ -169,20 +162,8 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 		}
 	}
 
-	internal BaseCharacterID CharacterBase{
-		get{ return baseCharacterID; }
-	}
-
 	internal ClothID Clothes{
 		get{ return clothID; }
-	}
-
-	internal BaseCharacterID ClothesCharacter{
-		get{ return clothCharacterID; }
-	}
-
-	internal HeadAccessoryID HeadAccessory{
-		get{ return headAccessoryID; }
 	}
 
 	internal FaceAccessoryID FaceAccessory{
@@ -203,7 +184,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	private void PlayAnimation(CharacterAnimations animation, string animationName, bool loop){
 		isAnimationSet = true;
 		currentAnimation = animation;
-		currentAnimationName = animationName;
 		if(lwfSprite != null){
 			lwfSprite.Play(animationName, loop);
 		}
@@ -217,13 +197,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 
 	public CharacterAnimations GetCurrentAnimation(){
 		return currentAnimation;
-	}
-
-	/// <summary>
-	/// 当前播放的LWF动画标签（点头/点身体动画带序号）
-	/// </summary>
-	internal string GetCurrentAnimationName(){
-		return currentAnimationName;
 	}
 
 	public void SetAnimationToReady(){
@@ -280,10 +253,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 		if(lwfSpriteFace != null){
 			lwfSpriteFace.SetTickRate(rate);
 		}
-	}
-
-	internal float GetTickRate(){
-		return lwfSprite != null ? lwfSprite.TickRate : 0;
 	}
 
 	internal void SetOpacity(float opacity){

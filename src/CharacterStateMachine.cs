@@ -29,7 +29,6 @@ public class CharacterStateMachine
 {
     private Character mOwner;
     private CharacterState mCurrentState;
-    private CharacterState mPreviousState;
 
     public CharacterStateMachine(Character owner)
     {
@@ -41,29 +40,18 @@ public class CharacterStateMachine
         get { return mCurrentState; }
     }
 
-    public CharacterState PreviousState
-    {
-        get { return mPreviousState; }
-    }
-
     public void SetCurrentState(CharacterState state)
     {
         if (state == null)
         {
             return;
         }
-        mPreviousState = mCurrentState;
         if (mCurrentState != null)
         {
             mCurrentState.Exit(mOwner);
         }
         mCurrentState = state;
         mCurrentState.Enter(mOwner);
-    }
-
-    public bool IsInState(StateName name)
-    {
-        return mCurrentState != null && mCurrentState.Name == name;
     }
 
     public void Update()

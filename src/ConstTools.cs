@@ -9,7 +9,5 @@ public static class ConstTools
     public static class Scene_Name
     {
         public const int LOGIN_SCENE = 0;
-        public const int UI_SCENE = 1;
-        public const int GAME_SCENE = 2;
     }
 }

@@ -123,24 +123,8 @@ public class LWFPlayerAnimatedSprite : MonoBehaviour {
 		tickRate = rate;
 	}
 
-	internal string AnimationName{
-		get{ return animationName; }
-	}
-
-	internal bool IsLoop{
-		get{ return isLoop; }
-	}
-
 	internal bool IsPlaying{
 		get{ return isPlaying; }
-	}
-
-	internal int CurrentFrame{
-		get{ return currentFrame; }
-	}
-
-	internal float TickRate{
-		get{ return tickRate; }
 	}
 
 	/// <summary>
@@ -163,9 +147,4 @@ public class LWFPlayerAnimatedSprite : MonoBehaviour {
 		}
 	}
 
-	internal Texture2D GetTexture(string slotName){
-		Texture2D texture;
-		textures.TryGetValue(slotName, out texture);
-		return texture;
-	}
 }

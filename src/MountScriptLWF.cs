@@ -95,11 +95,4 @@ public class MountScriptLWF : MonoBehaviour {
 		Play(SkillAnimation, false);
 	}
 
-	internal string CurrentAnimation{
-		get{ return currentAnimation; }
-	}
-
-	internal bool IsAttacking{
-		get{ return isAttacking; }
-	}
 }

@@ -10,7 +10,6 @@ public class MountTools : MonoBehaviour {
 	public MountBean mountData;
 
 	private MountScriptLWF mountScript;
-	private bool isRiding;
 
 	/// <summary>
 	/// 开始骑乘：播放跑的动作，重新计算技能时间
@@ -22,7 +21,6 @@ public class MountTools : MonoBehaviour {
 		if(mountScript != null){
 			mountScript.PlayRun();
 		}
-		isRiding = true;
 		StopCoroutine("RideTime");
 		if(mountData != null && gameObject.activeInHierarchy){
 			StartCoroutine("RideTime", mountData.lastTime);
@@ -31,16 +29,9 @@ public class MountTools : MonoBehaviour {
 
 	private IEnumerator RideTime (float time) {
 		yield return new WaitForSeconds(time);
-		isRiding = false;
 		if(mountScript != null){
 			mountScript.PlayEndJump();
 		}
 	}
 
-	/// <summary>
-	/// 是否还在技能时间内
-	/// </summary>
-	internal bool IsRiding {
-		get{ return isRiding; }
-	}
 }

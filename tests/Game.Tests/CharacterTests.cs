@@ -1,21 +1,13 @@
 using System.Collections.Generic;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     /// <summary>The character screen: pets and eggs, costumes, characters and skills, and the lobby guide.</summary>
     public class CharacterTests
     {
-        static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
-        static GameSession Lobby(string button)
-        {
-            GameSession game = new GameSession();
-            game.Do("click " + button);
-            game.WaitForScene("UIScene");
-            game.Do("wait 1");
-            return game;
-        }
 
         /// <summary>The server's copy of the account's mounts, in slot order (an empty slot is a released one).</summary>
         static string Mounts(dynamic account)

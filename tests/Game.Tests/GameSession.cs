@@ -48,6 +48,21 @@ namespace Game.Tests
             playerType.GetMethod("Start").Invoke(player, new object[] { scene });
         }
 
+        /// <summary>Starts the program, logs in with a login-screen button (a test account: Btn_1 is January) and
+        /// waits in the lobby; beforeLogin may set the server's state first.</summary>
+        public static GameSession Lobby(string button = "Btn_1", Action<GameSession> beforeLogin = null)
+        {
+            GameSession game = new GameSession();
+            if (beforeLogin != null) beforeLogin(game);
+            game.Do("click " + button);
+            game.WaitForScene("UIScene");
+            game.Do("wait 1");
+            return game;
+        }
+
+        /// <summary>The game server stand-in of this run.</summary>
+        public static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
+
         public Type Type(string fullName)
         {
             foreach (string name in new[] { "Host", "Game", "Stubs" })

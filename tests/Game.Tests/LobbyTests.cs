@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     public class LobbyTests
     {
-        static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
         static Dictionary<string, object> Values(params object[] values)
         {
@@ -18,15 +18,6 @@ namespace Game.Tests
             return manager.currentSence.ToString();
         }
 
-        /// <summary>Logs in with a test account's button (January by default) and waits for the lobby.</summary>
-        static GameSession Lobby(string button = "Btn_1")
-        {
-            GameSession game = new GameSession();
-            game.Do("click " + button);
-            game.WaitForScene("UIScene");
-            game.Do("wait 1");
-            return game;
-        }
 
         /// <summary>Logs in as July, a new player of the server's seed who has finished the tutorial and has not
         /// picked a nickname yet.</summary>

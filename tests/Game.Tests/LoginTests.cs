@@ -1,10 +1,10 @@
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     public class LoginTests
     {
-        static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
         [Fact]
         public void LoginScreenShowsVersionTestAccountsAndAnnouncement()

@@ -1,21 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     /// <summary>Driving the PVP rooms: the lobby, the room's server record, waiting for a scene or a state.</summary>
     static class Pvp
     {
-        /// <summary>Logs the test account in from the login screen (Btn_1 January... Btn_6 June) and waits in the lobby.</summary>
-        public static GameSession Lobby(string button)
-        {
-            GameSession game = new GameSession();
-            game.Do("click " + button);
-            game.WaitForScene("UIScene");
-            game.Do("wait 1");
-            return game;
-        }
 
         /// <summary>Lets game time pass until done holds (checked every 0.1 s), or fails.</summary>
         public static void Until(GameSession game, Func<bool> done, float seconds, string what)
@@ -24,7 +16,6 @@ namespace Game.Tests
             Assert.True(done(), what);
         }
 
-        public static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
         /// <summary>The server's room of that account (null when none).</summary>
         public static dynamic RoomOf(GameSession game, long dbid) { return Server(game).FindRoom(dbid); }
@@ -94,7 +85,7 @@ namespace Game.Tests
         [Fact]
         public void FriendRoomInvitesKicksStartsAndCancelsMatchingThenAnInvitationIsAccepted()
         {
-            using (GameSession game = Pvp.Lobby("Btn_1"))
+            using (GameSession game = Lobby("Btn_1"))
             {
                 game.Do("click NormalModeBtn");
                 game.Do("wait 1");
@@ -138,7 +129,7 @@ namespace Game.Tests
         [Fact]
         public void ArenaModeTakesItsFeeMatchesLoadsThroughPVPLoadingAndStartsWithTheMastersRobots()
         {
-            using (GameSession game = Pvp.Lobby("Btn_6"))
+            using (GameSession game = Lobby("Btn_6"))
             {
                 game.Do("click LadderModeBtn");
                 game.Do("wait 2");
@@ -176,7 +167,7 @@ namespace Game.Tests
         [Fact]
         public void OnlineRaceRelaysJumpsSkillsAndPetsThenTheResultsOfferFriendsAndGoBack()
         {
-            using (GameSession game = Pvp.Lobby("Btn_6"))
+            using (GameSession game = Lobby("Btn_6"))
             {
                 // 小明 owns the room and starts matching 6 s after someone joins; June, the only client, drives the robots.
                 Pvp.AcceptInvitation(game, "xiaoming", "June");
@@ -222,7 +213,7 @@ namespace Game.Tests
         [InlineData(2, 30, 99999, 4980)]  // 钻石赛: 20 diamonds, likewise
         public void AnArenaGameTakesItsEntryFeeInItsCurrency(int card, int energy, int coins, int diamonds)
         {
-            using (GameSession game = Pvp.Lobby("Btn_6"))
+            using (GameSession game = Lobby("Btn_6"))
             {
                 game.Do("click LadderModeBtn");
                 game.Do("wait 2");
@@ -232,7 +223,7 @@ namespace Game.Tests
                 Assert.Contains("ManualText: " + energy + "/60", top);
                 Assert.Contains("CoinValueText: " + coins, top);
                 Assert.Contains("DiamondValueText: " + diamonds, top);
-                dynamic june = Pvp.Server(game).Find("June");
+                dynamic june = Server(game).Find("June");
                 Assert.Equal(new[] { energy, coins, diamonds }, new[] { (int)june.Int("energy"), (int)june.Int("gold"), (int)june.Int("diamond") });
             }
         }
@@ -244,7 +235,7 @@ namespace Game.Tests
         public void WithoutTheFeeTheArenaPromptsAndQueuesNobody(int card, string prompt)
         {
             // April has no energy, coins or diamonds.
-            using (GameSession game = Pvp.Lobby("Btn_4"))
+            using (GameSession game = Lobby("Btn_4"))
             {
                 game.Do("click LadderModeBtn");
                 game.Do("wait 2");
@@ -260,7 +251,7 @@ namespace Game.Tests
         [Fact]
         public void CancellingTheArenaQueueGoesBackAndNoMatchFollows()
         {
-            using (GameSession game = Pvp.Lobby("Btn_6"))
+            using (GameSession game = Lobby("Btn_6"))
             {
                 game.Do("click LadderModeBtn");
                 game.Do("wait 2");
@@ -282,7 +273,7 @@ namespace Game.Tests
         [InlineData("Btn_4", "April (dbid 10004)", false)]  // refusing costs 3 energy; April has none
         public void RefusingAnInvitationNeedsThreeEnergy(string button, string account, bool refused)
         {
-            using (GameSession game = Pvp.Lobby(button))
+            using (GameSession game = Lobby(button))
             {
                 Assert.True((bool)game.CallStatic("StandIn.Server.GameServer", "InviteFrom", "xiaoming", account.Split(' ')[0]));
                 game.Do("wait 0.2");
@@ -299,7 +290,7 @@ namespace Game.Tests
         [Fact]
         public void ArenaResultsShowTheLadderChangeTheServerComputedAndTheGamesName()
         {
-            using (GameSession game = Pvp.Lobby("Btn_6"))
+            using (GameSession game = Lobby("Btn_6"))
             {
                 game.Do("click LadderModeBtn");
                 game.Do("wait 2");

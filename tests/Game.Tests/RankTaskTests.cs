@@ -1,24 +1,14 @@
 using System;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     /// <summary>The lobby's leaderboards, daily and growth tasks, stamina and lucky draw, from the start.</summary>
     public class RankTaskTests
     {
-        static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
-        /// <summary>Logs in with a test account's button and waits for the lobby; before runs on the server first.</summary>
-        static GameSession Lobby(string button = "Btn_1", Action<GameSession> before = null)
-        {
-            GameSession game = new GameSession();
-            if (before != null) before(game);
-            game.Do("click " + button);
-            game.WaitForScene("UIScene");
-            game.Do("wait 1");
-            return game;
-        }
 
         /// <summary>The text shown at a path ending with the given one ("" when none is shown).</summary>
         static string Text(string show, string path)

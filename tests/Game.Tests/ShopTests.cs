@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     /// <summary>The shop, the currencies and payment, the promotions and their awards (issue 7).</summary>
     public class ShopTests
     {
-        static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
         static dynamic Account(GameSession game, string name) { return Server(game).Find(name); }
 
@@ -25,15 +25,6 @@ namespace Game.Tests
 
         static bool AwardPopupOpen(GameSession game) { return (bool)((dynamic)game.GetStatic("GetAwardManager", "instance")).isOpen; }
 
-        /// <summary>Logs in with a test account's button and waits for the lobby (the promotions panel opens by itself).</summary>
-        static GameSession Lobby(string button)
-        {
-            GameSession game = new GameSession();
-            game.Do("click " + button);
-            game.WaitForScene("UIScene");
-            game.Do("wait 1");
-            return game;
-        }
 
         [Fact]
         public void DiamondPackNeedsThePayFlagAndTheChannelPaysNothing()

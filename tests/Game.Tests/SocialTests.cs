@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
@@ -8,17 +9,7 @@ namespace Game.Tests
     /// application from 汤姆; a note and today's gift from 小明; three system mails) and the server sees them.</summary>
     public class SocialTests
     {
-        static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
-        static GameSession Lobby(Action<dynamic> beforeLogin = null)
-        {
-            GameSession game = new GameSession();
-            if (beforeLogin != null) beforeLogin(Server(game));
-            game.Do("click Btn_1");
-            game.WaitForScene("UIScene");
-            game.Do("wait 1");
-            return game;
-        }
 
         static dynamic MailTitled(dynamic account, string title)
         {
@@ -140,7 +131,7 @@ namespace Game.Tests
         public void TodaysGiftIsGivenOncePerFriend()
         {
             int today = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
-            using (GameSession game = Lobby(server => server.Find("January").FriendLinkTo(20001L).GiftTime = today))
+            using (GameSession game = Lobby("Btn_1", g => Server(g).Find("January").FriendLinkTo(20001L).GiftTime = today))
             {
                 dynamic friends = game.GetStatic("FriendManager", "instance");
                 Assert.False((bool)friends.GetFriendBarByDBID(20001L).giftBtn.gameObject.activeSelf);

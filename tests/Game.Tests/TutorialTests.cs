@@ -1,10 +1,10 @@
 using Xunit;
+using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
     public class TutorialTests
     {
-        static dynamic Server(GameSession game) { return game.GetStatic("StandIn.Server.GameServer", "Current"); }
 
         static string Device(GameSession game) { return (string)game.GetStatic("UnityEngine.SystemInfo", "deviceUniqueIdentifier"); }
 

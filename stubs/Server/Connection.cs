@@ -1,7 +1,8 @@
 // Part of the in-process stand-in of the game's KBEngine server: the "network" between the client plugin
 // stand-in (stubs/KBEngine, KBEngineApp) and the server. Requests go straight into the server (GameServer.
 // Login, BaseCall...); the server's answers are ServerMessages queued here, which the client takes and
-// applies on its next KBEngineApp.process(), as replies arriving over a socket would be. Taking them also
+// applies once a frame has gone by (a round trip takes at least one whole frame, as over a socket: an answer
+// never arrives in the frame a request was sent from, nor in the next one). Taking them also
 // lets the server do its clock-driven work (GameServer.Poll: energy refills, a new day, a new week).
 using System;
 using System.Collections.Generic;
@@ -48,6 +49,8 @@ namespace StandIn.Server
         public UInt64 Uuid;
         public Vector3 Position;
         public Vector3 Direction;
+        /// <summary>The frame it was sent in.</summary>
+        internal int SentFrame;
 
         public override string ToString()
         {
@@ -83,10 +86,12 @@ namespace StandIn.Server
         internal void Send(ServerMessage message)
         {
             if (!Open) return;
+            message.SentFrame = Time.frameCount;
             m_Queue.Add(message);
         }
 
-        /// <summary>The messages sent so far, in order; the queue is emptied. The server's clock-driven work (GameServer.Poll) runs first.</summary>
+        /// <summary>The messages that have arrived (sent two frames ago or earlier), in order; they leave the queue.
+        /// The server's clock-driven work (GameServer.Poll) runs first.</summary>
         public List<ServerMessage> Take()
         {
             if (Open)
@@ -100,8 +105,10 @@ namespace StandIn.Server
                     Debug.LogException(e);
                 }
             }
-            List<ServerMessage> taken = new List<ServerMessage>(m_Queue);
-            m_Queue.Clear();
+            int arrived = m_Queue.FindIndex(m => m.SentFrame > Time.frameCount - 2);
+            if (arrived < 0) arrived = m_Queue.Count;
+            List<ServerMessage> taken = m_Queue.GetRange(0, arrived);
+            m_Queue.RemoveRange(0, arrived);
             return taken;
         }
 
@@ -111,7 +118,7 @@ namespace StandIn.Server
         internal void CloseFromServer()
         {
             if (!Open) return;
-            m_Queue.Add(new ServerMessage { Kind = MessageKind.Disconnect });
+            m_Queue.Add(new ServerMessage { Kind = MessageKind.Disconnect, SentFrame = Time.frameCount });
             Open = false;
             Server.ConnectionClosed(this);
         }

@@ -156,6 +156,12 @@ namespace Game.Tests
                 Assert.Equal(2, (int)game.CallStatic("UnityEngine.PlayerPrefs", "GetInt", "ImgQuality", 0));
                 Assert.Equal("False", (string)game.CallStatic("UnityEngine.PlayerPrefs", "GetString", "PushMsgSetting", ""));
                 Assert.Contains("logout", game.All);
+                // The closed connection does not start a reconnect: the player stays out, and can log in as another.
+                game.Do("wait 3");
+                Assert.Equal("LoginScene", game.Scene);
+                game.Do("click Btn_2");
+                game.WaitForScene("UIScene");
+                Assert.Contains("UpBar/Head/PlayerNameText: February", game.Show());
                 game.AssertNoExceptions();
             }
         }

@@ -189,7 +189,8 @@ namespace Game.Tests
                 game.Do("click skillBtn");
                 Assert.False((bool)Race.Input(game).skillSprite.gameObject.activeSelf);
                 dynamic energy = game.GetStatic("UIPetEnergyProgress", "instance");
-                Pvp.Until(game, () => (bool)energy.petBtn.enabled, 60f, "the pet's stars");
+                // A knocked-out racer cannot ride: wait until June is up again with the pet's stars full.
+                Pvp.Until(game, () => (bool)energy.petBtn.enabled && Race.State(game) != "DeathState", 60f, "the pet's stars");
                 game.Do("click PetBtn");
                 Assert.True((bool)Race.Racer(game, Race.Main(game)).isMount);
 

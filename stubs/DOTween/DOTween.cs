@@ -1,6 +1,6 @@
 // Stand-in for DOTween's static entry (DG.Tweening.DOTween): To() for float and Vector3 and Kill(target).
 // Tweens are moved by a hidden runner object named "[DOTween]" (DontDestroyOnLoad, as DOTween's own), whose
-// Update advances each by Time.deltaTime, or Time.unscaledDeltaTime after SetUpdate(true). The runner is made
+// Update advances each by Time.deltaTime. The runner is made
 // again when it is gone (the engine stand-in's Reset destroys every object); the tweens of the old one are
 // dropped with it. A tween whose target object is destroyed ends without OnComplete; one whose setter
 // throws is logged and ended, as DOTween's safe mode does.
@@ -65,7 +65,7 @@ namespace DG.Tweening
 				}
 				try
 				{
-					t.Advance(t.m_IndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+					t.Advance(Time.deltaTime);
 				}
 				catch (Exception e)
 				{

@@ -1,7 +1,7 @@
-// Stand-in for DOTween's tweens (namespace DG.Tweening): Tween, Tweener, the delegates, LoopType and the
-// settings chained on a tween (SetEase, SetDelay, SetLoops, SetUpdate, SetTarget, OnComplete, Kill). A tween
-// waits out its delay, takes its start value from the getter, then sets the value each frame from the
-// eased progress, and calls OnComplete once its last loop ends. DOTween's runner object moves them.
+// Stand-in for DOTween's tweens (namespace DG.Tweening): Tween, Tweener, the delegates and the settings
+// chained on a tween (SetEase, SetDelay, SetTarget, OnComplete). A tween waits out its delay, takes its start
+// value from the getter, then sets the value each frame from the eased progress, and calls OnComplete once it
+// ends. DOTween's runner object moves them.
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -14,28 +14,17 @@ namespace DG.Tweening
 
 	public delegate void DOSetter<in T>(T pNewValue);
 
-	public enum LoopType
-	{
-		Restart,
-		Yoyo,
-		Incremental,
-	}
-
 	public abstract class Tween
 	{
 		internal object m_Target;
 		internal float m_Duration;
 		internal float m_Delay;
 		internal Ease m_Ease = Ease.OutQuad;
-		internal int m_Loops = 1;
-		internal LoopType m_LoopType = LoopType.Restart;
-		internal bool m_IndependentUpdate;
 		internal TweenCallback m_OnComplete;
 		internal bool m_Active = true;
 		bool m_Started;
 		float m_Waited;
 		float m_Elapsed;
-		int m_CompletedLoops;
 
 		/// <summary>What DOTween.Kill(target) finds the tween by: the transform of a shortcut, or what SetTarget gave.</summary>
 		public object target { get { return m_Target; } }
@@ -57,9 +46,6 @@ namespace DG.Tweening
 		/// <summary>Sets the value for an eased progress (0 start, 1 end).</summary>
 		internal abstract void Apply(float eased);
 
-		/// <summary>For incremental loops: the next loop starts where this one ended.</summary>
-		internal abstract void Shift();
-
 		/// <summary>Moves the tween on by dt seconds; false once it has ended.</summary>
 		internal bool Advance(float dt)
 		{
@@ -73,21 +59,12 @@ namespace DG.Tweening
 				Begin();
 			}
 			m_Elapsed += dt;
-			while (m_Elapsed >= m_Duration)
+			if (m_Elapsed >= m_Duration)
 			{
-				m_CompletedLoops++;
-				if (m_Loops >= 0 && m_CompletedLoops >= m_Loops)
-				{
-					Finish();
-					return false;
-				}
-				if (m_Duration <= 0f) { m_Elapsed = 0f; break; }
-				m_Elapsed -= m_Duration;
-				if (m_LoopType == LoopType.Incremental) Shift();
+				Finish();
+				return false;
 			}
-			float t = m_Duration <= 0f ? 1f : m_Elapsed / m_Duration;
-			if (m_LoopType == LoopType.Yoyo && m_CompletedLoops % 2 == 1) t = 1f - t;
-			Apply(EaseCurve.Evaluate(m_Ease, t));
+			Apply(EaseCurve.Evaluate(m_Ease, m_Elapsed / m_Duration));
 			return true;
 		}
 
@@ -98,8 +75,7 @@ namespace DG.Tweening
 				m_Started = true;
 				Begin();
 			}
-			bool back = m_LoopType == LoopType.Yoyo && m_CompletedLoops % 2 == 0 && m_CompletedLoops > 0;
-			Apply(back ? 0f : 1f);
+			Apply(1f);
 			m_Active = false;
 			TweenCallback done = m_OnComplete;
 			if (done != null) done();
@@ -109,11 +85,7 @@ namespace DG.Tweening
 		internal void KillTween(bool complete)
 		{
 			if (!m_Active) return;
-			if (complete)
-			{
-				if (m_Loops >= 0) m_CompletedLoops = m_Loops;
-				Finish();
-			}
+			if (complete) Finish();
 			m_Active = false;
 		}
 	}
@@ -143,13 +115,6 @@ namespace DG.Tweening
 		internal override void Begin() { m_Start = m_Getter(); }
 
 		internal override void Apply(float eased) { m_Setter(m_Lerp(m_Start, m_End, eased)); }
-
-		internal override void Shift()
-		{
-			T next = m_Lerp(m_Start, m_End, 2f);
-			m_Start = m_End;
-			m_End = next;
-		}
 	}
 
 	public static class TweenSettingsExtensions
@@ -167,26 +132,6 @@ namespace DG.Tweening
 			return t;
 		}
 
-		/// <summary>How many times the tween plays; -1 is forever.</summary>
-		public static T SetLoops<T>(this T t, int loops) where T : Tween
-		{
-			t.m_Loops = loops < 0 ? -1 : Math.Max(1, loops);
-			return t;
-		}
-
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
-		{
-			t.m_LoopType = loopType;
-			return SetLoops(t, loops);
-		}
-
-		/// <summary>With isIndependentUpdate the tween runs on unscaled time (Time.timeScale does not slow it).</summary>
-		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-		{
-			t.m_IndependentUpdate = isIndependentUpdate;
-			return t;
-		}
-
 		/// <summary>What DOTween.Kill(target) finds the tween by; a destroyed Unity object target also ends it.</summary>
 		public static T SetTarget<T>(this T t, object target) where T : Tween
 		{
@@ -198,19 +143,6 @@ namespace DG.Tweening
 		{
 			t.m_OnComplete = action;
 			return t;
-		}
-	}
-
-	public static class TweenExtensions
-	{
-		public static void Kill(this Tween t, bool complete = false)
-		{
-			t.KillTween(complete);
-		}
-
-		public static bool IsActive(this Tween t)
-		{
-			return t.m_Active;
 		}
 	}
 }

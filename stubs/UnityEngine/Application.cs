@@ -11,17 +11,11 @@ namespace UnityEngine
 
         static LogCallback s_LogCallback;
 
-        public static event LogCallback logMessageReceived;
-
         public static string loadedLevelName { get { return Engine.LoadedScene; } }
 
         public static bool isPlaying { get { return true; } }
 
-        public static bool isEditor { get { return false; } }
-
         public static int targetFrameRate { get; set; }
-
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static NetworkReachability internetReachability { get { return Engine.InternetReachability; } }
 
@@ -72,17 +66,9 @@ namespace UnityEngine
             {
                 LogCallback cb = s_LogCallback;
                 if (cb != null) cb(message, stackTrace, type);
-                LogCallback ev = logMessageReceived;
-                if (ev != null) ev(message, stackTrace, type);
             }
             finally { s_InCallback = false; }
         }
-    }
-
-    public enum RuntimePlatform
-    {
-        WindowsEditor = 7,
-        Android = 11,
     }
 
     public enum NetworkReachability

@@ -11,13 +11,11 @@ namespace UnityEngine
         public static int width = 1280;
         public static int height = 720;
         public static int sleepTimeout { get; set; }
-        public static float dpi { get { return 320f; } }
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
@@ -36,8 +34,5 @@ namespace UnityEngine
             }
         }
 
-        public static string deviceModel { get { return "StandIn"; } }
-        public static string deviceName { get { return "StandIn"; } }
-        public static string operatingSystem { get { return "Android OS"; } }
     }
 }

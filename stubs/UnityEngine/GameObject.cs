@@ -61,8 +61,6 @@ namespace UnityEngine
 
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
-        public bool isStatic { get; set; }
-
         internal bool InScene { get { return !m_IsAsset && !m_Destroyed; } }
 
         public void SetActive(bool value)
@@ -220,14 +218,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneObjects())
                 if (go.activeInHierarchy && go.m_Tag == tag) return go;
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjects())
-                if (go.activeInHierarchy && go.m_Tag == tag) list.Add(go);
-            return list.ToArray();
         }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }

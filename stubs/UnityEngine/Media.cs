@@ -35,7 +35,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = m_Clip != null; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) OneShots.Add(clip); }
     }
@@ -50,15 +49,10 @@ namespace UnityEngine
         public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
         public float duration { get { return m_Duration; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public float startSpeed { get; set; }
-        public float startSize { get; set; }
-        public Color startColor { get; set; } = Color.white;
-        public float playbackSpeed { get; set; } = 1f;
         public bool playOnAwake { get; set; }
 
         public bool isPlaying { get { return m_PlayedAt >= 0f && (m_Loop || Time.time < m_PlayedAt + m_Duration + m_StartLifetime); } }
         public bool isStopped { get { return !isPlaying; } }
-        public bool isPaused { get { return false; } }
 
         public void Play() { Play(true); }
         public void Play(bool withChildren)
@@ -74,66 +68,19 @@ namespace UnityEngine
             if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Stop(false);
         }
 
-        public void Pause() { }
-        public void Clear() { }
-    }
-
-    public class AnimationClip : Object
-    {
-        public float length { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
-    }
-
-    public enum WrapMode
-    {
-        Default = 0,
-        Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8,
-    }
-
-    public class AnimationState
-    {
-        public string name { get; internal set; }
-        public float speed { get; set; } = 1f;
-        public float time { get; set; }
-        public float length { get; internal set; } = 1f;
-        public WrapMode wrapMode { get; set; }
     }
 
     public class Animation : Behaviour
     {
-        [SerializeField] AnimationClip m_Clip;
-        readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+        /// <summary>Seconds an animation plays; there are no clips here.</summary>
+        const float Length = 1f;
+
         string m_Playing;
         float m_PlayedAt;
 
-        public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
-        public bool playAutomatically { get; set; }
-        public WrapMode wrapMode { get; set; }
+        public bool isPlaying { get { return m_Playing != null && Time.time < m_PlayedAt + Length; } }
 
-        public AnimationState this[string name]
-        {
-            get
-            {
-                AnimationState s;
-                if (!m_States.TryGetValue(name, out s)) m_States[name] = s = new AnimationState { name = name };
-                return s;
-            }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                if (m_Playing == null) return false;
-                AnimationState s = this[m_Playing];
-                return s.wrapMode == WrapMode.Loop || wrapMode == WrapMode.Loop || Time.time < m_PlayedAt + s.length / (s.speed == 0f ? 1f : s.speed);
-            }
-        }
-
-        public bool Play() { return Play(m_Clip != null ? m_Clip.name : "default"); }
+        public bool Play() { return Play("default"); }
 
         public bool Play(string animation)
         {
@@ -142,12 +89,7 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-
-        public bool IsPlaying(string name) { return m_Playing == name && isPlaying; }
-
         public void Stop() { m_Playing = null; }
 
-        public void Stop(string name) { if (m_Playing == name) m_Playing = null; }
     }
 }

@@ -86,10 +86,6 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class GUIStyle
-    {
-    }
-
     public class GUILayoutOption
     {
         internal float m_Value;
@@ -101,9 +97,6 @@ namespace UnityEngine
 
         public static Color color { get; set; } = Color.white;
 
-        public static bool Button(Rect position, string text) { return false; }
-
-        public static void Label(Rect position, string text) { GUILayout.Labels.Add(text); }
     }
 
     public static class GUILayout
@@ -123,7 +116,6 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
         public static void Label(string text, params GUILayoutOption[] options) { Labels.Add(text); }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
     }
 
     /// <summary>Plain device stand-in: no Java VM here, every call answers an empty value.</summary>

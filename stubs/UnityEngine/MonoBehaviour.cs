@@ -16,10 +16,6 @@ namespace UnityEngine
         internal bool m_StartQueued;
         internal bool m_EnableDelivered;
 
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Scheduler.Start(this, routine, null);
@@ -105,7 +101,5 @@ namespace UnityEngine
 
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_IsDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; }
-        public int priority { get; set; }
     }
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
         public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
@@ -172,13 +171,9 @@ namespace UnityEngine
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float slopeLimit { get; set; }
-        public float stepOffset { get; set; }
-        public bool detectCollisions { get; set; } = true;
 
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         public override Bounds bounds { get { return CapsuleBounds(m_Center, m_Radius, m_Height); } }
 
@@ -212,7 +207,6 @@ namespace UnityEngine
                 }
             }
             isGrounded = (flags & CollisionFlags.Below) != 0;
-            collisionFlags = flags;
             velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             return flags;
         }
@@ -225,11 +219,6 @@ namespace UnityEngine
             return false;
         }
 
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move((speed + Physics.gravity * Time.deltaTime) * Time.deltaTime);
-            return isGrounded;
-        }
     }
 
     public class Rigidbody : Component
@@ -238,38 +227,22 @@ namespace UnityEngine
         [SerializeField] Vector3 m_AngularVelocity;
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
-        [SerializeField] float m_Mass = 1f;
 
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
-        public RigidbodyConstraints constraints { get; set; }
 
-        public void AddForce(Vector3 force) { m_Velocity += force / m_Mass * Time.fixedDeltaTime; }
-
-        public void MovePosition(Vector3 position) { transform.position = position; }
-    }
-
-    public enum RigidbodyConstraints
-    {
-        None = 0,
-        FreezePositionZ = 8,
-        FreezeRotation = 112,
-        FreezeAll = 126,
     }
 
     public class Collision
     {
         internal Collider m_Collider;
-        internal Vector3 m_RelativeVelocity;
 
         public Collider collider { get { return m_Collider; } }
         public GameObject gameObject { get { return m_Collider.gameObject; } }
         public Transform transform { get { return m_Collider.transform; } }
         public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
     }
 
     public struct RaycastHit

@@ -73,12 +73,6 @@ namespace UnityEngine
             if (Values.Remove(key)) Save();
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             Directory.CreateDirectory(Engine.DataPath);

@@ -14,13 +14,8 @@ namespace UnityEngine
         public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static int frameCount { get; private set; }
         public static int renderedFrameCount { get { return frameCount; } }
-
-        static float s_LevelLoadTime;
 
         public static float timeScale
         {
@@ -37,12 +32,10 @@ namespace UnityEngine
             s_Time += (double)step * s_TimeScale;
         }
 
-        internal static void OnSceneLoaded() { s_LevelLoadTime = time; }
-
         internal static void Reset()
         {
             s_Time = s_UnscaledTime = 0d;
-            deltaTime = unscaledDeltaTime = s_LevelLoadTime = 0f;
+            deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
         }

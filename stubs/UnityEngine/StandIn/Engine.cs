@@ -327,7 +327,6 @@ namespace StandIn
                 if (!go.m_DontDestroy) DestroyNow(go);
             Compact();
             LoadedScene = name;
-            Time.OnSceneLoaded();
             Deferred(builder, true);
         }
 

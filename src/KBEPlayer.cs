@@ -49,7 +49,8 @@ public class KBEPlayer : KBEBase
 	//第一次登录
 	public void onFirstLogin(int flag)
 	{
-		UILogin.instance.SetLoggedState(UILogin.UILoginState.LoginSuccess);
+		if (UILogin.instance != null)
+			UILogin.instance.SetLoggedState(UILogin.UILoginState.LoginSuccess);
 		if (flag == 0)
 		{
 			LoadingSaveData.GetInstance().LoadingFristCheckPointDynamicData();

@@ -26,7 +26,7 @@ namespace Host
         /// <summary>
         /// What the player does once, at its start, that no scene script does: the KBEngine client plugin is
         /// initialised (ClientMain.Init) and the game's server subsystems register their handlers
-        /// (KBEMgr.Setup).
+        /// (KBEMgr.Setup), and again after each disconnect.
         /// </summary>
         public static void Boot()
         {
@@ -36,6 +36,17 @@ namespace Host
             WWW.Hosts["www.baidu.com"] = StandIn.Server.Web.HostPort;
             client.Init();
             MonoSingleton<KBEMgr>.Instance.Setup();
+            KBEngine.Event.registerOut("onDisableConnect", new SetupAfterDisconnect(), "onDisableConnect");
+        }
+
+        /// <summary>
+        /// KBEMgr.onDisableConnect deregisters KBEMgr's handlers, its own among them: Setup runs again a frame after
+        /// each disconnect, so the next one (a logout, a kick, a drop) reaches it too and the next login's player is
+        /// looked up afresh.
+        /// </summary>
+        sealed class SetupAfterDisconnect
+        {
+            public void onDisableConnect() { MonoSingleton<KBEMgr>.Instance.Invoke("Setup", 0f); }
         }
 
         static GameObject Child(GameObject parent, string name)

@@ -114,11 +114,13 @@ namespace StandIn.Server
 
         public int Pending { get { return m_Queue.Count; } }
 
-        /// <summary>The server closes it: the client is told (Disconnect) and the session ends.</summary>
+        /// <summary>The server closes it: the client is told (Disconnect) a frame after what was sent before it (a kick
+        /// is read before the close, as over a socket) and the session ends.</summary>
         internal void CloseFromServer()
         {
             if (!Open) return;
-            m_Queue.Add(new ServerMessage { Kind = MessageKind.Disconnect, SentFrame = Time.frameCount });
+            int after = m_Queue.Count > 0 ? m_Queue[m_Queue.Count - 1].SentFrame + 1 : Time.frameCount;
+            m_Queue.Add(new ServerMessage { Kind = MessageKind.Disconnect, SentFrame = Math.Max(Time.frameCount, after) });
             Open = false;
             Server.ConnectionClosed(this);
         }

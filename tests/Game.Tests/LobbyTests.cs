@@ -162,6 +162,16 @@ namespace Game.Tests
                 game.Do("click Btn_2");
                 game.WaitForScene("UIScene");
                 Assert.Contains("UpBar/Head/PlayerNameText: February", game.Show());
+                // A third login after a second logout plays as its own account, not through the last one's entity.
+                game.Do("click SettingBtn");
+                game.Do("click LogOutBtn");
+                game.WaitForScene("LoginScene");
+                game.Do("wait 1");
+                game.Do("click Btn_3");
+                game.WaitForScene("UIScene");
+                game.Do("wait 1");
+                Assert.Contains("UpBar/Head/PlayerNameText: March", game.Show());
+                Assert.DoesNotContain("[error]", game.All);
                 game.AssertNoExceptions();
             }
         }
@@ -281,6 +291,13 @@ namespace Game.Tests
             {
                 Assert.True((bool)game.CallStatic("StandIn.Server.GameServer", "Kick", "January", (ushort)5));
                 game.WaitForScene("LoginScene", 2f);
+                // The close that follows the kick starts no reconnect: the player stays out.
+                game.Do("wait 5");
+                Assert.Equal("LoginScene", game.Scene);
+                Assert.DoesNotContain("relogin", game.All);
+                game.Do("click Btn_2");
+                game.WaitForScene("UIScene");
+                Assert.Contains("UpBar/Head/PlayerNameText: February", game.Show());
             }
         }
 
@@ -298,17 +315,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LostConnectionShowsOfflineRetriesAndGoesBackToLogin()
+        public void LostConnectionShowsOfflineAndReconnectsToTheLobby()
         {
             using (GameSession game = Lobby())
             {
                 game.CallStatic("StandIn.Server.GameServer", "Disconnect", "January");
                 game.Do("wait 0.1");
                 Assert.Contains("Offline(Clone)/Panel/Text: 网络连接中断，正在重新连接……", game.Show());
-                game.Do("wait 4");
+                game.Do("wait 6");
                 Assert.Contains("relogin January", game.All);
                 Assert.Equal("UIScene", game.Scene);
-                game.WaitForScene("LoginScene", 2f);
+                string screen = game.Show();
+                Assert.DoesNotContain("Offline(Clone)", screen);
+                Assert.Contains("UpBar/Head/PlayerNameText: January", screen);
+                game.AssertNoExceptions();
             }
         }
 

@@ -87,10 +87,50 @@ namespace Host
                 case "quit":
                     Application.Quit();
                     break;
+                case "server":
+                    Server(arg, parts.Length > 2 ? parts[2] : "");
+                    break;
                 default:
-                    output.WriteLine("commands: click <object>, press <object>, release, type <object> <text>, key <KeyCode>, wait <seconds>, show, quit");
+                    output.WriteLine("commands: click <object>, press <object>, release, type <object> <text>, key <KeyCode>, wait <seconds>, show, server <word> ..., quit");
                     break;
             }
+        }
+
+        /// <summary>
+        /// Hands a line to the game server stand-in as its operator would; each word calls one of the hooks the tests
+        /// use (StandIn.Server.GameServer), then lets 0.1 s pass.
+        /// </summary>
+        void Server(string word, string rest)
+        {
+            string[] names = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string first = names.Length > 0 ? names[0] : null, second = names.Length > 1 ? names[1] : null;
+            ushort code;
+            bool done;
+            switch (word)
+            {
+                case "kick":
+                    if (second == null || !ushort.TryParse(second, out code)) code = StandIn.Server.ErrorCodes.LoggedInElsewhere;
+                    done = StandIn.Server.GameServer.Kick(first, code);
+                    break;
+                case "drop": done = StandIn.Server.GameServer.Disconnect(first); break;
+                case "notice": StandIn.Server.GameServer.Announce(rest); done = true; break;
+                case "update": done = StandIn.Server.GameServer.CallClient(first, "onUpdateVersion"); break;
+                case "befriend": done = StandIn.Server.GameServer.FriendRequestFrom(first, second); break;
+                case "invite": done = StandIn.Server.GameServer.InviteFrom(first, second); break;
+                case "putout": done = StandIn.Server.GameServer.PutOutFrom(first, second); break;
+                case "leave": done = StandIn.Server.GameServer.LeaveRoomFrom(first); break;
+                case "unreachable":
+                case "reachable":
+                    StandIn.Server.GameServer.Current.Reachable = word == "reachable";
+                    done = true;
+                    break;
+                default:
+                    output.WriteLine("server kick <account> [code], drop <account>, notice <text>, update <account>, befriend <from> <to>, "
+                        + "invite <from> <to>, putout <master> <member>, leave <account>, unreachable, reachable");
+                    return;
+            }
+            if (!done) output.WriteLine("server " + word + " " + rest + ": not done (an unknown or offline account? see the log)");
+            Engine.Run(SettleSeconds);
         }
 
         void Click(string name)

@@ -21,6 +21,7 @@
 //   reqFriendResearch(dbid, name): onFriendResearchReqResp({"values": [{name, dbid, level, state, headImg,
 //     gender}...]}): the account of that dbid, else the accounts whose nickname contains name (not oneself).
 //   onFriendStatus(dbid, state) reaches the online friends of an account when it logs in or out.
+// Hook for tests and the host: FriendRequestFrom(from, to) makes an account apply as reqFriendAdd does.
 // Error codes: FriendError* below.
 using System;
 using System.Collections.Generic;
@@ -127,28 +128,43 @@ namespace StandIn.Server
         [Request("reqFriendAdd")]
         void ReqFriendAdd(Session s, Args a)
         {
-            AccountRecord r = s.Account;
-            AccountRecord other = FindByDbid(a.Long(0));
-            int error = FriendErrorNone;
-            if (other == null) error = FriendErrorNoAccount;
-            else if (other == r) error = FriendErrorSelf;
-            else if (r.FriendLinkTo(other.Dbid) != null) error = FriendErrorAlreadyFriends;
-            else if (r.Friends.Count >= MaxFriends || other.Friends.Count >= MaxFriends) error = FriendErrorListFull;
+            int error = ApplyForFriend(s.Account, FindByDbid(a.Long(0)));
             if (error != FriendErrorNone)
             {
-                Debug.Log("[server] " + r + ": reqFriendAdd " + a.Long(0) + " refused (" + error + ")");
+                Debug.Log("[server] " + s.Account + ": reqFriendAdd " + a.Long(0) + " refused (" + error + ")");
                 s.Call("onFriendListAddResp", Session.Values(new List<object>()), error);
-                return;
             }
+        }
+
+        /// <summary>r applies to be other's friend (reqFriendAdd's rule): FriendErrorNone, or why not.</summary>
+        int ApplyForFriend(AccountRecord r, AccountRecord other)
+        {
+            if (other == null) return FriendErrorNoAccount;
+            if (other == r) return FriendErrorSelf;
+            if (r.FriendLinkTo(other.Dbid) != null) return FriendErrorAlreadyFriends;
+            if (r.Friends.Count >= MaxFriends || other.Friends.Count >= MaxFriends) return FriendErrorListFull;
             if (r.FriendApplications.Contains(other.Dbid))
             {
                 // Each applied to the other: that is a yes from both.
                 BefriendAndTell(r, other);
-                return;
+                return FriendErrorNone;
             }
             if (!other.FriendApplications.Contains(r.Dbid)) other.FriendApplications.Add(r.Dbid);
             Debug.Log("[server] " + r + " applies to be a friend of " + other + (other.Session != null ? "" : " (kept until its next login)"));
             if (other.Session != null) other.Session.Call("onFriendRecvBeAddResp", Session.Values(new List<object> { ApplicantDict(r) }));
+            return FriendErrorNone;
+        }
+
+        /// <summary>Hook for tests and the host: one account (with a client or not) applies to be another's friend, as
+        /// reqFriendAdd does. False when an account is unknown or the application is refused (see the log).</summary>
+        public static bool FriendRequestFrom(string fromAccount, string toAccount)
+        {
+            GameServer server = Current;
+            AccountRecord from = server.Find(fromAccount), to = server.Find(toAccount);
+            if (from == null || to == null) return false;
+            int error = server.ApplyForFriend(from, to);
+            if (error != FriendErrorNone) Debug.Log("[server] " + from + " cannot apply to " + to + " (" + error + ")");
+            return error == FriendErrorNone;
         }
 
         [Request("reqFriendAccept")]

@@ -18,7 +18,8 @@
 //     (3, then 5 with the new master) when a member with a client is left.
 //   reqChangeTeamState(state): the caller says it is ready (1) or not (0); no client shows it, but a master
 //     driven by nobody starts matching as soon as everyone else is ready.
-// Hook for tests and the host: InviteFrom(from, to) makes an account (a seeded online one) invite a player.
+// Hooks for tests and the host: InviteFrom(from, to) makes an account (a seeded online one) invite a player;
+// PutOutFrom(master, member) and LeaveRoomFrom(account) do what reqSubFriendToTeam and reqLeaveTeam do for it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -74,19 +75,19 @@ namespace StandIn.Server
         [Request("reqSubFriendToTeam")]
         void ReqSubFriendToTeam(Session s, Args a)
         {
-            AccountRecord r = s.Account;
+            string why = PutOut(s.Account, FindByDbid(a.Long(0)));
+            if (why != null) Debug.Log("[server] " + s.Account + ": reqSubFriendToTeam " + a.Long(0) + " refused: " + why);
+        }
+
+        /// <summary>The master of a friend room puts a member out: null, or why not.</summary>
+        string PutOut(AccountRecord r, AccountRecord member)
+        {
             RoomRecord room = r.Room;
-            AccountRecord member = FindByDbid(a.Long(0));
-            string why = null;
-            if (room == null || room.Kind != RoomKind.Friend || room.MasterDbid != r.Dbid) why = "not the master of a friend room";
-            else if (room.State != RoomState.Lobby && room.State != RoomState.Matching) why = "the room is " + room.State;
-            else if (member == null || member == r || member.Room != room) why = "not another member of the room";
-            if (why != null)
-            {
-                Debug.Log("[server] " + r + ": reqSubFriendToTeam " + a.Long(0) + " refused: " + why);
-                return;
-            }
+            if (room == null || room.Kind != RoomKind.Friend || room.MasterDbid != r.Dbid) return "not the master of a friend room";
+            if (room.State != RoomState.Lobby && room.State != RoomState.Matching) return "the room is " + room.State;
+            if (member == null || member == r || member.Room != room) return "not another member of the room";
             LeaveRoomCore(member, LeaveWay.Kicked);
+            return null;
         }
 
         [Request("reqLeaveTeam")]
@@ -217,7 +218,7 @@ namespace StandIn.Server
             });
         }
 
-        // ---- hook for tests and the host -----------------------------------------------------------------
+        // ---- hooks for tests and the host ----------------------------------------------------------------
 
         /// <summary>Makes an account (a seeded online one, or any other) invite a logged-in player, friend or not, into its
         /// friend room, opened for it when it has none, as reqAddFriendToTeam does: the player gets onFriendInvite. False when the
@@ -235,6 +236,28 @@ namespace StandIn.Server
             string why = server.InviteToRoom(from, to, false);
             if (why != null) Debug.Log("[server] " + from + " cannot invite " + to + ": " + why);
             return why == null;
+        }
+
+        /// <summary>The master of a friend room (an account no client drives) puts a member out, as reqSubFriendToTeam does.
+        /// False when an account is unknown or it cannot (see the log).</summary>
+        public static bool PutOutFrom(string masterAccount, string memberAccount)
+        {
+            GameServer server = Current;
+            AccountRecord master = server.Find(masterAccount), member = server.Find(memberAccount);
+            if (master == null || member == null) return false;
+            string why = server.PutOut(master, member);
+            if (why != null) Debug.Log("[server] " + master + " cannot put " + member + " out: " + why);
+            return why == null;
+        }
+
+        /// <summary>An account leaves its room as reqLeaveTeam does (a master leaving disbands its friend room). False when
+        /// it is unknown or in no room.</summary>
+        public static bool LeaveRoomFrom(string account)
+        {
+            AccountRecord r = Current.Find(account);
+            if (r == null || r.Room == null) return false;
+            Current.LeaveRoomCore(r, LeaveWay.Deliberate);
+            return true;
         }
     }
 }

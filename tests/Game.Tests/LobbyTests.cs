@@ -7,11 +7,6 @@ namespace Game.Tests
     public class LobbyTests
     {
 
-        static Dictionary<string, object> Values(params object[] values)
-        {
-            return new Dictionary<string, object> { { "values", new List<object>(values) } };
-        }
-
         static string CurrentScreen(GameSession game)
         {
             dynamic manager = game.GetStatic("UISceneManager", "Instance");
@@ -223,9 +218,7 @@ namespace Game.Tests
             {
                 // lily asks January to be her friend while he is in the lobby.
                 dynamic january = Server(game).Find("January");
-                january.FriendApplications.Add(20002L);
-                game.CallStatic("StandIn.Server.GameServer", "CallClient", "January", "onFriendRecvBeAddResp", new object[] { Values(
-                    new Dictionary<string, object> { { "name", "莉莉" }, { "dbid", 20002L }, { "level", 5 } }) });
+                Assert.True((bool)game.CallStatic("StandIn.Server.GameServer", "FriendRequestFrom", "lily", "January"));
                 game.Do("wait 0.5");
                 Assert.Contains("ReqHint(Clone)/msgText: <color=#FF6347>莉莉</color> 请求添加好友", game.Show());
                 game.Do("click ReqHint(Clone)/acceptBtn");

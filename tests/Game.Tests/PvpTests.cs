@@ -127,6 +127,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnInvitedPlayerIsPutOutThenTheNextRoomIsDisbanded()
+        {
+            using (GameSession game = Lobby("Btn_1"))
+            {
+                dynamic screens = game.GetStatic("UISceneManager", "Instance");
+                Pvp.AcceptInvitation(game, "xiaoming", "January");
+                Assert.Contains("Player_1/playerNameText: January", game.Show());
+                game.Do("server putout xiaoming January");
+                game.Do("wait 1");
+                Assert.Contains("MsgHint(Clone)/MsgText: 您被房主踢出房间", game.Show());
+                Assert.Null(Pvp.RoomOf(game, 10001));
+                Assert.Equal("main", (string)screens.currentSence.ToString());
+
+                Pvp.AcceptInvitation(game, "xiaoming", "January");
+                Assert.Equal("pvpRoom", (string)screens.currentSence.ToString());
+                game.Do("server leave xiaoming");
+                game.Do("wait 1");
+                Assert.Contains("MsgHint(Clone)/MsgText: 房间已被解散", game.Show());
+                Assert.Null(Pvp.RoomOf(game, 10001));
+                game.AssertNoExceptions();
+            }
+        }
+
+        [Fact]
         public void ArenaModeTakesItsFeeMatchesLoadsThroughPVPLoadingAndStartsWithTheMastersRobots()
         {
             using (GameSession game = Lobby("Btn_6"))

@@ -262,9 +262,6 @@ public class CharacterAttribute_UI : MonoBehaviour
 				// The save is sent after all the level and skill changes above, so the stored
 				// dictionary includes them.
 				MonoSingleton<KBEMgr>.Instance.reqUpdateCharacterInfo(CurShowEleNum, RoleAttributes.ConvertToSavedDictionary(), RoleAttributes);
-				// roleUpgrade is incremented a second time here, so one upgrade adds 2 to it while
-				// roleOrMountUpgrade adds 1.
-				LoadingSaveData.GetInstance().dailyTaskSaveData.roleUpgrade++;
 				if (CurShowEleNum == CharacterShow.instance.SelectCharacterNum)
 				{
 					GlobalData.CharacterLevel = RoleAttributes.level;

@@ -112,16 +112,16 @@ public class GuideUI : MonoBehaviour
         else if (curStep == 6)
         {
             CharacterAttribute_UI.instance.UpgradeBtnClick();
-            // Level 10 or higher skips step 7 and goes to 8; below that, step 7 repeats upgrades
-            // until level 10 is reached.
-            if (CharacterShow.instance.RoleAttributes.level >= 10) { 
+            // The upgrade just asked for lands later (after its payment), so it is counted here: reaching
+            // level 10 skips step 7 and goes to 8; below that, step 7 repeats upgrades until level 10.
+            if (CharacterShow.instance.RoleAttributes.level + 1 >= 10) { 
                 curStep += 2; 
             } else { curStep++;
                 }
         }else if (curStep == 7)
         {
             CharacterAttribute_UI.instance.UpgradeBtnClick();
-            if (CharacterShow.instance.RoleAttributes.level >= 10) {
+            if (CharacterShow.instance.RoleAttributes.level + 1 >= 10) {
                 curStep ++;}
         }
     }
@@ -328,5 +328,7 @@ public class GuideUI : MonoBehaviour
         UISceneManager.Instance.refuseInputPanel.SetActive(false);
         UISceneManager.refuseExitScene = false;
         isGuide = false;
+        AccountInformation.Instance.isNewPlayer_ui = 0;
+        AccountInformation.Instance.SomeDataDeal();
     }
 }

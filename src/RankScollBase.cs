@@ -46,18 +46,14 @@ public class RankScollBase : MonoBehaviour {
 		}
 		scoll.Value = 0;
 
-		// baseBarNum only ever shrinks, so a later, longer list on the same panel still spawns the
-		// smaller count.
-		if(dataBase.Count < baseBarNum) {
-			baseBarNum = dataBase.Count;
-		}
+		int barNum = Mathf.Min(dataBase.Count, baseBarNum);
 		if(RankBarList != null) {
 			for(int i = 0; i < RankBarList.Count; i++) {
 				Destroy(RankBarList[i].gameObject);
 			}
 			RankBarList.Clear();
 		}
-		for(int i = 0; i < baseBarNum; i++) {
+		for(int i = 0; i < barNum; i++) {
 			rankBarTmp = rankBarPre.Spawn();
 			tmpPos = initPos + offset * i;
 			rankBarTmp.transform.SetParent(barContent);

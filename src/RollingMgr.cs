@@ -24,9 +24,6 @@ public class RollingMgr : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Static, so the screen offset from every RollingMgr Awake keeps adding to this value.
-    /// </summary>
     public static float initX = 6;
 
     public static RollingMgr instance;
@@ -39,7 +36,7 @@ public class RollingMgr : MonoBehaviour
     //屏幕自适应
     private void ScreenAdaptation()
     {
-        initX += UISceneManager.screenOffsetScale;
+        initX = 6 + UISceneManager.screenOffsetScale;
     }
     void OnEnable()
     {

@@ -75,8 +75,6 @@ public class StatResultManager : MonoBehaviour
         if (GlobalData.gameModeType == GameModeType.Practice)
         {
             LevelEndStat.instance.StatResult(rank, starNumber, killNum, deathNum, time, skillcount, mountCount);
-            // Practice mode writes the log entry a second time.
-            WriteResult(rank, starNumber, killNum, deathNum, time, skillcount, mountCount);
         }
         else if (GlobalData.gameModeType == GameModeType.Guide)
         {

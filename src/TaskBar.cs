@@ -202,8 +202,10 @@ public class TaskBar : MonoBehaviour
     /// <summary>
     /// awardList must have at most three entries, the number of award slots.
     /// </summary>
-    void SetAward()
+    public void SetAward()
     {
+        for (int i = awardList.Count; i < wardSprites.Length; i++)
+            wardSprites[i].gameObject.SetActive(false);
         for (int i = 0; i < awardList.Count; i++)
         {
             wardSprites[i].SetSprite("Award" + awardList[i].currency);

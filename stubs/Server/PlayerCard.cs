@@ -4,10 +4,12 @@
 // 2 not), "values": [card]}; the card is what ShowPlayerInfoMgr reads from values[0]: dbid, name, level,
 // pvpCredit, cupNum, headImg, signature, gender, city, selectedCharacter, selectedMount, characters (the
 // character infos the account uploaded with reqUpdateCharacterInfo, by id) and mounts (its
-// reqUpdateMountInfo infos, by id). No such account: no answer (the client reads values[0] unchecked).
+// reqUpdateMountInfo infos, by id, but for the slots emptied when a pet was released). No such account: no
+// answer (the client reads values[0] unchecked).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 namespace StandIn.Server
@@ -54,7 +56,7 @@ namespace StandIn.Server
                 { "selectedCharacter", r.SelectedCharacter },
                 { "selectedMount", r.SelectedMount },
                 { "characters", new List<object>(r.Characters.Values) },
-                { "mounts", new List<object>(r.Mounts.Values) },
+                { "mounts", new List<object>(r.Mounts.Values.Where(info => info != "")) },
             };
         }
     }

@@ -191,9 +191,13 @@ namespace Game.Tests
                 game.Do("click CloseUnlockSkillBtn");
                 game.Do("wait 0.5");
 
+                dynamic daily = ((dynamic)game.CallStatic("LoadingSaveData", "GetInstance")).dailyTaskSaveData;
+                int upgrades = daily.roleUpgrade;
                 game.Do("click AttributeUpgradeBtn");
                 game.Do("wait 1");
                 Assert.Contains("Attribute_UI/CharacterLevelText: Lv.2", game.Show());
+                // One upgrade counts once for the daily task.
+                Assert.Equal(upgrades + 1, (int)daily.roleUpgrade);
                 game.Do("click Skill_0/UpgradeBtn");
                 game.Do("wait 1");
                 Assert.Contains("\"level\":2,\"level_skill\":[2,1,1,1,0,0]", (string)june.Characters[1]);
@@ -295,8 +299,10 @@ namespace Game.Tests
                     game.Do("wait 0.5");
                 }
                 Assert.False((bool)game.GetStatic("GuideUI", "isGuide"));
-                Assert.Contains("\"level\":11,", (string)july.Characters[0]);
-                Assert.Equal(1500 - 1175, (int)july.Properties["gold"]);
+                Assert.Contains("\"level\":10,", (string)july.Characters[0]);
+                Assert.Equal(1500 - 990, (int)july.Properties["gold"]);
+                // The guide is over for good: the next login does not ask for a name again.
+                Assert.Equal("0,0", (string)july.SpecialData);
                 Assert.Contains("no active object", game.Do("click TargetBtn"));
                 Assert.DoesNotContain("GuideUI/DialogPanel", game.Show());
                 game.Do("key Escape");

@@ -312,6 +312,7 @@ namespace Game.Tests
         {
             using (GameSession game = Lobby())
             {
+                float rollingStart = (float)game.GetStatic("RollingMgr", "initX");
                 game.CallStatic("StandIn.Server.GameServer", "Disconnect", "January");
                 game.Do("wait 0.1");
                 Assert.Contains("Offline(Clone)/Panel/Text: 网络连接中断，正在重新连接……", game.Show());
@@ -321,6 +322,8 @@ namespace Game.Tests
                 string screen = game.Show();
                 Assert.DoesNotContain("Offline(Clone)", screen);
                 Assert.Contains("UpBar/Head/PlayerNameText: January", screen);
+                // The reloaded lobby starts the rolling notice where the first one did.
+                Assert.Equal(rollingStart, (float)game.GetStatic("RollingMgr", "initX"));
                 game.AssertNoExceptions();
             }
         }

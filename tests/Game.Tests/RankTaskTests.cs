@@ -64,6 +64,18 @@ namespace Game.Tests
                 Assert.Equal("January", Text(ranks, "lastWeekPlayerWeekly/Scroll/Content/RankBar_2/nameText"));
                 game.Do("click lastWeekPlayerWeekly/Scroll/closeBtn");
                 Assert.DoesNotContain("lastWeekPlayerWeekly", game.Show());
+
+                // A friend accepted since then has a row of his own on the friends' ladder.
+                game.Do("click BackBtn");
+                game.Do("click FriendBtn");
+                game.Do("click FriendApplyBtn");
+                game.Do("click FriendApplyBar(Clone)/acceptBtn");
+                game.Do("wait 1");
+                game.Do("click BackBtn");
+                game.Do("click RankBtn");
+                game.Do("click friendMainRankBtn");
+                game.Do("wait 1");
+                Assert.Equal("汤姆", Text(game.Show(), "friendLadder/Scroll/Content/RankBar_3/nameText"));
                 game.AssertNoExceptions();
             }
         }
@@ -168,8 +180,10 @@ namespace Game.Tests
                 game.Do("wait 1");
                 string tasks = game.Show();
                 Assert.Equal(coins + 1000, Coins(game));
-                Assert.Contains("GrowthTask/Scroll/Content/TaskBar(Clone)/TaskNameText: 天梯积分达到1500", tasks);
-                Assert.Contains("GrowthTask/Scroll/Content/TaskBar(Clone)/Progress/ProgressText: 1350/1500", tasks);
+                // The next stage with its own goal and rewards.
+                string bar = "GrowthTask/Scroll/Content/TaskBar(Clone)/";
+                Assert.Contains(bar + "TaskNameText: 天梯积分达到1500\nUIRoot/taskScreen/Scene/" + bar + "Progress/ProgressText: 1350/1500\n"
+                    + "UIRoot/taskScreen/Scene/" + bar + "AwardPanel/Award_0/NumText: 2000\nUIRoot/taskScreen/Scene/" + bar + "AwardPanel/Award_1/NumText: 10\n", tasks);
                 Assert.StartsWith("{\"schedule\":[1,0,", (string)Server(game).Find("January").Tasks[2]);
                 game.AssertNoExceptions();
             }

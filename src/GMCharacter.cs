@@ -236,8 +236,9 @@ public class GMCharacter : MonoBehaviour
         roleCharacter = roleObj.GetComponent<Character>();
 
         CharacterMessage.intance.character.Add(roleObj.transform);
-        // Only the player is handed to the camera. Rivals join the character list only.
+        // Only the player is handed to the camera and named the race's main player. Rivals join the character list only.
         CameraMove_zh.Instance.SetCharacter(roleObj.transform);
+        CharacterAttributeOfMainPlayer.instance.mainPlayer = roleObj.transform;
     }
     private void CreateOtherRole(int id)
     {

@@ -47,6 +47,8 @@ namespace UnityEngine
             if (Engine.QuitRequested) return;
             Engine.QuitRequested = true;
             Engine.Broadcast("OnApplicationQuit");
+            // Then, as Unity does, every object is disabled and destroyed (OnDisable, OnDestroy).
+            foreach (GameObject go in Engine.Roots()) Engine.DestroyNow(go);
         }
 
         /// <summary>Records the URL: there is no browser here.</summary>

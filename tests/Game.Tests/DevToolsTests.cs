@@ -30,6 +30,12 @@ namespace Game.Tests
                 Assert.Contains("GUI:  skill3Button", screen);
                 string file = Path.Combine((string)game.GetStatic("StandIn.Engine", "DataPath"), "outLog.txt");
                 Assert.Contains("Skill Name : Chainsaw", File.ReadAllText(file));
+
+                // The character made is the race's main player: the start counts down and it runs.
+                game.Do("click startButton");
+                game.Do("wait 5");
+                Assert.Equal("RunState", Race.State(game));
+                game.AssertNoExceptions();
             }
         }
 
@@ -44,10 +50,13 @@ namespace Game.Tests
                 game.Do("wait 0.5");
                 Assert.Equal(0f, (float)mount.transform.position.x, 3);
                 game.Do("click animButton");
+                game.Do("quit");
                 game.AssertNoExceptions();
                 string folder = (string)game.GetStatic("StandIn.Engine", "DataPath");
                 string log = File.ReadAllText(Directory.GetFiles(folder, "MyGame.*.json").Single());
                 Assert.Contains("\"l\":\"animButton\"", log);
+                // Quitting closes the log: the file is whole JSON.
+                System.Text.Json.JsonDocument.Parse(log.TrimStart('\uFEFF')).Dispose();
             }
         }
 

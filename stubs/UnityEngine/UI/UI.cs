@@ -106,11 +106,21 @@ namespace UnityEngine.EventSystems
         {
             // A mouse button's pointer id is -1 for the left, -2 for the right, -3 for the middle.
             PointerEventData data = new PointerEventData { button = button, pointerId = -1 - (int)button, pointerPress = target, pointerEnter = target, clickCount = 1 };
-            foreach (IPointerEnterHandler h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
-            foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-            foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-            foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
-            foreach (IPointerExitHandler h in target.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+            Execute<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
+            Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Execute<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+            Execute<IPointerExitHandler>(target, h => h.OnPointerExit(data));
+        }
+
+        /// <summary>Calls each handler of the target; one that throws is logged and the others still run, as in Unity.</summary>
+        static void Execute<T>(GameObject target, Action<T> call)
+        {
+            foreach (T h in target.GetComponents<T>())
+            {
+                try { call(h); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 }

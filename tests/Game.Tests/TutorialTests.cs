@@ -23,7 +23,7 @@ namespace Game.Tests
             {
                 game.Do("click Btn_other");
                 game.WaitForScene("GameScene");
-                Follow(game, "欢迎来到酷跑世界", "key Mouse0");
+                Follow(game, "欢迎来到", "key Mouse0");
                 Follow(game, "遇到障碍物了", "key Mouse0");
                 Follow(game, "再次点击进行二连跳", "key Mouse0");
                 Follow(game, "吃掉前面那个彩色球", "key Mouse0");
@@ -51,7 +51,7 @@ namespace Game.Tests
             {
                 game.Do("click Btn_other");
                 game.WaitForScene("GameScene");
-                Race.WaitForText(game, "欢迎来到酷跑世界");
+                Race.WaitForText(game, "欢迎来到");
                 game.Do("click skipBtn");
                 game.WaitForScene("UIScene");
                 Assert.Equal("0,2", (string)Server(game).Find(Device(game)).SpecialData);

@@ -163,7 +163,9 @@ namespace Game.Tests
         [InlineData("PrmBtn_5", "PrmFirstInPVPTaskBar", 106L, 1000)]
         public void ReachedTierGivesItsGiftOnce(string tab, string bar, long activity, int coins)
         {
-            using (GameSession game = Lobby("Btn_3"))
+            // The seed data buys no diamonds: March's top-up progress (103) is set here.
+            using (GameSession game = Lobby("Btn_3", g => Account(g, "March").ActivitySeeds[103L] =
+                new Dictionary<string, object> { { "userData", new Dictionary<string, object> { { "buyDiamondValue", 100 } } } }))
             {
                 game.Do("click " + tab);
                 game.Do("click " + bar + "(Clone)/getAwardBtn");

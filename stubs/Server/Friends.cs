@@ -18,8 +18,6 @@
 //   reqFriendSendNote(dbid, text): a message to a friend: onFriendSendNoteResp(error) to the sender; the
 //     friend gets onFriendRecvNoteResp({dbid, name, text, time}) at once when online, else the note waits for
 //     its next login or its reqFriendReadNote(dbid) (0 = from everyone).
-//   reqFriendResearch(dbid, name): onFriendResearchReqResp({"values": [{name, dbid, level, state, headImg,
-//     gender}...]}): the account of that dbid, else the accounts whose nickname contains name (not oneself).
 //   onFriendStatus(dbid, state) reaches the online friends of an account when it logs in or out.
 // Error codes: FriendError* below.
 using System;
@@ -286,48 +284,6 @@ namespace StandIn.Server
                 { "name", from == null ? "" : from.Name },
                 { "text", n.Text },
                 { "time", n.Time },
-            };
-        }
-
-        [Request("reqFriendResearch")]
-        void ReqFriendResearch(Session s, Args a)
-        {
-            AccountRecord r = s.Account;
-            long dbid = a.Long(0);
-            string name = a.Has(1) ? a.Str(1).Trim() : "";
-            List<object> found = new List<object>();
-            if (dbid != 0)
-            {
-                AccountRecord other = FindByDbid(dbid);
-                if (other != null && other != r) found.Add(SearchDict(other));
-            }
-            else if (name != "")
-            {
-                List<AccountRecord> matches = new List<AccountRecord>();
-                foreach (AccountRecord other in Accounts)
-                    if (other != r && other.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0) matches.Add(other);
-                // Exact names first, then by dbid.
-                matches.Sort((x, y) =>
-                {
-                    int ex = x.Name == name ? 0 : 1, ey = y.Name == name ? 0 : 1;
-                    return ex != ey ? ex.CompareTo(ey) : x.Dbid.CompareTo(y.Dbid);
-                });
-                int max = IntOf(Section("friends"), "searchMax", 20);
-                for (int i = 0; i < matches.Count && i < max; i++) found.Add(SearchDict(matches[i]));
-            }
-            s.Call("onFriendResearchReqResp", Session.Values(found));
-        }
-
-        static Dictionary<string, object> SearchDict(AccountRecord a)
-        {
-            return new Dictionary<string, object>
-            {
-                { "name", a.Name },
-                { "dbid", a.Dbid },
-                { "level", a.Level },
-                { "state", FriendState(a) },
-                { "headImg", a.Str("headImg") },
-                { "gender", a.Int("gender") },
             };
         }
 

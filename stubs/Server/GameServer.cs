@@ -4,7 +4,7 @@
 // from its state and the request. This file holds the core: the accounts, the connections and sessions, the
 // dispatcher from a request name to its handler (methods marked [Request("name")] in the feature files
 // Login.cs, Player.cs, Energy.cs, SaveData.cs, Mail.cs, Friends.cs, Chat.cs, PlayerCard.cs, Ranks.cs,
-// Lottery.cs, UseEvent.cs, Activity.cs, Pvp.cs, DownloadLink.cs, and the PVP rooms: Rooms.cs, RoomRequests.cs,
+// Lottery.cs, UseEvent.cs, Activity.cs, Pvp.cs, and the PVP rooms: Rooms.cs, RoomRequests.cs,
 // Matching.cs, Race.cs; ServerClock.cs runs the clock-driven
 // work, Settings.cs reads the server-wide rules and grants awards) and the hooks tests and the host use to
 // push server-side events to a logged-in client (Kick, Disconnect, SetPayState, CallClient, Announce).

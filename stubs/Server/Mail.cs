@@ -9,8 +9,6 @@
 //     diamonds of the attachment itself), so a read mail becomes 2 (deleted) and is skipped from then on;
 //     the server grants only the award types it grants itself (settings.json serverGrants: energy). Errors:
 //     1 no such mail (or already read), 2 expired (it is deleted).
-//   sendMailAll(title, name, text, fromname, attachment): a GM mail (the account needs permission > 0) to the
-//     account whose nickname is name, or to every account when name is ""; no answer but the new mail.
 // Friend gifts (reqFriendBless, Friends.cs) arrive as friend mail (reason 1) made from settings.json
 // "friendGift".
 using System;
@@ -116,33 +114,6 @@ namespace StandIn.Server
             m.State = MailDeleted;
             if (unread) GrantServerAwards(r, AwardsOf(m.Attachment), "mail " + id);
             s.Call("onMailReadReq", MailDict(m, unread), ErrorCodes.Success);
-        }
-
-        /// <summary>sendMailAll(title, name, text, fromname, attachment): a GM's system mail to one account by nickname, or to all ("").</summary>
-        [Request("sendMailAll")]
-        void SendMailAll(Session s, Args a)
-        {
-            AccountRecord r = s.Account;
-            if (r.Int("permission") <= 0)
-            {
-                Debug.LogWarning("[server] " + r + ": sendMailAll needs permission: refused");
-                return;
-            }
-            string title = a.Str(0), name = a.Str(1), text = a.Str(2), fromName = a.Str(3), attachment = a.Str(4);
-            if (attachment.Trim() != "" && !(MiniJSON.Json.Deserialize(attachment) is Dictionary<string, object>))
-            {
-                Debug.LogWarning("[server] sendMailAll: the attachment is not a JSON object: refused");
-                return;
-            }
-            int days = MailDays;
-            int sent = 0;
-            foreach (AccountRecord to in new List<AccountRecord>(Accounts))
-            {
-                if (name != "" && to.Name != name) continue;
-                AddMail(to, MailFromSystem, fromName, title, text, attachment, days);
-                sent++;
-            }
-            Debug.Log("[server] " + r + ": sendMailAll \"" + title + "\" to " + (name == "" ? "everyone" : name) + ": " + sent + " mail(s)");
         }
 
         /// <summary>Days a new mail stays (settings.json mail.days).</summary>

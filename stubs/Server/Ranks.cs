@@ -2,18 +2,17 @@
 // beside this file. The game shows two rank types (RankManager/RankSystem index them 0 and 1: the ladder and
 // the weekly ranking, RankType.playerLadder/playerWeekly), each for all players (userType 0) or for the
 // player and its friends (userType 1), this week (timeType 0) or last week (timeType 1). ranks.json "types"
-// says how a type scores: by a defined property (the ladder: pvpCredit, its value now), or by the score the
-// client reports this week with reqUpdateRank(rankType, score) (the weekly ranking: an account that reported
-// nothing this week is not ranked). Order: score, then level (both highest first), then dbid.
+// says how a type scores: by a defined property (the ladder: pvpCredit, its value now), or by a score of this
+// week (the weekly ranking: an account with no score this week is not ranked). Order: score, then level
+// (both highest first), then dbid.
 //   reqGetRankData(rankType, userType, timeType) -> onGetRankData(rankType, userType, timeType, {"values":
 //     [{dbid, rank (0-based), score, level, name, headImg}...]}) (the first listSize), then onRankCallBack(
 //     rankType, userType, timeType, "<rank this week>,<rank last week>,<score this week>") with the caller's
 //     0-based ranks in those lists (-1: not ranked), which RankSystem.SetRankCallBack reads.
-//   reqUpdateRank(rankType, score): the caller's score of a reported type for this week.
 // Last week's ranking is what the week rollover keeps: when the server clock reaches a new week (Monday,
-// local time) this week's full ranking of each type becomes last week's and the reported scores start
+// local time) this week's full ranking of each type becomes last week's and the week's scores start
 // again; ranks.json "lastWeek" seeds it as the rollover before the server started would have left it, and
-// "thisWeek" the scores reported so far this week.
+// "thisWeek" the scores so far this week.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,7 +29,7 @@ namespace StandIn.Server
 
     public sealed partial class AccountRecord
     {
-        /// <summary>Scores reported this week with reqUpdateRank, by rank type.</summary>
+        /// <summary>Scores of this week, by rank type.</summary>
         public readonly Dictionary<int, int> WeekScores = new Dictionary<int, int>();
     }
 
@@ -41,7 +40,7 @@ namespace StandIn.Server
         public const int RankThisWeek = 0;
         public const int RankLastWeek = 1;
 
-        /// <summary>Rank type -> the property it ranks by (null: the scores reported this week).</summary>
+        /// <summary>Rank type -> the property it ranks by (null: the scores of this week).</summary>
         readonly SortedDictionary<int, string> m_RankTypes = new SortedDictionary<int, string>();
         /// <summary>Rank type -> last week's full ranking, best first.</summary>
         readonly Dictionary<int, List<RankEntry>> m_LastWeek = new Dictionary<int, List<RankEntry>>();
@@ -153,7 +152,7 @@ namespace StandIn.Server
             return all.FindAll(e => InRankScope(caller, userType, e.Dbid));
         }
 
-        /// <summary>A new week by the server clock: this week's rankings become last week's, the reported scores start again.</summary>
+        /// <summary>A new week by the server clock: this week's rankings become last week's, the week's scores start again.</summary>
         void CheckRankWeek()
         {
             int week = ThisWeek;
@@ -162,31 +161,12 @@ namespace StandIn.Server
             bool nextWeek = week == m_RankWeek + 1;
             foreach (KeyValuePair<int, string> t in m_RankTypes)
             {
-                // A week with no server running in it has no reported scores; property rankings are what they are now.
+                // A week with no server running in it has no scores; property rankings are what they are now.
                 m_LastWeek[t.Key] = nextWeek || t.Value != null ? ThisWeekRanking(t.Key, null, RankAllPlayers) : new List<RankEntry>();
             }
             foreach (AccountRecord r in Accounts) r.WeekScores.Clear();
             Debug.Log("[server] a new ranking week (" + m_RankWeek + " -> " + week + ")");
             m_RankWeek = week;
-        }
-
-        [Request("reqUpdateRank")]
-        void ReqUpdateRank(Session s, Args a)
-        {
-            CheckRankWeek();
-            int rankType = a.Int(0), score = a.Int(1);
-            string property;
-            if (!m_RankTypes.TryGetValue(rankType, out property))
-            {
-                Debug.LogWarning("[server] reqUpdateRank: unknown rank type " + rankType);
-                return;
-            }
-            if (property != null)
-            {
-                Debug.Log("[server] reqUpdateRank: rank type " + rankType + " ranks by " + property + ", not by a reported score: ignored");
-                return;
-            }
-            s.Account.WeekScores[rankType] = Math.Max(0, score);
         }
 
         [Request("reqGetRankData")]

@@ -16,8 +16,6 @@
 //   reqLeaveTeam(dbid): the caller leaves: the others get 3 with it; a master leaving disbands the room
 //     (onUpdateRoomPlayer(4, master, []) to the rest). A master whose connection drops passes the room on
 //     (3, then 5 with the new master) when a member with a client is left.
-//   reqChangeTeamState(state): the caller says it is ready (1) or not (0); no client shows it, but a master
-//     driven by nobody starts matching as soon as everyone else is ready.
 // Hook for tests and the host: InviteFrom(from, to) makes an account (a seeded online one) invite a player.
 using System;
 using System.Collections.Generic;
@@ -101,25 +99,6 @@ namespace StandIn.Server
             if (a.Long(0) != r.Room.MasterDbid)
                 Debug.Log("[server] " + r + ": reqLeaveTeam names " + a.Long(0) + ", its room's master is " + r.Room.MasterDbid);
             LeaveRoomCore(r, LeaveWay.Deliberate);
-        }
-
-        [Request("reqChangeTeamState")]
-        void ReqChangeTeamState(Session s, Args a)
-        {
-            AccountRecord r = s.Account;
-            RoomRecord room = r.Room;
-            if (room == null || room.Kind != RoomKind.Friend || room.State != RoomState.Lobby)
-            {
-                Debug.Log("[server] " + r + ": reqChangeTeamState " + a.Int(0) + ": not in a gathering friend room");
-                return;
-            }
-            if (a.Int(0) != 0) room.ReadyMembers.Add(r.Dbid);
-            else room.ReadyMembers.Remove(r.Dbid);
-            Debug.Log("[server] " + r + (a.Int(0) != 0 ? " is ready in " : " is not ready in ") + room);
-            AccountRecord master = FindByDbid(room.MasterDbid);
-            if (master != null && master.Session == null && room.Members.Count >= 2 && ClientsOf(room).Count > 0
-                && room.Members.TrueForAll(m => m == room.MasterDbid || room.ReadyMembers.Contains(m)))
-                StartMatching(room, master);
         }
 
         // ---- invitations ---------------------------------------------------------------------------------

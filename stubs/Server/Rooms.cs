@@ -54,8 +54,6 @@ namespace StandIn.Server
         /// <summary>Members' dbids, the master first (robots are not members: they are racers of the race).</summary>
         public readonly List<long> Members = new List<long>();
         public RoomState State = RoomState.Lobby;
-        /// <summary>Members that said reqChangeTeamState(1).</summary>
-        public readonly HashSet<long> ReadyMembers = new HashSet<long>();
         /// <summary>When matching completes (RoomClock seconds).</summary>
         public double MatchAt;
         /// <summary>The race once matched.</summary>
@@ -282,7 +280,6 @@ namespace StandIn.Server
         void RemoveMember(RoomRecord room, AccountRecord r)
         {
             room.Members.Remove(r.Dbid);
-            room.ReadyMembers.Remove(r.Dbid);
             if (r.Room == room) r.Room = null;
             room.Version++;
         }

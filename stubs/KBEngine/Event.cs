@@ -90,13 +90,6 @@ namespace KBEngine
             s_FiredIn.AddLast(new Fired { name = eventname, args = args ?? new object[] { null } });
         }
 
-        /// <summary>Fires to both sides.</summary>
-        public static void fireAll(string eventname, params object[] args)
-        {
-            fireIn(eventname, args);
-            fireOut(eventname, args);
-        }
-
         /// <summary>Delivers the queued out-events (and those their handlers fire); KBEMain calls it each frame.</summary>
         public static void processOutEvents() { Process(s_FiredOut, s_Out); }
 
@@ -121,29 +114,13 @@ namespace KBEngine
             }
         }
 
-        // ---- for tests ----------------------------------------------------------------------------
-
-        /// <summary>Whether any handler is registered for the out-event.</summary>
-        public static bool hasOut(string eventname)
-        {
-            List<Pair> pairs;
-            return s_Out.TryGetValue(eventname, out pairs) && pairs.Count > 0;
-        }
-
-        /// <summary>Out-events waiting to be delivered.</summary>
-        public static int pendingOut { get { return s_FiredOut.Count; } }
+        // ---- reset ------------------------------------------------------------------------------------
 
         /// <summary>Forgets every registration and every queued event.</summary>
         public static void clear()
         {
             s_Out.Clear();
             s_In.Clear();
-            s_FiredOut.Clear();
-            s_FiredIn.Clear();
-        }
-
-        public static void clearFiredEvents()
-        {
             s_FiredOut.Clear();
             s_FiredIn.Clear();
         }

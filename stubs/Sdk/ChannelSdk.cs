@@ -5,7 +5,8 @@
 // object "[ChannelSdk]". Login answers the login listener with a stand-in channel user made from the device
 // id (the same device always gets the same user), logout answers it with result 0, exit answers its listener
 // as if the player confirmed, and every payment answers its listener with the failure result 1: nothing is
-// ever paid. isMusicEnabled answers 1; setData, setRoleData, extend and onCreate_listener are recorded.
+// ever paid. isMusicEnabled answers 1; setData, setRoleData, extend and onCreate_listener do nothing. Every
+// bridge call is recorded (Calls).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -31,29 +32,15 @@ namespace StandIn.Sdk
 
 		static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		static readonly List<string[]> s_Calls = new List<string[]>();
-		static readonly Dictionary<string, string> s_Data = new Dictionary<string, string>();
 		static NativeHandler s_Handler;
 		static ChannelSdkRunner s_Runner;
-
-		/// <summary>True once the native library took the handler.</summary>
-		public static bool Registered { get; private set; }
 
 		/// <summary>Every bridge call: its name, then its arguments as text (the context pointer first).</summary>
 		public static IReadOnlyList<string[]> Calls { get { return s_Calls; } }
 
-		/// <summary>setData's values by key (the last one wins).</summary>
-		public static IReadOnlyDictionary<string, string> Data { get { return s_Data; } }
-
-		/// <summary>setRoleData's arguments: role id, role name, role level, zone id, zone name.</summary>
-		public static string[] RoleData { get; private set; }
-
 		/// <summary>The object and method that setLoginListener named.</summary>
 		public static string LoginListenerObject { get; private set; }
 		public static string LoginListenerMethod { get; private set; }
-
-		/// <summary>The object and method that onCreate_listener named.</summary>
-		public static string CreateListenerObject { get; private set; }
-		public static string CreateListenerMethod { get; private set; }
 
 #pragma warning disable CA2255 // the handler must be in place before the game's first bridge call, which bypasses managed code
 		[ModuleInitializer]
@@ -64,23 +51,11 @@ namespace StandIn.Sdk
 			try
 			{
 				standin_set_handler(s_Handler);
-				Registered = true;
 			}
 			catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException || e is BadImageFormatException)
 			{
 				Console.Error.WriteLine("Channel SDK stand-in: lib" + Library + ".so is not loaded (" + e.Message + "); the bridge calls of YiSDK will fail.");
 			}
-		}
-
-		/// <summary>Forgets the listeners, the records and the answers not yet delivered.</summary>
-		public static void Reset()
-		{
-			s_Calls.Clear();
-			s_Data.Clear();
-			RoleData = null;
-			LoginListenerObject = LoginListenerMethod = null;
-			CreateListenerObject = CreateListenerMethod = null;
-			if (s_Runner != null && s_Runner.gameObject != null) s_Runner.m_Queue.Clear();
 		}
 
 		static int Handle(IntPtr namePtr, int argc, IntPtr argv)
@@ -131,15 +106,8 @@ namespace StandIn.Sdk
 					PayFailed(a[1], a[9]);
 					return 0;
 				case "setRoleData":
-					RoleData = new[] { a[1], a[2], a[3], a[4], a[5] };
-					return 0;
 				case "setData":
-					if (a[1] != null) s_Data[a[1]] = a[2];
-					return 0;
 				case "onCreate_listener":
-					CreateListenerObject = a[1];
-					CreateListenerMethod = a[2];
-					return 0;
 				case "extend":
 					return 0;
 				default:

@@ -15,16 +15,6 @@ public static class EasingEquations
 		return start + (end - start) * value;
 	}
 
-	public static float EaseInQuad(float start, float end, float value)
-	{
-		return start + (end - start) * value * value;
-	}
-
-	public static float EaseOutQuad(float start, float end, float value)
-	{
-		return start + (end - start) * value * (2f - value);
-	}
-
 	public static float EaseInOutQuad(float start, float end, float value)
 	{
 		float k = value < 0.5f ? 2f * value * value : -1f + (4f - 2f * value) * value;

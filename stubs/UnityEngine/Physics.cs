@@ -1,4 +1,4 @@
-// Stand-in for Unity's 3D physics as the game uses it: box, sphere and character-controller colliders
+// Stand-in for Unity's 3D physics as the game uses it: box and character-controller colliders
 // with axis-aligned bounds (rotation is not taken into account), rigidbodies moved by velocity and
 // gravity (a falling solid one comes to rest on top of a solid collider that does not move), a
 // CharacterController that stops on solid colliders, trigger and collision messages between overlapping
@@ -119,38 +119,6 @@ namespace UnityEngine
                 return new Bounds(transform.TransformPoint(m_Center), Abs(Vector3.Scale(m_Size, s)));
             }
         }
-    }
-
-    public class SphereCollider : Collider
-    {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] float m_Radius = 0.5f;
-
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = Abs(transform.lossyScale);
-                float r = m_Radius * Math.Max(s.x, Math.Max(s.y, s.z)) * 2f;
-                return new Bounds(transform.TransformPoint(m_Center), new Vector3(r, r, r));
-            }
-        }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] float m_Radius = 0.5f;
-        [SerializeField] float m_Height = 2f;
-
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
-
-        public override Bounds bounds { get { return CapsuleBounds(m_Center, m_Radius, m_Height); } }
     }
 
     [Flags]

@@ -19,8 +19,6 @@ public class tk2dCameraAnchor : MonoBehaviour
 {
 	[SerializeField] tk2dCamera m_Camera;
 
-	public tk2dCamera AnchorCamera { get { return m_Camera; } }
-
 	public void SetCamera(tk2dCamera camera)
 	{
 		m_Camera = camera;

@@ -59,10 +59,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		set { m_Library = value; }
 	}
 
-	public tk2dSpriteAnimationClip CurrentClip { get { return m_Current; } }
-
-	public bool Playing { get { return m_Playing; } }
-
 	public bool IsPlaying(string name)
 	{
 		return m_Playing && m_Current != null && m_Current.name == name;

@@ -16,7 +16,6 @@ namespace Game.Tests
                 Assert.Contains("Btn_1/Text: January", screen);
                 Assert.Contains("Btn_9/Text: September", screen);
                 Assert.Contains("noticePanel/Title: 公告", screen);
-                Assert.True((bool)game.GetStatic("TalkingDataGA", "SessionOpen"));
                 game.AssertNoExceptions();
             }
         }

@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in: runs coroutines (yield null / a number, WaitForSeconds on scaled
-// time, WaitForEndOfFrame, WaitForFixedUpdate, a nested enumerator, another Coroutine, WWW and
-// AsyncOperation until done) and the Invoke timers, in the frame order Unity uses.
+// time, a nested enumerator, another Coroutine, WWW and AsyncOperation until done) and the Invoke
+// timers, in the frame order Unity uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -95,8 +95,6 @@ namespace StandIn
         static bool Ready(Coroutine c, Phase phase)
         {
             object y = c.m_Wait;
-            if (y is WaitForFixedUpdate) return phase == Phase.FixedUpdate;
-            if (y is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
             if (phase != Phase.Update) return false;
             if (y is WaitForSeconds) return Time.time >= c.m_WaitUntil - 1e-4f && Time.frameCount > c.m_YieldFrame;
             if (y is Coroutine) return ((Coroutine)y).m_Done;

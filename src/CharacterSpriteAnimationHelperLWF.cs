@@ -35,9 +35,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	//拿道具的手在身体LWF动画坐标里的位置
 	public Vector3 heldItemPosition = Vector3.zero;
 
-	private ClothID clothID = ClothID.none;
-	private FaceAccessoryID faceAccessoryID = FaceAccessoryID.none;
-
 	private CharacterAnimations currentAnimation = CharacterAnimations.Standing;
 	private bool isAnimationSet;
 
@@ -134,7 +131,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	/// 衣服按人物的身形画，所以要给出穿这件衣服的人物
 	/// </summary>
 	public void ReplaceCharacterClothes(ClothID cloth, BaseCharacterID characterID){
-		clothID = cloth;
 		if(cloth == ClothID.none){
 			ReplaceTexture(lwfSprite, ClothSlot, null);
 		}
@@ -153,21 +149,12 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	}
 
 	public void ReplaceCharacterFaceAccessory(FaceAccessoryID faceID){
-		faceAccessoryID = faceID;
 		if(faceID == FaceAccessoryID.none){
 			ReplaceTexture(lwfSpriteFace, FaceAccessorySlot, null);
 		}
 		else{
 			ReplaceTexture(lwfSpriteFace, FaceAccessorySlot, "Faces/" + faceID);
 		}
-	}
-
-	internal ClothID Clothes{
-		get{ return clothID; }
-	}
-
-	internal FaceAccessoryID FaceAccessory{
-		get{ return faceAccessoryID; }
 	}
 
 	#endregion

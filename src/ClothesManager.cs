@@ -17,7 +17,6 @@ public class ClothesManager : MonoBehaviour {
 
 	private const string TablePath = "Data/CostumeBody";
 	//衣服表的性别列
-	private const int SexMale = 1;
 	private const int SexFemale = 2;
 	//女款衣服名字的后缀
 	private const string FemaleSuffix = "F";

@@ -58,11 +58,6 @@ public class LoadingSaveData
 	private Dictionary<int, Dictionary<int, int>> otherCostumeSaveData = new Dictionary<int, Dictionary<int, int>>();
 
 	/// <summary>
-	/// 关卡进度：关卡号 → 最好成绩（得到的星数，0 为已开放未通过）
-	/// </summary>
-	private Dictionary<int, int> checkLevel = new Dictionary<int, int>();
-
-	/// <summary>
 	/// How many mount slots the server holds, so a shorter list blanks the slots past its end.
 	/// </summary>
 	private int serverMountCount;
@@ -82,8 +77,6 @@ public class LoadingSaveData
 	/// </summary>
 	public void LoadingFristCheckPointDynamicData()
 	{
-		checkLevel.Clear();
-		checkLevel.Add(0, 0);
 		MonoSingleton<KBEMgr>.Instance.reqUpdateMissionInfo(0, "0");
 	}
 
@@ -134,38 +127,10 @@ public class LoadingSaveData
 
 	#region 读入服务器存档
 	/// <summary>
-	/// 关卡进度列表：每项 {"id": 关卡号, "info": 成绩}
+	/// 关卡进度列表：每项 {"id": 关卡号, "info": 成绩}；客户端不读关卡进度
 	/// </summary>
 	public void SetCheckLevel(List<object> missions)
 	{
-		checkLevel.Clear();
-		for (int i = 0; i < missions.Count; i++)
-		{
-			Dictionary<string, object> mission = missions[i] as Dictionary<string, object>;
-			if (mission == null)
-			{
-				continue;
-			}
-			checkLevel[ReadInt(mission, "id", 0)] = ReadInt(mission, "info", 0);
-		}
-	}
-
-	/// <summary>
-	/// 关卡成绩：记下关卡得到的星数（只保留最好成绩），过关（有星）后开放下一关，并上传
-	/// </summary>
-	public void SetCheckLevelStar(int level, int star)
-	{
-		int best;
-		if (!checkLevel.TryGetValue(level, out best) || star > best)
-		{
-			checkLevel[level] = star;
-			MonoSingleton<KBEMgr>.Instance.reqUpdateMissionInfo(level, star.ToString());
-		}
-		if (star > 0 && !checkLevel.ContainsKey(level + 1))
-		{
-			checkLevel[level + 1] = 0;
-			MonoSingleton<KBEMgr>.Instance.reqUpdateMissionInfo(level + 1, "0");
-		}
 	}
 
 	public void SetDailyTask(string dailyTask)

@@ -314,19 +314,11 @@ public class TaskShowManager : MonoBehaviour
 			return;
 		}
 		bool[] isComplete = new bool[count];
-		int star = 0;
 		for (int i = 0; i < count; i++)
 		{
 			isComplete[i] = IsTaskComplete(i);
-			if (isComplete[i])
-			{
-				star++;
-			}
 		}
 		LevelEndStat.instance.OnEnd(isComplete);
-		// 关卡存档：与结算界面一样，第4名或一个任务都没完成为失败，没有星；最多3颗星
-		int rank = CharacterAttributeOfMainPlayer.instance != null ? CharacterAttributeOfMainPlayer.instance.rank : mainRoleRank;
-		LoadingSaveData.GetInstance().SetCheckLevelStar(GlobalData.levelIndex, rank >= 4 ? 0 : Mathf.Min(star, 3));
 	}
 
 	void CharacterKillEvent(Transform killer, Transform deather)

@@ -85,10 +85,6 @@ namespace Game.Tests
                 Assert.InRange(rank, 1, 4);
                 Assert.Equal(rank, (int)((dynamic)game.GetStatic("CharacterAttributeOfMainPlayer", "instance")).rank);
                 game.Do("wait 5");
-                // The level's result is in the player's check point save (level 1 of the common levels).
-                dynamic save = game.CallStatic("LoadingSaveData", "GetInstance");
-                object levels = game.Type("LoadingSaveData").GetField("checkLevel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue((object)save);
-                Assert.True(((dynamic)levels).ContainsKey(1));
                 // Fourth place fails the level (the failure cup); a better place with a goal met shows the rank.
                 dynamic levelEnd = game.GetStatic("LevelEndStat", "instance");
                 Assert.True((bool)levelEnd.transform.FindChild("Panel").gameObject.activeSelf);

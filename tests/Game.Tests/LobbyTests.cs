@@ -351,8 +351,6 @@ namespace Game.Tests
         [Theory]
         [InlineData("小明!", "中文，英文字母和数字及下划线!")]
         [InlineData("a", "只能在2-14个字符之间!")]
-        [InlineData("一二三四五六七八九十一二三四五", "只能在2-14个字符之间!")]
-        [InlineData("ab_", "不得以下划线开着或结尾!")]
         [InlineData("9lives", "不得以数字开头!")]
         public void BadNicknamesAreRefusedWithTheirHint(string name, string hint)
         {

@@ -104,24 +104,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void JumpAndDoubleJumpFromTheJumpButton()
-        {
-            using (GameSession game = Race.Running())
-            {
-                float ground = (float)Race.Main(game).position.y;
-                game.Do("click JumpBtn");
-                Assert.Equal("JumpOnceState", Race.State(game));
-                game.Do("click JumpBtn");
-                Assert.Equal("JumpTwiceState", Race.State(game));
-                Assert.True((float)Race.Main(game).position.y > ground + 1f);
-                game.Do("wait 2");
-                Assert.Equal("RunState", Race.State(game));
-                Assert.Equal(ground, (float)Race.Main(game).position.y, 2);
-                game.AssertNoExceptions();
-            }
-        }
-
-        [Fact]
         public void RivalsRaceAndTheRankLabelsFollowThePositions()
         {
             using (GameSession game = Race.Running())
@@ -189,7 +171,9 @@ namespace Game.Tests
             {
                 float ground = (float)Race.Main(game).position.y;
                 game.Do("click JumpBtn");
+                Assert.Equal("JumpOnceState", Race.State(game));
                 game.Do("click JumpBtn");
+                Assert.Equal("JumpTwiceState", Race.State(game));
                 game.Do("click JumpBtn");
                 game.Do("click JumpBtn");
                 float top = ground;
@@ -201,9 +185,11 @@ namespace Game.Tests
                 // One jump (11 up, gravity 30) and one more (10 up) 0.1 s later reach about 2.6; a third would add 1.7.
                 Assert.InRange(top - ground, 2.2f, 3.2f);
                 Assert.Equal("RunState", Race.State(game));
+                Assert.Equal(ground, (float)Race.Main(game).position.y, 2);
                 game.Do("click JumpBtn");
                 game.Do("click JumpBtn");
                 Assert.Equal("JumpTwiceState", Race.State(game));
+                game.AssertNoExceptions();
             }
         }
 

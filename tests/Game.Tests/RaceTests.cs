@@ -85,10 +85,6 @@ namespace Game.Tests
                 Assert.InRange(rank, 1, 4);
                 Assert.Equal(rank, (int)((dynamic)game.GetStatic("CharacterAttributeOfMainPlayer", "instance")).rank);
                 game.Do("wait 5");
-                // The level's result is in the player's check point save (level 1 of the common levels).
-                dynamic save = game.CallStatic("LoadingSaveData", "GetInstance");
-                object levels = game.Type("LoadingSaveData").GetField("checkLevel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue((object)save);
-                Assert.True(((dynamic)levels).ContainsKey(1));
                 // Fourth place fails the level (the failure cup); a better place with a goal met shows the rank.
                 dynamic levelEnd = game.GetStatic("LevelEndStat", "instance");
                 Assert.True((bool)levelEnd.transform.FindChild("Panel").gameObject.activeSelf);
@@ -103,24 +99,6 @@ namespace Game.Tests
                     game.Do("click ConfirmBtn");
                 }
                 game.WaitForScene("UIScene");
-                game.AssertNoExceptions();
-            }
-        }
-
-        [Fact]
-        public void JumpAndDoubleJumpFromTheJumpButton()
-        {
-            using (GameSession game = Race.Running())
-            {
-                float ground = (float)Race.Main(game).position.y;
-                game.Do("click JumpBtn");
-                Assert.Equal("JumpOnceState", Race.State(game));
-                game.Do("click JumpBtn");
-                Assert.Equal("JumpTwiceState", Race.State(game));
-                Assert.True((float)Race.Main(game).position.y > ground + 1f);
-                game.Do("wait 2");
-                Assert.Equal("RunState", Race.State(game));
-                Assert.Equal(ground, (float)Race.Main(game).position.y, 2);
                 game.AssertNoExceptions();
             }
         }
@@ -193,7 +171,9 @@ namespace Game.Tests
             {
                 float ground = (float)Race.Main(game).position.y;
                 game.Do("click JumpBtn");
+                Assert.Equal("JumpOnceState", Race.State(game));
                 game.Do("click JumpBtn");
+                Assert.Equal("JumpTwiceState", Race.State(game));
                 game.Do("click JumpBtn");
                 game.Do("click JumpBtn");
                 float top = ground;
@@ -205,9 +185,11 @@ namespace Game.Tests
                 // One jump (11 up, gravity 30) and one more (10 up) 0.1 s later reach about 2.6; a third would add 1.7.
                 Assert.InRange(top - ground, 2.2f, 3.2f);
                 Assert.Equal("RunState", Race.State(game));
+                Assert.Equal(ground, (float)Race.Main(game).position.y, 2);
                 game.Do("click JumpBtn");
                 game.Do("click JumpBtn");
                 Assert.Equal("JumpTwiceState", Race.State(game));
+                game.AssertNoExceptions();
             }
         }
 

@@ -1,6 +1,3 @@
-/// <summary>
-/// 基础角色ID
-/// </summary>
 [System.Serializable]
 public enum BaseCharacterID
 {

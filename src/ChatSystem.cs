@@ -9,9 +9,6 @@ using System.Collections.Generic;
 /// </summary>
 public class ChatSystem
 {
-	/// <summary>
-	/// 一条聊天消息
-	/// </summary>
 	public class ChatMsg
 	{
 		public ChatPanelState channel;	//所属页签：世界 / 房间 / 好友
@@ -45,9 +42,6 @@ public class ChatSystem
 	}
 
 	#region 接收
-	/// <summary>
-	/// 世界频道消息
-	/// </summary>
 	public static void onReceiveMessageFromWorld(long dbid, string name, string message)
 	{
 		ChatMsg msg = new ChatMsg();
@@ -82,7 +76,6 @@ public class ChatSystem
 
 	/// <summary>
 	/// 好友发来的离线消息：{"dbid": 发送者dbid, "name": 发送者名字, "text": 内容}。
-	/// 名字缺省时从好友列表里查。
 	/// </summary>
 	public static void onReceiveMessageFromFriend(Dictionary<string, object> note)
 	{
@@ -90,19 +83,7 @@ public class ChatSystem
 		msg.channel = ChatPanelState.FriendChat;
 		msg.senderDBID = Convert.ToInt64(note["dbid"]);
 		msg.friendDBID = msg.senderDBID;
-		object name;
-		if (note.TryGetValue("name", out name) && name != null)
-		{
-			msg.senderName = StringToUniCode.FromUnicodeString(name.ToString());
-		}
-		else if (FriendSystem.friendDBIDList.Contains(msg.senderDBID))
-		{
-			msg.senderName = FriendSystem.friendInfoList[FriendSystem.friendDBIDList.IndexOf(msg.senderDBID)].name;
-		}
-		else
-		{
-			msg.senderName = string.Empty;
-		}
+		msg.senderName = StringToUniCode.FromUnicodeString(note["name"].ToString());
 		msg.content = StringToUniCode.FromUnicodeString(note["text"].ToString());
 		msg.isMine = false;
 		AddMsg(GetFriendMsgList(msg.friendDBID), msg);

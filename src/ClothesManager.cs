@@ -39,10 +39,6 @@ public class ClothesManager : MonoBehaviour {
 		costumeBodyData.Clear();
 		assortIDs.Clear();
 		TextAsset asset = Resources.Load<TextAsset>(TablePath);
-		if(asset == null){
-			Debuger.LogError("ClothesManager: table " + TablePath + " not found");
-			return;
-		}
 		bool header = true;
 		string[] lines = asset.text.Split('\n');
 		for(int i = 0; i < lines.Length; i++){

@@ -1,6 +1,3 @@
-/// <summary>
-/// 常量
-/// </summary>
 public static class ConstTools
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -57,9 +58,6 @@ public class DailyTaskSaveData
 		UploadData();
 	}
 
-	/// <summary>
-	/// 上传存档
-	/// </summary>
 	public void UploadData()
 	{
 		MonoSingleton<KBEMgr>.Instance.reqUpdateTaskInfo(LoadingSaveData.DailyTaskGroup, ToSaveString());
@@ -171,40 +169,27 @@ public class DailyTaskSaveData
 
 	#region 存档串
 	/// <summary>
-	/// Fills this object from a save string in place, so holders of it see the loaded data. A
-	/// draw that does not give every task type one task of the table counts as not drawn:
-	/// dateTime is cleared so the task page draws again.
+	/// Fills this object from a save string in place, so holders of it see the loaded data; a new
+	/// account's save is "{}". Initial saves the day before the task page draws, so a draw that
+	/// does not give every task type one task of the table counts as not drawn: dateTime is
+	/// cleared so the task page draws again.
 	/// </summary>
-	internal void Load(string info)
+	public void Load(string info)
 	{
-		Dictionary<string, object> dic = MiniJSON.Json.Deserialize(info) as Dictionary<string, object>;
+		Dictionary<string, object> dic = (Dictionary<string, object>)MiniJSON.Json.Deserialize(info);
 		dailyTask.Clear();
 		dailyTaskData.Clear();
 		dateTime = string.Empty;
-		if (dic == null)
+		if (dic.ContainsKey("dateTime"))
 		{
-			Debuger.LogError("DailyTaskSaveData: bad save data " + info);
-			Shape();
-			return;
-		}
-		object value;
-		if (dic.TryGetValue("dateTime", out value) && value != null)
-		{
-			dateTime = value.ToString();
-		}
-		dailyTask.AddRange(LoadingSaveData.ReadIntList(dic, "dailyTask"));
-		if (dic.TryGetValue("dailyTaskData", out value) && value is List<object>)
-		{
-			foreach (object row in (List<object>)value)
+			dateTime = (string)dic["dateTime"];
+			dailyTask.AddRange(LoadingSaveData.ReadIntList(dic, "dailyTask"));
+			foreach (object row in (List<object>)dic["dailyTaskData"])
 			{
 				List<int> cells = new List<int>();
-				List<object> list = row as List<object>;
-				if (list != null)
+				foreach (object cell in (List<object>)row)
 				{
-					for (int i = 0; i < list.Count; i++)
-					{
-						cells.Add(LoadingSaveData.ToInt(list[i], 0));
-					}
+					cells.Add(Convert.ToInt32(cell));
 				}
 				dailyTaskData.Add(cells);
 			}
@@ -221,7 +206,7 @@ public class DailyTaskSaveData
 		}
 	}
 
-	internal string ToSaveString()
+	private string ToSaveString()
 	{
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		dic["dateTime"] = dateTime;

@@ -7,9 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class EggSaveData
 {
-	/// <summary>
-	/// 蛋的品质
-	/// </summary>
 	public EggQuality quality;
 
 	/// <summary>
@@ -29,20 +26,17 @@ public class EggSaveData
 		this.time = time;
 	}
 
-	/// <summary>
-	/// Reads one egg object of the nest array.
-	/// </summary>
-	internal EggSaveData(Dictionary<string, object> dic)
+	public EggSaveData(Dictionary<string, object> dic)
 	{
-		quality = (EggQuality)LoadingSaveData.ReadInt(dic, "quality", 0);
-		state = LoadingSaveData.ReadInt(dic, "state", 0);
-		time = Util_zh.GetTimer(LoadingSaveData.ReadInt(dic, "time", 0));
+		quality = (EggQuality)Convert.ToInt32(dic["quality"]);
+		state = Convert.ToInt32(dic["state"]);
+		time = Util_zh.GetTimer(Convert.ToInt32(dic["time"]));
 	}
 
 	/// <summary>
 	/// The egg as saved: time goes out as server seconds, the inverse of Util_zh.GetTimer.
 	/// </summary>
-	internal Dictionary<string, object> ToDictionary()
+	public Dictionary<string, object> ToDictionary()
 	{
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		dic["quality"] = (int)quality;

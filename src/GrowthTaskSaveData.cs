@@ -11,12 +11,12 @@ public class GrowthTaskSaveData
 	/// <summary>
 	/// 每类当前阶段（已领完的阶段数），等于阶段总数时该类全部完成
 	/// </summary>
-	internal List<int> schedule = new List<int>();
+	public List<int> schedule = new List<int>();
 
 	/// <summary>
 	/// 每类的进度值
 	/// </summary>
-	internal List<int> value = new List<int>();
+	public List<int> value = new List<int>();
 
 	public GrowthTaskSaveData()
 	{
@@ -52,13 +52,13 @@ public class GrowthTaskSaveData
 	/// <summary>
 	/// Moves a type on to its next stage after its reward was taken.
 	/// </summary>
-	internal void NextStage(int type)
+	public void NextStage(int type)
 	{
 		schedule[type]++;
 		UploadData();
 	}
 
-	internal void UploadData()
+	public void UploadData()
 	{
 		MonoSingleton<KBEMgr>.Instance.reqUpdateTaskInfo(LoadingSaveData.GrowthTaskGroup, ToSaveString());
 	}
@@ -73,34 +73,27 @@ public class GrowthTaskSaveData
 	/// Fills this object from a save string in place; types the string lacks start at stage 0
 	/// with no progress.
 	/// </summary>
-	internal void Load(string info)
+	public void Load(string info)
 	{
 		schedule.Clear();
 		value.Clear();
-		Dictionary<string, object> dic = MiniJSON.Json.Deserialize(info) as Dictionary<string, object>;
-		if (dic == null)
-		{
-			Debuger.LogError("GrowthTaskSaveData: bad save data " + info);
-		}
-		else
-		{
-			schedule.AddRange(LoadingSaveData.ReadIntList(dic, "schedule"));
-			value.AddRange(LoadingSaveData.ReadIntList(dic, "value"));
-		}
+		Dictionary<string, object> dic = (Dictionary<string, object>)MiniJSON.Json.Deserialize(info);
+		schedule.AddRange(LoadingSaveData.ReadIntList(dic, "schedule"));
+		value.AddRange(LoadingSaveData.ReadIntList(dic, "value"));
 		Shape();
 	}
 
 	/// <summary>
 	/// Back to no stage taken and no progress.
 	/// </summary>
-	internal void Reset()
+	public void Reset()
 	{
 		schedule.Clear();
 		value.Clear();
 		Shape();
 	}
 
-	internal string ToSaveString()
+	private string ToSaveString()
 	{
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		dic["schedule"] = new List<int>(schedule);

@@ -22,7 +22,7 @@ public class KBECharacter : KBEBase
 	/// </summary>
 	public void onCharacterList(List<object> characters)
 	{
-		if (characters != null && characters.Count != 0)
+		if (characters.Count != 0)
 		{
 			LoadingSaveData.GetInstance().SetCharacter(characters);
 		}

@@ -21,7 +21,7 @@ public class KBECostume : KBEBase
 	/// </summary>
 	public void onCostumeList(List<object> costumes)
 	{
-		if (costumes != null && costumes.Count != 0)
+		if (costumes.Count != 0)
 		{
 			LoadingSaveData.GetInstance().SetCostume(costumes);
 		}

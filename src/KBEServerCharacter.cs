@@ -16,10 +16,6 @@ public class KBEServerCharacter
 
     public void ParseData(string info)
     {
-        if (string.IsNullOrEmpty(info))
-        {
-            return;
-        }
         RoleAttribute attribute = new RoleAttribute(info);
         // 经 int 转换，存档里的字段是枚举还是数字都能对上。
         baseCharacterID = (BaseCharacterID)(int)attribute.baseCharacterID;
@@ -28,13 +24,6 @@ public class KBEServerCharacter
         currentHead = (HeadAccessoryID)(int)attribute.currentHead;
         currentExhaust = (ExhaustAccessoryID)(int)attribute.currentExhaust;
         level = (int)attribute.level;
-        level_skill = new List<int>();
-        if (attribute.level_skill != null)
-        {
-            foreach (int skillLevel in attribute.level_skill)
-            {
-                level_skill.Add(skillLevel);
-            }
-        }
+        level_skill = new List<int>(attribute.level_skill);
     }
 }

@@ -9,10 +9,6 @@ public class KBEServerMount
 
     public void ParseData(string info)
     {
-        if (string.IsNullOrEmpty(info))
-        {
-            return;
-        }
         MountData data = new MountData(info);
         mountId = (MOUNTID)(int)data.mountId;
         level = (int)data.level;

@@ -308,18 +308,12 @@ public class LoadingResources : Singleton<LoadingResources>
 
 	#region 文本表读取
 	/// <summary>
-	/// The lines of a text table without comment lines, trimmed of line ends. A missing table is
-	/// logged and read as empty.
+	/// The lines of a text table without comment lines, trimmed of line ends.
 	/// </summary>
 	private static List<string> ReadLines(string path)
 	{
 		List<string> lines = new List<string>();
 		TextAsset asset = Resources.Load<TextAsset>(path);
-		if (asset == null)
-		{
-			Debuger.LogError("LoadingResources: table " + path + " not found");
-			return lines;
-		}
 		string[] raw = asset.text.Split('\n');
 		for (int i = 0; i < raw.Length; i++)
 		{

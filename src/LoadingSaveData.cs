@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 /// <summary>
 /// 玩家存档：角色、坐骑、蛋、装扮、每日和成长任务、关卡进度。
@@ -89,7 +88,7 @@ public class LoadingSaveData
 
 	/// <summary>
 	/// 初始角色存档：每个角色 1 级，基础装扮；序号为 selectIndex 的角色（0 起）已拥有并出战。上传每个角色。
-	/// Characters already held are reset in place.
+	/// 已有的角色原地重置。
 	/// </summary>
 	public void LoadingroleDynamicData(int selectIndex)
 	{
@@ -180,24 +179,15 @@ public class LoadingSaveData
 
 	/// <summary>
 	/// 角色列表：每项 {"id": 角色序号, "info": 角色存档串}。服务器没有的角色按未拥有的初始数据补上。
-	/// Characters already held are updated in place.
+	/// 已有的角色原地更新。
 	/// </summary>
 	public void SetCharacter(List<object> characters)
 	{
 		Dictionary<BaseCharacterID, RoleAttribute> loaded = new Dictionary<BaseCharacterID, RoleAttribute>();
 		for (int i = 0; i < characters.Count; i++)
 		{
-			Dictionary<string, object> character = characters[i] as Dictionary<string, object>;
-			if (character == null || !character.ContainsKey("info") || character["info"] == null)
-			{
-				continue;
-			}
-			RoleAttribute attribute = new RoleAttribute(character["info"].ToString());
-			if (attribute.baseCharacterID == BaseCharacterID.none)
-			{
-				attribute.baseCharacterID = (BaseCharacterID)(ReadInt(character, "id", 0) + 1);
-			}
-			FillSkills(attribute);
+			Dictionary<string, object> character = (Dictionary<string, object>)characters[i];
+			RoleAttribute attribute = new RoleAttribute((string)character["info"]);
 			loaded[attribute.baseCharacterID] = attribute;
 		}
 		for (int i = 0; i < PlayableCharacterCount; i++)
@@ -230,17 +220,9 @@ public class LoadingSaveData
 		SortedDictionary<int, string> slots = new SortedDictionary<int, string>();
 		for (int i = 0; i < mounts.Count; i++)
 		{
-			Dictionary<string, object> mount = mounts[i] as Dictionary<string, object>;
-			if (mount == null)
-			{
-				continue;
-			}
-			int id = ReadInt(mount, "id", -1);
-			if (id < 0)
-			{
-				continue;
-			}
-			slots[id] = mount.ContainsKey("info") && mount["info"] != null ? mount["info"].ToString() : string.Empty;
+			Dictionary<string, object> mount = (Dictionary<string, object>)mounts[i];
+			int id = Convert.ToInt32(mount["id"]);
+			slots[id] = (string)mount["info"];
 			serverMountCount = Math.Max(serverMountCount, id + 1);
 		}
 		mountData.Clear();
@@ -259,23 +241,10 @@ public class LoadingSaveData
 	public void SetNest(string eggs)
 	{
 		eggData.Clear();
-		if (string.IsNullOrEmpty(eggs))
-		{
-			return;
-		}
-		List<object> list = MiniJSON.Json.Deserialize(eggs) as List<object>;
-		if (list == null)
-		{
-			Debuger.LogError("LoadingSaveData: bad nest data " + eggs);
-			return;
-		}
+		List<object> list = (List<object>)MiniJSON.Json.Deserialize(eggs);
 		for (int i = 0; i < list.Count; i++)
 		{
-			Dictionary<string, object> egg = list[i] as Dictionary<string, object>;
-			if (egg != null)
-			{
-				eggData.Add(new EggSaveData(egg));
-			}
+			eggData.Add(new EggSaveData((Dictionary<string, object>)list[i]));
 		}
 	}
 
@@ -287,14 +256,10 @@ public class LoadingSaveData
 	{
 		for (int i = 0; i < costumes.Count; i++)
 		{
-			Dictionary<string, object> costume = costumes[i] as Dictionary<string, object>;
-			if (costume == null)
-			{
-				continue;
-			}
-			int type = ReadInt(costume, "type", -1);
-			int id = ReadInt(costume, "id", 0);
-			int value = ReadInt(costume, "info", 0);
+			Dictionary<string, object> costume = (Dictionary<string, object>)costumes[i];
+			int type = Convert.ToInt32(costume["type"]);
+			int id = Convert.ToInt32(costume["id"]);
+			int value = Convert.ToInt32(costume["info"]);
 			switch (type)
 			{
 				case CostumeHead:
@@ -438,17 +403,6 @@ public class LoadingSaveData
 		return default(T);
 	}
 
-	/// <summary>
-	/// A save from an older skill list gets missing skills as locked (level 0).
-	/// </summary>
-	private static void FillSkills(RoleAttribute attribute)
-	{
-		while (attribute.level_skill.Count < RoleAttribute.SkillCount)
-		{
-			attribute.level_skill.Add(0);
-		}
-	}
-
 	private static void UploadRole(RoleAttribute attribute)
 	{
 		MonoSingleton<KBEMgr>.Instance.reqUpdateCharacterInfo((int)attribute.baseCharacterID - 1, attribute.ConvertToSavedDictionary());
@@ -500,78 +454,17 @@ public class LoadingSaveData
 		saveData.Clear();
 	}
 
-	/// <summary>
-	/// A JSON number (long or double), a numeric string or a bool as int; fallback otherwise.
-	/// </summary>
-	internal static int ToInt(object value, int fallback)
+	public static int ReadInt(Dictionary<string, object> dic, string key, int fallback)
 	{
-		if (value == null)
-		{
-			return fallback;
-		}
-		if (value is bool)
-		{
-			return (bool)value ? 1 : 0;
-		}
-		if (value is string)
-		{
-			double parsed;
-			if (double.TryParse((string)value, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
-			{
-				return (int)Math.Round(parsed);
-			}
-			return fallback;
-		}
-		try
-		{
-			return (int)Math.Round(Convert.ToDouble(value, CultureInfo.InvariantCulture));
-		}
-		catch (Exception)
-		{
-			return fallback;
-		}
+		return dic.ContainsKey(key) ? Convert.ToInt32(dic[key]) : fallback;
 	}
 
-	internal static int ReadInt(Dictionary<string, object> dic, string key, int fallback)
-	{
-		object value;
-		if (dic.TryGetValue(key, out value))
-		{
-			return ToInt(value, fallback);
-		}
-		return fallback;
-	}
-
-	internal static bool ReadBool(Dictionary<string, object> dic, string key, bool fallback)
-	{
-		object value;
-		if (!dic.TryGetValue(key, out value) || value == null)
-		{
-			return fallback;
-		}
-		if (value is bool)
-		{
-			return (bool)value;
-		}
-		bool parsed;
-		if (bool.TryParse(value.ToString(), out parsed))
-		{
-			return parsed;
-		}
-		return ToInt(value, fallback ? 1 : 0) != 0;
-	}
-
-	internal static List<int> ReadIntList(Dictionary<string, object> dic, string key)
+	public static List<int> ReadIntList(Dictionary<string, object> dic, string key)
 	{
 		List<int> result = new List<int>();
-		object value;
-		if (dic.TryGetValue(key, out value) && value is List<object>)
+		foreach (object value in (List<object>)dic[key])
 		{
-			List<object> list = (List<object>)value;
-			for (int i = 0; i < list.Count; i++)
-			{
-				result.Add(ToInt(list[i], 0));
-			}
+			result.Add(Convert.ToInt32(value));
 		}
 		return result;
 	}

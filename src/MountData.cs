@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -6,9 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class MountData
 {
-	/// <summary>
-	/// 坐骑种类
-	/// </summary>
 	public MOUNTID mountId;
 
 	/// <summary>
@@ -21,9 +19,13 @@ public class MountData
 	/// </summary>
 	public int skillLevel = 1;
 
+	public MountData()
+	{
+	}
+
 	/// <summary>
-	/// Reads a save string. Missing keys keep level 1 and skill level 1; text that is not a JSON
-	/// object is logged and leaves mountId at Null.
+	/// Reads a save string. A sold pet's slot is saved empty (a player card lists it too): that is
+	/// logged and leaves mountId at Null.
 	/// </summary>
 	public MountData(string info)
 	{
@@ -33,9 +35,9 @@ public class MountData
 			Debuger.LogError("MountData: bad save data " + info);
 			return;
 		}
-		mountId = (MOUNTID)LoadingSaveData.ReadInt(dic, "mountId", 0);
-		level = LoadingSaveData.ReadInt(dic, "level", 1);
-		skillLevel = LoadingSaveData.ReadInt(dic, "skillLevel", 1);
+		mountId = (MOUNTID)Convert.ToInt32(dic["mountId"]);
+		level = Convert.ToInt32(dic["level"]);
+		skillLevel = Convert.ToInt32(dic["skillLevel"]);
 	}
 
 	/// <summary>

@@ -5,14 +5,8 @@ public class MountInfo
 {
 	public MOUNTID mountID;
 
-	/// <summary>
-	/// 坐骑名字
-	/// </summary>
 	public string Name;
 
-	/// <summary>
-	/// 坐骑介绍
-	/// </summary>
 	public string introduce;
 
 	/// <summary>

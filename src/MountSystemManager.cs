@@ -10,9 +10,9 @@ public class MountSystemManager : MonoBehaviour {
 	public static MountSystemManager instance = null;
 
 	//蛋的状态
-	internal const int EggStateWait = 1;		//未孵化
-	internal const int EggStateHatching = 2;	//孵化中
-	internal const int EggStateFinish = 3;	//孵化完成
+	public const int EggStateWait = 1;		//未孵化
+	public const int EggStateHatching = 2;	//孵化中
+	public const int EggStateFinish = 3;	//孵化完成
 
 	//各品质蛋（C、B、A）孵化需要的分钟数
 	public int[] hatchMinutes = new int[] { 60, 240, 480 };
@@ -25,7 +25,7 @@ public class MountSystemManager : MonoBehaviour {
 	/// 增加一只 1 级的宠物，放在宠物列表最后
 	/// </summary>
 	public void AddOneMount(MOUNTID mountID){
-		MountData mountData = new MountData("{}");
+		MountData mountData = new MountData();
 		mountData.mountId = mountID;
 		mountData.level = 1;
 		mountData.skillLevel = 1;
@@ -61,7 +61,7 @@ public class MountSystemManager : MonoBehaviour {
 	/// <summary>
 	/// 窝里加一个没孵化的蛋，返回它的编号
 	/// </summary>
-	internal int AddOneEgg(EggQuality quality){
+	public int AddOneEgg(EggQuality quality){
 		EggSaveData egg = new EggSaveData(quality, EggStateWait, Util_zh.GetTimer(MonoSingleton<KBEMgr>.Instance.NetTime));
 		LoadingSaveData.GetInstance().eggData.Add(egg);
 		LoadingSaveData.GetInstance().SaveNest();
@@ -71,7 +71,7 @@ public class MountSystemManager : MonoBehaviour {
 	/// <summary>
 	/// 开始孵化第 eggNum 个蛋：孵化完成时间是现在加上这种品质蛋的孵化时间
 	/// </summary>
-	internal void HatchEgg(int eggNum){
+	public void HatchEgg(int eggNum){
 		if(eggNum < 0 || eggNum >= LoadingSaveData.GetInstance().eggData.Count){
 			return;
 		}
@@ -84,7 +84,7 @@ public class MountSystemManager : MonoBehaviour {
 	/// <summary>
 	/// 某种品质的蛋孵化需要的时间
 	/// </summary>
-	internal TimeSpan GetHatchTime(EggQuality quality){
+	public TimeSpan GetHatchTime(EggQuality quality){
 		return TimeSpan.FromMinutes(GetHatchMinutes(quality));
 	}
 
@@ -99,7 +99,7 @@ public class MountSystemManager : MonoBehaviour {
 	/// <summary>
 	/// 从窝里拿走第 eggNum 个蛋（打开后），后面的蛋编号减一
 	/// </summary>
-	internal void RemoveEgg(int eggNum){
+	public void RemoveEgg(int eggNum){
 		if(eggNum < 0 || eggNum >= LoadingSaveData.GetInstance().eggData.Count){
 			return;
 		}

@@ -7,9 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class ResourceLoading
 {
-	/// <summary>
-	/// 需要的音效
-	/// </summary>
 	private static readonly string[] AudioClipNames = new string[]
 	{
 		"BeepSound", "GetProp", "GetStar1", "GetStar2", "GetStar3", "GetStar4", "GetStar5", "GetStar6", "get_item",
@@ -18,9 +15,6 @@ public class ResourceLoading
 		"LandMineDrop", "Boom_1", "Boom_2", "Wave", "Fist",
 	};
 
-	/// <summary>
-	/// 需要的特效
-	/// </summary>
 	private static readonly string[] SpecialEffectNames = new string[]
 	{
 		"HitLight",

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -9,9 +10,6 @@ using System.Collections.Generic;
 /// </summary>
 public class RoleAttribute
 {
-	/// <summary>
-	/// 技能个数（每个角色6个技能）
-	/// </summary>
 	public const int SkillCount = 6;
 
 	public BaseCharacterID baseCharacterID;
@@ -62,28 +60,21 @@ public class RoleAttribute
 	}
 
 	/// <summary>
-	/// Reads a save string made by ConvertToSavedDictionary. Missing keys keep their defaults
-	/// (level 1, nothing unlocked); text that is not a JSON object is logged and read as empty.
+	/// Reads a save string made by ConvertToSavedDictionary.
 	/// </summary>
 	public RoleAttribute(string info)
 	{
-		level_skill = new List<int>();
-		Dictionary<string, object> dic = MiniJSON.Json.Deserialize(info) as Dictionary<string, object>;
-		if (dic == null)
-		{
-			Debuger.LogError("RoleAttribute: bad save data " + info);
-			return;
-		}
-		baseCharacterID = (BaseCharacterID)LoadingSaveData.ReadInt(dic, "baseCharacterID", 0);
-		level = LoadingSaveData.ReadInt(dic, "level", 1);
-		isUnlock = LoadingSaveData.ReadBool(dic, "isUnlock", false);
-		isBattle = LoadingSaveData.ReadBool(dic, "isBattle", false);
-		currentCloth = (ClothID)LoadingSaveData.ReadInt(dic, "currentCloth", 0);
-		currentHead = (HeadAccessoryID)LoadingSaveData.ReadInt(dic, "currentHead", 0);
-		currentFace = (FaceAccessoryID)LoadingSaveData.ReadInt(dic, "currentFace", 0);
-		currentExhaust = (ExhaustAccessoryID)LoadingSaveData.ReadInt(dic, "currentExhaust", 0);
-		currentMount = LoadingSaveData.ReadInt(dic, "currentMount", 0);
-		level_skill.AddRange(LoadingSaveData.ReadIntList(dic, "level_skill"));
+		Dictionary<string, object> dic = (Dictionary<string, object>)MiniJSON.Json.Deserialize(info);
+		baseCharacterID = (BaseCharacterID)Convert.ToInt32(dic["baseCharacterID"]);
+		level = Convert.ToInt32(dic["level"]);
+		isUnlock = (bool)dic["isUnlock"];
+		isBattle = (bool)dic["isBattle"];
+		currentCloth = (ClothID)Convert.ToInt32(dic["currentCloth"]);
+		currentHead = (HeadAccessoryID)Convert.ToInt32(dic["currentHead"]);
+		currentFace = (FaceAccessoryID)Convert.ToInt32(dic["currentFace"]);
+		currentExhaust = (ExhaustAccessoryID)Convert.ToInt32(dic["currentExhaust"]);
+		currentMount = Convert.ToInt32(dic["currentMount"]);
+		level_skill = LoadingSaveData.ReadIntList(dic, "level_skill");
 	}
 
 	/// <summary>
@@ -109,7 +100,7 @@ public class RoleAttribute
 	/// Overwrites this object with other's values, keeping this object (and its skill list) so
 	/// holders of a reference see the new data.
 	/// </summary>
-	internal void CopyFrom(RoleAttribute other)
+	public void CopyFrom(RoleAttribute other)
 	{
 		baseCharacterID = other.baseCharacterID;
 		level = other.level;
@@ -123,10 +114,7 @@ public class RoleAttribute
 		if (!ReferenceEquals(level_skill, other.level_skill))
 		{
 			level_skill.Clear();
-			if (other.level_skill != null)
-			{
-				level_skill.AddRange(other.level_skill);
-			}
+			level_skill.AddRange(other.level_skill);
 		}
 	}
 }

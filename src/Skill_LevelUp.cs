@@ -37,8 +37,7 @@ public class Skill_LevelUp
 	/// </summary>
 	public int GetSkillLevel(BaseCharacterID id, int index)
 	{
-		List<int> levels = GetRole(id).level_skill;
-		return index < levels.Count ? levels[index] : 0;
+		return GetRole(id).level_skill[index];
 	}
 
 	/// <summary>
@@ -135,21 +134,12 @@ public class Skill_LevelUp
 			return;
 		}
 		RoleAttribute role = GetRole(id);
-		while (role.level_skill.Count <= index)
-		{
-			role.level_skill.Add(0);
-		}
 		role.level_skill[index]++;
 		MonoSingleton<KBEMgr>.Instance.reqUpdateCharacterInfo((int)id - 1, role.ConvertToSavedDictionary(), role);
 	}
 
 	private int UnlockLevel(BaseCharacterID id, int index)
 	{
-		SkillStr word;
-		if (Singleton<LoadingResources>.Instance.skillIntroduceData.TryGetValue(GetSkillName(id, index), out word))
-		{
-			return int.Parse(word.unlockLevel);
-		}
-		return 1;
+		return int.Parse(Singleton<LoadingResources>.Instance.skillIntroduceData[GetSkillName(id, index)].unlockLevel);
 	}
 }

@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// 数据模型的值变化事件参数
-/// </summary>
 public class ValueUpdateEventArgs : EventArgs
 {
 	/// <summary>
@@ -15,9 +12,6 @@ public class ValueUpdateEventArgs : EventArgs
 	/// </summary>
 	public object oldValue;
 
-	/// <summary>
-	/// 变化后的值
-	/// </summary>
 	public object newValue;
 
 	/// <summary>

@@ -2,10 +2,8 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// 匹配房间的3D相机：进入房间时打开（代替2D背景），离开时关闭；房间状态变化时相机移到该状态的机位。
-/// statePoints is indexed by ROOMSTATE (empty, readyMatch, isMatching, completeMatch, countDown,
-/// loading); a state without a point keeps the current view. While the camera is off it jumps to the
-/// point at once, while it is on it eases there.
+/// 匹配房间的3D相机：进入房间时打开（代替2D背景），离开时关闭；房间状态变化时相机移到该状态的机位
+/// （statePoints 按 ROOMSTATE 编号）。相机关闭时直接跳到机位，打开时缓动过去。
 /// </summary>
 public class Camera3DCtrl : MonoBehaviour
 {
@@ -22,37 +20,21 @@ public class Camera3DCtrl : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		if (camera3D == null)
-		{
-			camera3D = GetComponent<Camera>();
-		}
 		// 初始在主界面，3D相机关闭
 		Camera3DEnable(false);
 	}
 
-	/// <summary>
-	/// 打开或关闭3D相机
-	/// </summary>
 	public void Camera3DEnable(bool enable)
 	{
 		isEnable = enable;
-		if (camera3D != null)
-		{
-			camera3D.enabled = enable;
-		}
-		if (roomScene != null)
-		{
-			roomScene.SetActive(enable);
-		}
+		camera3D.enabled = enable;
+		roomScene.SetActive(enable);
 		if (enable)
 		{
 			MoveToState(curState, false);
 		}
 	}
 
-	/// <summary>
-	/// 房间状态变化
-	/// </summary>
 	public void ChangeState(ROOMSTATE state)
 	{
 		curState = state;
@@ -61,16 +43,7 @@ public class Camera3DCtrl : MonoBehaviour
 
 	void MoveToState(ROOMSTATE state, bool tween)
 	{
-		if (camera3D == null || statePoints == null)
-		{
-			return;
-		}
-		int index = (int)state;
-		if (index < 0 || index >= statePoints.Length || statePoints[index] == null)
-		{
-			return;
-		}
-		Transform point = statePoints[index];
+		Transform point = statePoints[(int)state];
 		GameObject cameraObj = camera3D.gameObject;
 		Util_zh.DoTweenKill(cameraObj);
 		if (tween && moveTime > 0f)

@@ -2,9 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 角色界面：分页 1角色，2服饰，3宠物，4宠物蛋（从宠物页进入，返回时回到宠物页）。
-/// Panels[page - 1] is the page; the shown page sits at its own z and the others are pushed back by
-/// HideOffsetZ (not disabled, like the task screen, so every page keeps its handlers and data).
-/// PanelBtns are the tabs of pages 1 to 3; the egg page keeps the pet tab lit.
+/// 显示的页在自己的 z 上，其他页往后推 HideOffsetZ（和任务界面一样不关闭，每页的回调和数据都保留）。
 /// </summary>
 public class CharacterSenceManager : SenceModuleMove
 {
@@ -44,10 +42,7 @@ public class CharacterSenceManager : SenceModuleMove
 		{
 			PanelBtns[i].OnClickUIItem += PanelBtnClick;
 		}
-		if (EggBtn != null)
-		{
-			EggBtn.OnClick += EggBtnClick;
-		}
+		EggBtn.OnClick += EggBtnClick;
 	}
 
 	void OnDisable()
@@ -56,10 +51,7 @@ public class CharacterSenceManager : SenceModuleMove
 		{
 			PanelBtns[i].OnClickUIItem -= PanelBtnClick;
 		}
-		if (EggBtn != null)
-		{
-			EggBtn.OnClick -= EggBtnClick;
-		}
+		EggBtn.OnClick -= EggBtnClick;
 	}
 
 	void PanelBtnClick(tk2dUIItem btn)
@@ -90,9 +82,6 @@ public class CharacterSenceManager : SenceModuleMove
 		SwitchPanel(4);
 	}
 
-	/// <summary>
-	/// 切换分页
-	/// </summary>
 	public void SwitchPanel(int pageNum)
 	{
 		if (pageNum < 1 || pageNum > Panels.Length)
@@ -100,7 +89,7 @@ public class CharacterSenceManager : SenceModuleMove
 			return;
 		}
 		// 离开服饰页时收起尾气特效预览
-		if (_currentPageNum == 2 && pageNum != 2 && CharacterShow.instance != null)
+		if (_currentPageNum == 2 && pageNum != 2)
 		{
 			CharacterShow.instance.HideEffect();
 		}
@@ -117,11 +106,7 @@ public class CharacterSenceManager : SenceModuleMove
 		int tabIndex = Mathf.Min(pageNum, PanelBtns.Length) - 1;
 		for (int i = 0; i < PanelBtns.Length; i++)
 		{
-			tk2dSprite tabSprite = PanelBtns[i].GetComponent<tk2dSprite>();
-			if (tabSprite != null)
-			{
-				tabSprite.SetSprite(i == tabIndex ? "MenuBtn_1" : "MenuBtn_0");
-			}
+			PanelBtns[i].GetComponent<tk2dSprite>().SetSprite(i == tabIndex ? "MenuBtn_1" : "MenuBtn_0");
 		}
 	}
 }

@@ -4,14 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// 角色界面的角色展示：当前查看的角色（CurShowEleNum，从0开始，角色ID为其加1）和出战角色
-/// （SelectCharacterNum）。
-/// Changing the shown character loads its saved attributes and level table, dresses the model in
-/// that character's costume (GlobalData.ClothIDs, HatIDs, FaceIDs, EffectIDs, which the costume
-/// managers also write) and raises CurShowNumEvent. Changing the selected character makes it the one
-/// that races: GlobalData takes its costume and level, the server is told, and
-/// SelectCharacterNumEvent is raised. The costume managers preview items on the model with
-/// Change*; SaveChange keeps an owned item on the shown character, and SaveCostume saves what the
-/// shown character wears.
+/// （SelectCharacterNum）。各角色的装扮在 GlobalData.ClothIDs、HatIDs、FaceIDs、EffectIDs 里（装扮界面也写它们）；
+/// 换出战角色时 GlobalData 取它的装扮和等级，并通知服务器。
 /// </summary>
 public class CharacterShow : MonoBehaviour
 {
@@ -98,9 +92,6 @@ public class CharacterShow : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// 角色数量
-	/// </summary>
 	int CharacterCount
 	{
 		get { return GlobalData.ClothIDs.Length; }
@@ -122,11 +113,7 @@ public class CharacterShow : MonoBehaviour
 	{
 		// GlobalData.GetData() has filled the costume arrays by now (UISceneManager.Awake).
 		ApplySelectCharacter(false);
-
-		if (characterPre != null)
-		{
-			StartCoroutine(CreateCharacter());
-		}
+		StartCoroutine(CreateCharacter());
 	}
 
 	void LoadRoleData()
@@ -158,7 +145,7 @@ public class CharacterShow : MonoBehaviour
 	{
 		characterTmp = Instantiate(characterPre) as CharacterAnimationControl;
 		characterTmp.characterType = CharacterAnimationControl.CharacterType.click;
-		characterTmp.transform.parent = characterTrans != null ? characterTrans : transform;
+		characterTmp.transform.parent = characterTrans;
 		characterTmp.transform.localPosition = characterPos;
 		characterTmp.transform.localScale = characterScale;
 		// 等待模型初始化（Start）完成后再换装
@@ -173,7 +160,7 @@ public class CharacterShow : MonoBehaviour
 	/// </summary>
 	void ShowCharacter()
 	{
-		if (!isCharacterReady || characterTmp == null)
+		if (!isCharacterReady)
 		{
 			return;
 		}
@@ -186,7 +173,7 @@ public class CharacterShow : MonoBehaviour
 
 	public void ChangeHats(int id)
 	{
-		if (isCharacterReady && characterTmp != null)
+		if (isCharacterReady)
 		{
 			characterTmp.ChangeHats(id);
 		}
@@ -194,7 +181,7 @@ public class CharacterShow : MonoBehaviour
 
 	public void ChangeFaces(int id)
 	{
-		if (isCharacterReady && characterTmp != null)
+		if (isCharacterReady)
 		{
 			characterTmp.ChangeFaces(id);
 		}
@@ -202,7 +189,7 @@ public class CharacterShow : MonoBehaviour
 
 	public void ChangeEffects(int id)
 	{
-		if (isCharacterReady && characterTmp != null)
+		if (isCharacterReady)
 		{
 			characterTmp.ChangeEffects(id);
 		}
@@ -259,15 +246,12 @@ public class CharacterShow : MonoBehaviour
 		{
 			return;
 		}
-		if (gradeUpEffectPre != null)
-		{
-			ParticleSystem effect = Instantiate(gradeUpEffectPre) as ParticleSystem;
-			effect.transform.SetParent(characterTmp != null ? characterTmp.transform : (characterTrans != null ? characterTrans : transform));
-			effect.transform.localPosition = Vector3.back * 0.1f;
-			effect.Play();
-			Destroy(effect.gameObject, 2f);
-		}
-		if (isCharacterReady && characterTmp != null)
+		ParticleSystem effect = Instantiate(gradeUpEffectPre) as ParticleSystem;
+		effect.transform.SetParent(characterTmp.transform);
+		effect.transform.localPosition = Vector3.back * 0.1f;
+		effect.Play();
+		Destroy(effect.gameObject, 2f);
+		if (isCharacterReady)
 		{
 			characterTmp.ChangeAnimation(5);
 		}
@@ -278,7 +262,7 @@ public class CharacterShow : MonoBehaviour
 	/// </summary>
 	public void HideEffect()
 	{
-		if (isCharacterReady && characterTmp != null)
+		if (isCharacterReady)
 		{
 			characterTmp.StopCoroutine("RunAnimations");
 			characterTmp.ChangeAnimation(0);

@@ -52,10 +52,7 @@ public class ChatControl : MonoBehaviour
 				value = 0;
 			}
 			unreadNum = value;
-			if (newMsgHint != null)
-			{
-				newMsgHint.GetComponent<NewMsgHintDot>().ValueOfMsg = unreadNum;
-			}
+			newMsgHint.GetComponent<NewMsgHintDot>().ValueOfMsg = unreadNum;
 		}
 	}
 
@@ -118,8 +115,7 @@ public class ChatControl : MonoBehaviour
 
 	bool IsPanelShow()
 	{
-		PanelOnOffMove panelMove = ChatPanelManager.instance.GetComponent<PanelOnOffMove>();
-		return panelMove != null && panelMove.isShowPanel;
+		return ChatPanelManager.instance.GetComponent<PanelOnOffMove>().isShowPanel;
 	}
 
 	/// <summary>
@@ -411,7 +407,7 @@ public class ChatControl : MonoBehaviour
 		{
 			index = int.Parse(content.Substring(5, 1));
 			string receiverName = null;
-			if (index < 4 && RoomPlayerManager.instance != null)
+			if (index < 4)
 			{
 				receiverName = RoomPlayerManager.instance.GetRoomPlayerName(index);
 			}
@@ -427,7 +423,7 @@ public class ChatControl : MonoBehaviour
 	/// </summary>
 	void ShowRoomBubble(ChatSystem.ChatMsg msg)
 	{
-		if (!isInRoom || RoomPlayerManager.instance == null || bubblePre == null)
+		if (!isInRoom)
 		{
 			return;
 		}

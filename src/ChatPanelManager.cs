@@ -25,10 +25,7 @@ public class ChatPanelManager : MonoBehaviour
 		{
 			_panelState = value;
 			SwitchBtn();
-			if (ChatControl.instance != null)
-			{
-				ChatControl.instance.FreshChatList();
-			}
+			ChatControl.instance.FreshChatList();
 		}
 	}
 
@@ -94,11 +91,7 @@ public class ChatPanelManager : MonoBehaviour
 	{
 		for (int i = 0; i < panelSwitchBtns.Length; i++)
 		{
-			tk2dSprite btnSprite = panelSwitchBtns[i].GetComponent<tk2dSprite>();
-			if (btnSprite != null)
-			{
-				btnSprite.SetSprite(i == (int)_panelState ? "ChatSwitchBtn_1" : "ChatSwitchBtn_0");
-			}
+			panelSwitchBtns[i].GetComponent<tk2dSprite>().SetSprite(i == (int)_panelState ? "ChatSwitchBtn_1" : "ChatSwitchBtn_0");
 		}
 	}
 

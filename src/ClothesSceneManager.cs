@@ -133,9 +133,7 @@ public class ClothesSceneManager : MonoBehaviour {
 				isLocked = false;
 				FreshLockState();
 			}
-			if(UnlockParticle != null){
-				UnlockParticle.Play();
-			}
+			UnlockParticle.Play();
 			if(callBack != null){
 				callBack(index);
 				//买下即穿上（解锁回调已写入 GlobalData），保存

@@ -17,15 +17,12 @@ public class EggInfoManager : MonoBehaviour {
 	public tk2dUIItem HatchBtn;			//孵化
 	public tk2dUIItem OpenBtn;			//打开
 	public EggBreakAni eggBreakAniPre;	//破蛋动画
-	public Transform eggBreakAniTrans;	//破蛋动画放在这个物体下面，不指定就是本物体
+	public Transform eggBreakAniTrans;	//破蛋动画放在这个物体下面
 
 	private EggItem curEgg = null;
 
 	void Awake () {
 		instance = this;
-		if(eggBreakAniTrans == null){
-			eggBreakAniTrans = transform;
-		}
 	}
 
 	void OnEnable () {
@@ -42,7 +39,7 @@ public class EggInfoManager : MonoBehaviour {
 		return curEgg;
 	}
 
-	internal void SetCurEgg (EggItem egg) {
+	public void SetCurEgg (EggItem egg) {
 		curEgg = egg;
 		FreshPanelInfo();
 	}

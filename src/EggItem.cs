@@ -19,9 +19,6 @@ public class EggItem : MonoBehaviour {
 	void Awake () {
 		hatchTimer = GetComponent<EggHatchTimer>();
 		button = GetComponent<tk2dUIItem>();
-		if(button == null){
-			button = gameObject.AddComponent<tk2dUIItem>();
-		}
 	}
 
 	void OnEnable () {
@@ -46,20 +43,18 @@ public class EggItem : MonoBehaviour {
 	/// </summary>
 	public void SetStateNum (int num) {
 		state = num;
-		if(hatchTimer != null && hatchTimer.HatchRestTimeText != null){
-			if(state == MountSystemManager.EggStateWait){
-				hatchTimer.HatchRestTimeText.text = "未孵化";
-			}
-			else if(state == MountSystemManager.EggStateFinish){
-				hatchTimer.HatchRestTimeText.text = "孵化完成";
-			}
+		if(state == MountSystemManager.EggStateWait){
+			hatchTimer.HatchRestTimeText.text = "未孵化";
+		}
+		else if(state == MountSystemManager.EggStateFinish){
+			hatchTimer.HatchRestTimeText.text = "孵化完成";
 		}
 	}
 
 	/// <summary>
 	/// 蛋的品质，决定蛋的图
 	/// </summary>
-	internal EggQuality Quality {
+	public EggQuality Quality {
 		get{ return quality; }
 		set{
 			quality = value;
@@ -67,7 +62,7 @@ public class EggItem : MonoBehaviour {
 		}
 	}
 
-	internal EggHatchTimer HatchTimer {
+	public EggHatchTimer HatchTimer {
 		get{ return hatchTimer; }
 	}
 }

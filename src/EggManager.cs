@@ -84,7 +84,7 @@ public class EggManager : MonoBehaviour {
 	/// <summary>
 	/// 拿走一个蛋，后面的蛋前移并重新编号；返回拿走后它位置上的蛋（没有就是前一个，窝空了为 null）
 	/// </summary>
-	internal EggItem RemoveEgg (EggItem egg) {
+	public EggItem RemoveEgg (EggItem egg) {
 		int index = eggItemList.IndexOf(egg);
 		if(index < 0){
 			return null;

@@ -14,26 +14,7 @@ public class GrowthTaskManager : MonoBehaviour
 	/// </summary>
 	public static event GrowthFresh GrowthEvent;
 
-	private static GrowthTaskManager _instance;
-
-	/// <summary>
-	/// The manager of the scene; one is made when the scene has none.
-	/// </summary>
-	public static GrowthTaskManager instance
-	{
-		get
-		{
-			if (_instance == null)
-			{
-				_instance = FindObjectOfType<GrowthTaskManager>();
-				if (_instance == null)
-				{
-					_instance = new GameObject("GrowthTaskManager").AddComponent<GrowthTaskManager>();
-				}
-			}
-			return _instance;
-		}
-	}
+	public static GrowthTaskManager instance;
 
 	/// <summary>
 	/// The stage list handed to the task page. The page may change it (it steps a finished type
@@ -44,15 +25,7 @@ public class GrowthTaskManager : MonoBehaviour
 
 	private void Awake()
 	{
-		_instance = this;
-	}
-
-	private void OnDestroy()
-	{
-		if (_instance == this)
-		{
-			_instance = null;
-		}
+		instance = this;
 	}
 
 	public static void TriggerGrowthEvent(int type)
@@ -143,33 +116,17 @@ public class GrowthTaskManager : MonoBehaviour
 		}
 		GiveAward(data.awardList);
 		SaveData.NextStage(type);
-		if (taskSchedule != null && type < taskSchedule.Count)
+		if (type < taskSchedule.Count)
 		{
 			taskSchedule[type] = SaveData.schedule[type];
 		}
 	}
 
 	/// <summary>
-	/// The award panel shows and adds the award, as for daily tasks; without one in the scene the
-	/// coins and diamonds are added directly.
+	/// The award panel shows and adds the award, as for daily tasks.
 	/// </summary>
 	private void GiveAward(List<TaskAward> awardList)
 	{
-		if (GetAwardManager.instance != null)
-		{
-			GetAwardManager.instance.ShowAward(awardList, true);
-			return;
-		}
-		for (int i = 0; i < awardList.Count; i++)
-		{
-			if (awardList[i].currency == CurrencyType.Coin)
-			{
-				AccountInformation.Instance.Coin += awardList[i].num;
-			}
-			else if (awardList[i].currency == CurrencyType.Diamonds)
-			{
-				AccountInformation.Instance.Diamond += awardList[i].num;
-			}
-		}
+		GetAwardManager.instance.ShowAward(awardList, true);
 	}
 }

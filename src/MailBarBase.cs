@@ -18,7 +18,7 @@ public class MailBarBase : MonoBehaviour
 
     public TextMesh mailTimeText;       //日期
     public TextMesh mailTitleText;      //标题
-    public tk2dUIItem mailBtn;          //整条邮件的按钮（没有指定时用自身的按钮）
+    public tk2dUIItem mailBtn;          //整条邮件的按钮
 
     private string _title;
     public string title
@@ -30,10 +30,7 @@ public class MailBarBase : MonoBehaviour
         set
         {
             _title = value;
-            if (mailTitleText != null)
-            {
-                mailTitleText.text = _title;
-            }
+            mailTitleText.text = _title;
         }
     }
 
@@ -47,35 +44,18 @@ public class MailBarBase : MonoBehaviour
         set
         {
             _startTime = value;
-            if (mailTimeText != null)
-            {
-                mailTimeText.text = string.Format("{0:yyyy.MM.dd}", _startTime);
-            }
-        }
-    }
-
-    void Awake()
-    {
-        if (mailBtn == null)
-        {
-            mailBtn = GetComponent<tk2dUIItem>();
+            mailTimeText.text = string.Format("{0:yyyy.MM.dd}", _startTime);
         }
     }
 
     void OnEnable()
     {
-        if (mailBtn != null)
-        {
-            mailBtn.OnClick += MailBtnClick;
-        }
+        mailBtn.OnClick += MailBtnClick;
     }
 
     void OnDisable()
     {
-        if (mailBtn != null)
-        {
-            mailBtn.OnClick -= MailBtnClick;
-        }
+        mailBtn.OnClick -= MailBtnClick;
     }
 
     //点击邮件条：打开邮件

@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 面板滑入滑出（如聊天面板）：显示时滑到 showOnPosX，隐藏时滑回 showOffPosX。
-/// The panel starts where isShowPanel says, without a tween. The optional OnOffBtn toggles it. On a
-/// chat panel, showing opens the chat and hiding closes the quick chat, as PlayerInfoPanelMove does.
+/// 聊天面板显示时打开聊天，隐藏时收起快捷聊天，与 PlayerInfoPanelMove 相同。
 /// </summary>
 public class PanelOnOffMove : MonoBehaviour
 {
@@ -12,9 +11,6 @@ public class PanelOnOffMove : MonoBehaviour
 	public float moveTime = 0.4f;
 	public bool isShowPanel;
 
-	/// <summary>
-	/// 开关按钮（可选）
-	/// </summary>
 	public tk2dUIItem OnOffBtn;
 
 	void Awake()
@@ -26,18 +22,12 @@ public class PanelOnOffMove : MonoBehaviour
 
 	void OnEnable()
 	{
-		if (OnOffBtn != null)
-		{
-			OnOffBtn.OnClick += OnOffBtnClick;
-		}
+		OnOffBtn.OnClick += OnOffBtnClick;
 	}
 
 	void OnDisable()
 	{
-		if (OnOffBtn != null)
-		{
-			OnOffBtn.OnClick -= OnOffBtnClick;
-		}
+		OnOffBtn.OnClick -= OnOffBtnClick;
 	}
 
 	void OnOffBtnClick()
@@ -45,9 +35,6 @@ public class PanelOnOffMove : MonoBehaviour
 		ShowPanel(!isShowPanel);
 	}
 
-	/// <summary>
-	/// 显示或隐藏面板
-	/// </summary>
 	public void ShowPanel(bool isShow)
 	{
 		isShowPanel = isShow;

@@ -11,7 +11,7 @@ public class PetAnimationControl : MonoBehaviour {
 
 	//各类宠物的动画预制，下标是宠物类型（mountId - 1）
 	public MountScriptLWF[] petAniPres;
-	//宠物放在这个物体下面，不指定就是本物体
+	//宠物放在这个物体下面
 	public Transform petTrans = null;
 	//切换宠物时滑动的距离和时间
 	public float moveDistance = 3f;
@@ -37,16 +37,13 @@ public class PetAnimationControl : MonoBehaviour {
 
 	void Awake () {
 		instance = this;
-		if(petTrans == null){
-			petTrans = transform;
-		}
 	}
 
 	/// <summary>
 	/// 显示 petType 类型的宠物。direction：1 新宠物从右边进来（看下一个），-1 从左边进来（看上一个），0 直接换掉
 	/// </summary>
 	public void CreatePet(int petType, int direction){
-		if(petAniPres == null || petType < 0 || petType >= petAniPres.Length || petAniPres[petType] == null){
+		if(petType < 0 || petType >= petAniPres.Length){
 			Debug.LogError("PetAnimationControl: no pet animation for type " + petType);
 			return;
 		}
@@ -154,7 +151,7 @@ public class PetAnimationControl : MonoBehaviour {
 	/// <summary>
 	/// 点一下宠物让它跳一下（放技能、切换时不跳）
 	/// </summary>
-	internal void PetJump(){
+	public void PetJump(){
 		if(curPet == null || isPlayingSkill || isMove || isJumping){
 			return;
 		}

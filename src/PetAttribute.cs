@@ -57,24 +57,16 @@ public class PetAttribute : MonoBehaviour {
 		curPetNum = petNum;
 		MountData mountData = LoadingSaveData.GetInstance().mountData[petNum];
 
-		MountInfo info;
-		if(Singleton<LoadingResources>.Instance.MountInfoData.TryGetValue(mountData.mountId, out info)){
-			PetNameText.text = info.Name;
-			PetIntroduceText.text = Util_zh.TextOfNewline(PetIntroduceText, info.introduce, introduceLineWidth);
-		}
-		else{
-			PetNameText.text = mountData.mountId.ToString();
-			PetIntroduceText.text = string.Empty;
-		}
+		MountInfo info = Singleton<LoadingResources>.Instance.MountInfoData[mountData.mountId];
+		PetNameText.text = info.Name;
+		PetIntroduceText.text = Util_zh.TextOfNewline(PetIntroduceText, info.introduce, introduceLineWidth);
 		PetLevelText.text = "Lv." + mountData.level;
 		PetMainSkillSprite.SetSprite("PetSkill_" + ((int)mountData.mountId - 1));
 
 		MountBean bean = GetLevelData(mountData.mountId, mountData.level);
-		if(bean != null){
-			StarNeedText.text = bean.starNeed.ToString();
-			SkillTimeText.text = bean.lastTime + "s";
-			SpeedPlusText.text = "+" + bean.speedPlus;
-		}
+		StarNeedText.text = bean.starNeed.ToString();
+		SkillTimeText.text = bean.lastTime + "s";
+		SpeedPlusText.text = "+" + bean.speedPlus;
 		FreshUpGradeBtn(mountData);
 
 		//出战中的宠物不能再出战，也不能放生
@@ -84,32 +76,19 @@ public class PetAttribute : MonoBehaviour {
 
 		if(isGradeUp){
 			UISoundMgr.instance.PlayerUpGradeSound();
-			if(GradeUpParticle != null){
-				GradeUpParticle.Play();
-			}
+			GradeUpParticle.Play();
 		}
 	}
 
 	/// <summary>
-	/// 某种宠物某一级的配表数据，没有这一级时为 null
+	/// 某种宠物某一级的配表数据
 	/// </summary>
 	private MountBean GetLevelData(MOUNTID mountId, int level){
-		MountSaveData saveData;
-		if(!Singleton<LoadingResources>.Instance.mountSaveData.TryGetValue(mountId, out saveData)){
-			return null;
-		}
-		if(level < 1 || level > saveData.mountLevel.Count){
-			return null;
-		}
-		return new MountBean(saveData.mountLevel[level - 1]);
+		return new MountBean(Singleton<LoadingResources>.Instance.mountSaveData[mountId].mountLevel[level - 1]);
 	}
 
 	private int GetMaxLevel(MOUNTID mountId){
-		MountSaveData saveData;
-		if(!Singleton<LoadingResources>.Instance.mountSaveData.TryGetValue(mountId, out saveData)){
-			return 1;
-		}
-		return saveData.mountLevel.Count;
+		return Singleton<LoadingResources>.Instance.mountSaveData[mountId].mountLevel.Count;
 	}
 
 	/// <summary>
@@ -123,9 +102,6 @@ public class PetAttribute : MonoBehaviour {
 			return;
 		}
 		MountBean bean = GetLevelData(mountData.mountId, mountData.level);
-		if(bean == null){
-			return;
-		}
 		if(bean.currencyType == CurrencyType.Diamonds){
 			UpGradePriceSprite.SetSprite("Diamond");
 		}
@@ -144,9 +120,6 @@ public class PetAttribute : MonoBehaviour {
 			return;
 		}
 		MountBean bean = GetLevelData(mountData.mountId, mountData.level);
-		if(bean == null){
-			return;
-		}
 		UISoundMgr.instance.PlayerBtnSound();
 		//升级的宠物序号随请求带过去
 		SvrEventReceiver.ReqPayEvent(bean.currencyType, bean.currencyNumber, UpGradeCallBack, curPetNum.ToString());

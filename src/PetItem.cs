@@ -23,9 +23,6 @@ public class PetItem : MonoBehaviour {
 
 	void Awake () {
 		button = GetComponent<tk2dUIItem>();
-		if(button == null){
-			button = gameObject.AddComponent<tk2dUIItem>();
-		}
 	}
 
 	void OnEnable () {

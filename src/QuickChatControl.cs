@@ -75,11 +75,7 @@ public class QuickChatControl : MonoBehaviour
 		for (int i = 0; i < quickWordStr.Length; i++)
 		{
 			tmpBtn = CreateBtn(quickWordBtnPre, "QW_" + i.ToString("00"), wordInitPos + Vector3.up * wordOffsetY * i);
-			TextMesh wordText = tmpBtn.GetComponentInChildren<TextMesh>();
-			if (wordText != null)
-			{
-				wordText.text = quickWordStr[i];
-			}
+			tmpBtn.GetComponentInChildren<TextMesh>().text = quickWordStr[i];
 			tmpBtn.OnClickUIItem += QuickWordBtnClick;
 			quickWordBtnList.Add(tmpBtn);
 		}
@@ -87,11 +83,7 @@ public class QuickChatControl : MonoBehaviour
 		{
 			tmpBtn = CreateBtn(quickImgBtnPre, "QI_" + i.ToString("00"),
 				imgInitPos + Vector3.right * imgOffset.x * (i % imgLineNum) + Vector3.up * imgOffset.y * (i / imgLineNum));
-			tk2dSprite imgSprite = tmpBtn.GetComponentInChildren<tk2dSprite>();
-			if (imgSprite != null)
-			{
-				imgSprite.SetSprite("QImg_" + i);
-			}
+			tmpBtn.GetComponentInChildren<tk2dSprite>().SetSprite("QImg_" + i);
 			tmpBtn.OnClickUIItem += QuickImgBtnClick;
 			quickImgBtnList.Add(tmpBtn);
 		}

@@ -3,9 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 角色界面的角色滑动列表：左右滑动（或点左右按钮）切换查看的角色，松手后对齐到最近的角色；
 /// 点击区域（或双击角色）把查看中的已解锁角色设为出战角色。
-/// The content holds one slot per character, eleOffset apart along x; slot i is centred when the
-/// content sits at x = -i * eleOffset. pitchOnTextSprite marks the selected character, and
-/// clickPitchOnTrans (the "tap to select" hint) shows on an unlocked character that is not selected.
+/// content 里每个角色一格，沿 x 相隔 eleOffset：content 在 x = -i * eleOffset 时第 i 个角色居中。
 /// </summary>
 public class ScrollViewSlide_zh : MonoBehaviour
 {
@@ -51,48 +49,27 @@ public class ScrollViewSlide_zh : MonoBehaviour
 	{
 		CharacterShow.CurShowNumEvent += ShowNumChange;
 		CharacterShow.SelectCharacterNumEvent += ShowNumChange;
-		if (clickArea != null)
-		{
-			clickArea.OnDown += ClickAreaDown;
-			clickArea.OnClick += ClickAreaClick;
-		}
-		if (leftBtn != null)
-		{
-			leftBtn.OnClick += LeftBtnClick;
-		}
-		if (rightBtn != null)
-		{
-			rightBtn.OnClick += RightBtnClick;
-		}
+		clickArea.OnDown += ClickAreaDown;
+		clickArea.OnClick += ClickAreaClick;
+		leftBtn.OnClick += LeftBtnClick;
+		rightBtn.OnClick += RightBtnClick;
 	}
 
 	void OnDisable()
 	{
 		CharacterShow.CurShowNumEvent -= ShowNumChange;
 		CharacterShow.SelectCharacterNumEvent -= ShowNumChange;
-		if (clickArea != null)
-		{
-			clickArea.OnDown -= ClickAreaDown;
-			clickArea.OnClick -= ClickAreaClick;
-		}
-		if (leftBtn != null)
-		{
-			leftBtn.OnClick -= LeftBtnClick;
-		}
-		if (rightBtn != null)
-		{
-			rightBtn.OnClick -= RightBtnClick;
-		}
+		clickArea.OnDown -= ClickAreaDown;
+		clickArea.OnClick -= ClickAreaClick;
+		leftBtn.OnClick -= LeftBtnClick;
+		rightBtn.OnClick -= RightBtnClick;
 		isDragging = false;
 	}
 
 	void Start()
 	{
-		if (CharacterShow.instance != null)
-		{
-			MoveContent(CharacterShow.instance.CurShowEleNum, false);
-			ShowNumChange(CharacterShow.instance.CurShowEleNum);
-		}
+		MoveContent(CharacterShow.instance.CurShowEleNum, false);
+		ShowNumChange(CharacterShow.instance.CurShowEleNum);
 	}
 
 	/// <summary>
@@ -101,23 +78,16 @@ public class ScrollViewSlide_zh : MonoBehaviour
 	public void ClickAreaButtonClick()
 	{
 		// 主界面的角色也会双击，只在角色界面响应
-		if (UISceneManager.Instance != null && UISceneManager.Instance.currentSence != EScene.character)
+		if (UISceneManager.Instance.currentSence != EScene.character)
 		{
 			return;
 		}
 		CharacterShow show = CharacterShow.instance;
-		if (show == null || show.CurShowEleNum == show.SelectCharacterNum || !show.RoleAttributes.isUnlock)
+		if (show.CurShowEleNum == show.SelectCharacterNum || !show.RoleAttributes.isUnlock)
 		{
 			return;
 		}
-		if (CharacterAttribute_UI.instance != null)
-		{
-			CharacterAttribute_UI.instance.PitchOnBtnClick();
-		}
-		else
-		{
-			show.SelectCharacterNum = show.CurShowEleNum;
-		}
+		CharacterAttribute_UI.instance.PitchOnBtnClick();
 	}
 
 	void ClickAreaClick()
@@ -139,9 +109,6 @@ public class ScrollViewSlide_zh : MonoBehaviour
 		SlideTo(CharacterShow.instance.CurShowEleNum + 1);
 	}
 
-	/// <summary>
-	/// 切换到第index个角色
-	/// </summary>
 	void SlideTo(int index)
 	{
 		CharacterShow show = CharacterShow.instance;
@@ -156,10 +123,6 @@ public class ScrollViewSlide_zh : MonoBehaviour
 
 	void MoveContent(int index, bool tween)
 	{
-		if (content == null)
-		{
-			return;
-		}
 		Vector3 target = content.localPosition;
 		target.x = -index * eleOffset;
 		Util_zh.DoTweenKill(content.gameObject);
@@ -176,19 +139,9 @@ public class ScrollViewSlide_zh : MonoBehaviour
 	void ShowNumChange(int num)
 	{
 		CharacterShow show = CharacterShow.instance;
-		if (show == null)
-		{
-			return;
-		}
 		bool isSelect = show.CurShowEleNum == show.SelectCharacterNum;
-		if (pitchOnTextSprite != null && pitchOnTextSprite.renderer != null)
-		{
-			pitchOnTextSprite.renderer.enabled = isSelect;
-		}
-		if (clickPitchOnTrans != null && clickPitchOnTrans.renderer != null)
-		{
-			clickPitchOnTrans.renderer.enabled = !isSelect && show.RoleAttributes.isUnlock;
-		}
+		pitchOnTextSprite.renderer.enabled = isSelect;
+		clickPitchOnTrans.renderer.enabled = !isSelect && show.RoleAttributes.isUnlock;
 		if (!isDragging)
 		{
 			MoveContent(show.CurShowEleNum, true);
@@ -202,18 +155,14 @@ public class ScrollViewSlide_zh : MonoBehaviour
 		isDragging = true;
 		isSlid = false;
 		dragStartX = PointerWorldX();
-		contentStartX = content != null ? content.localPosition.x : 0f;
-		if (content != null)
-		{
-			Util_zh.DoTweenKill(content.gameObject);
-		}
+		contentStartX = content.localPosition.x;
+		Util_zh.DoTweenKill(content.gameObject);
 	}
 
 	float PointerWorldX()
 	{
 		Vector3 screenPos = Input.touchCount > 0 ? new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 0f) : Input.mousePosition;
-		Camera cam = Camera.main;
-		return cam != null ? cam.ScreenToWorldPoint(screenPos).x : screenPos.x;
+		return Camera.main.ScreenToWorldPoint(screenPos).x;
 	}
 
 	void Update()
@@ -229,7 +178,7 @@ public class ScrollViewSlide_zh : MonoBehaviour
 			{
 				isSlid = true;
 			}
-			if (content != null && isSlid)
+			if (isSlid)
 			{
 				Vector3 pos = content.localPosition;
 				pos.x = contentStartX + delta;

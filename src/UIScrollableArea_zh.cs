@@ -2,11 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// 滚动区域（2D Toolkit tk2dUIScrollableArea 的修改版）。
-/// The content container (the child "Content" unless set) slides along one axis by
-/// Value * (ContentLength - VisibleAreaLength): Value 0 shows the start of the content, 1 its end.
-/// It is moved by setting Value, by the scroll bar, or by dragging on the background item, with a
-/// little inertia after a swipe. Content no longer than the visible area does not scroll and hides
-/// the scroll bar.
+/// 内容沿一个方向移动 Value * (ContentLength - VisibleAreaLength)：Value 0 显示开头，1 显示结尾；
+/// 内容不超过可见区域时不滚动，并隐藏滚动条。
 /// </summary>
 public class UIScrollableArea_zh : MonoBehaviour
 {
@@ -16,9 +13,6 @@ public class UIScrollableArea_zh : MonoBehaviour
 		YAxis
 	}
 
-	/// <summary>
-	/// 滚动方向
-	/// </summary>
 	public Axes scrollAxes = Axes.YAxis;
 
 	/// <summary>
@@ -26,18 +20,12 @@ public class UIScrollableArea_zh : MonoBehaviour
 	/// </summary>
 	public float visibleAreaLength = 1f;
 
-	/// <summary>
-	/// 被滚动的内容，不设置时使用名为 Content 的子物体
-	/// </summary>
 	public GameObject contentContainer;
 
-	/// <summary>
-	/// 滚动条（可选）
-	/// </summary>
 	public tk2dUIScrollbar scrollBar;
 
 	/// <summary>
-	/// 拖拽区域（可选）
+	/// 拖拽区域
 	/// </summary>
 	public tk2dUIItem backgroundUIItem;
 
@@ -101,26 +89,14 @@ public class UIScrollableArea_zh : MonoBehaviour
 
 	void OnEnable()
 	{
-		if (scrollBar != null)
-		{
-			scrollBar.OnScroll += ScrollBarMove;
-		}
-		if (backgroundUIItem != null)
-		{
-			backgroundUIItem.OnDown += BackgroundDown;
-		}
+		scrollBar.OnScroll += ScrollBarMove;
+		backgroundUIItem.OnDown += BackgroundDown;
 	}
 
 	void OnDisable()
 	{
-		if (scrollBar != null)
-		{
-			scrollBar.OnScroll -= ScrollBarMove;
-		}
-		if (backgroundUIItem != null)
-		{
-			backgroundUIItem.OnDown -= BackgroundDown;
-		}
+		scrollBar.OnScroll -= ScrollBarMove;
+		backgroundUIItem.OnDown -= BackgroundDown;
 		isDragging = false;
 		swipeVelocity = 0f;
 	}
@@ -131,24 +107,10 @@ public class UIScrollableArea_zh : MonoBehaviour
 		{
 			return;
 		}
-		if (contentContainer == null)
-		{
-			Transform child = transform.FindChild("Content");
-			if (child != null)
-			{
-				contentContainer = child.gameObject;
-			}
-		}
-		if (contentContainer != null)
-		{
-			contentTrans = contentContainer.transform;
-			contentInitPos = contentTrans.localPosition;
-		}
+		contentTrans = contentContainer.transform;
+		contentInitPos = contentTrans.localPosition;
 	}
 
-	/// <summary>
-	/// 可滚动的长度
-	/// </summary>
 	float ScrollRange
 	{
 		get { return Mathf.Max(0f, contentLength - visibleAreaLength); }
@@ -167,7 +129,7 @@ public class UIScrollableArea_zh : MonoBehaviour
 		}
 		percent = value;
 		UpdateContentPosition();
-		if (scrollBar != null && !isUpdatingScrollBar)
+		if (!isUpdatingScrollBar)
 		{
 			isUpdatingScrollBar = true;
 			scrollBar.Value = percent;
@@ -178,10 +140,6 @@ public class UIScrollableArea_zh : MonoBehaviour
 	void UpdateContentPosition()
 	{
 		FindContent();
-		if (contentTrans == null)
-		{
-			return;
-		}
 		float offset = percent * ScrollRange;
 		Vector3 pos = contentInitPos;
 		if (scrollAxes == Axes.YAxis)
@@ -199,10 +157,7 @@ public class UIScrollableArea_zh : MonoBehaviour
 
 	void UpdateScrollBarActiveState()
 	{
-		if (scrollBar != null)
-		{
-			scrollBar.gameObject.SetActive(contentLength > visibleAreaLength);
-		}
+		scrollBar.gameObject.SetActive(contentLength > visibleAreaLength);
 	}
 
 	void ScrollBarMove(tk2dUIScrollbar bar)
@@ -239,8 +194,7 @@ public class UIScrollableArea_zh : MonoBehaviour
 	Vector3 PointerWorldPos()
 	{
 		Vector3 screenPos = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
-		Camera cam = Camera.main;
-		return cam != null ? cam.ScreenToWorldPoint(screenPos) : screenPos;
+		return Camera.main.ScreenToWorldPoint(screenPos);
 	}
 
 	void Update()

@@ -1,8 +1,7 @@
 using System;
 
 /// <summary>
-/// 界面显示事件中心：角色切换、角色等级变化时通知界面刷新。
-/// RoleManager raises these; a panel that shows the current role subscribes to the events.
+/// 界面显示事件中心：角色切换、角色等级变化时由 RoleManager 通知界面刷新。
 /// </summary>
 public static class UIShowManager
 {

@@ -2,9 +2,6 @@ using UnityEngine;
 
 /// <summary>
 /// 文本输入框（2D Toolkit tk2dUITextInput 的修改版，使用 Unity 的 TextMesh 显示中文）。
-/// The typed text lives in inputLabel; while it is empty the placeholder label shows
-/// emptyDisplayText instead. Text sets the typed text (cut to maxCharacterLength when that is
-/// above 0).
 /// </summary>
 public class UITextInput_zh : MonoBehaviour
 {
@@ -28,23 +25,17 @@ public class UITextInput_zh : MonoBehaviour
 	/// </summary>
 	public int maxCharacterLength = 0;
 
-	/// <summary>
-	/// 输入的文本
-	/// </summary>
 	public string Text
 	{
-		get { return inputLabel != null ? inputLabel.text : string.Empty; }
+		get { return inputLabel.text; }
 		set
 		{
-			string str = value ?? string.Empty;
+			string str = value;
 			if (maxCharacterLength > 0 && str.Length > maxCharacterLength)
 			{
 				str = str.Substring(0, maxCharacterLength);
 			}
-			if (inputLabel != null)
-			{
-				inputLabel.text = str;
-			}
+			inputLabel.text = str;
 			RefreshEmptyDisplay();
 		}
 	}
@@ -64,10 +55,6 @@ public class UITextInput_zh : MonoBehaviour
 
 	void RefreshEmptyDisplay()
 	{
-		if (emptyDisplayLabel == null)
-		{
-			return;
-		}
 		bool isEmpty = string.IsNullOrEmpty(Text);
 		if (isEmpty && !string.IsNullOrEmpty(emptyDisplayText) && emptyDisplayLabel.text != emptyDisplayText)
 		{

@@ -2,9 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 玩家自己的信息面板（点击顶部头像打开）：昵称、ID、账号等级、天梯信用点和段位，以及头像选择。
-/// The chosen head is kept in PlayerPrefs "playerHeadIndex", which the top bar reads for its head
-/// button. The panel opens and closes with PanelMoveCtrl, like the naming panel, and is parked off
-/// screen when closed.
+/// 选的头像存在 PlayerPrefs "playerHeadIndex"，顶部的头像按钮也读它。
 /// </summary>
 public class UserInfoManager : MonoBehaviour
 {
@@ -53,9 +51,6 @@ public class UserInfoManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// 打开玩家信息面板
-	/// </summary>
 	public void OpenUserInfoPanel()
 	{
 		isOpen = true;
@@ -106,7 +101,7 @@ public class UserInfoManager : MonoBehaviour
 	void ShowHead(int headIndex)
 	{
 		HeadSprite.SetSprite(headIndex.ToString());
-		if (HeadSelectFrame != null && headIndex >= 0 && headIndex < HeadBtns.Length)
+		if (headIndex >= 0 && headIndex < HeadBtns.Length)
 		{
 			HeadSelectFrame.SetParent(HeadBtns[headIndex].transform);
 			HeadSelectFrame.localPosition = Vector3.back * 0.01f;

@@ -8,20 +8,15 @@ using DG.Tweening;
 /// <summary>
 /// 通用工具类：缓动（DOTween）、透明度渐变、TextMesh 文本排版（自动换行、行数、宽度）、
 /// 本地坐标设置、时间戳转换和 JSON 解析。
-/// Every tween made here has the GameObject as its target, so DOTween.Kill(gameObject) or
-/// DoTweenKill(gameObject) stops it.
+/// 这里的缓动都以物体为 target，DOTween.Kill(物体) 或 DoTweenKill(物体) 可以停止它们。
 /// </summary>
 public static class Util_zh
 {
 	#region 缓动
 
 	/// <summary>
-	/// 对物体做一次缓动。
-	/// MoveTo: moves to value (local position when isLocal, else world position).
-	/// MoveAdd: moves by value (in local space when isLocal, else world space); the move is applied
-	/// step by step, so several MoveAdd tweens on one object add up.
-	/// ScaleTo: scales the local scale to value.
-	/// RotateTo: turns to the Euler angles value (local rotation when isLocal, else world rotation).
+	/// 对物体做一次缓动：MoveTo 移到 value，MoveAdd 移动 value（逐帧累加，同一物体上的几个 MoveAdd 会叠加），
+	/// ScaleTo 缩放到 value，RotateTo 转到欧拉角 value。
 	/// </summary>
 	/// <param name="type">缓动类型</param>
 	/// <param name="easeType">缓动曲线</param>
@@ -32,10 +27,6 @@ public static class Util_zh
 	/// <param name="delay">延迟（秒）</param>
 	public static void DoTweenHandle(mITweenType type, Ease easeType, float time, Vector3 value, GameObject obj, bool isLocal = false, float delay = 0f)
 	{
-		if (obj == null)
-		{
-			return;
-		}
 		Transform trans = obj.transform;
 		DG.Tweening.Tweener tweener = null;
 		switch (type)
@@ -95,10 +86,6 @@ public static class Util_zh
 				}
 				break;
 		}
-		if (tweener == null)
-		{
-			return;
-		}
 		tweener.SetEase(easeType).SetTarget(obj);
 		if (delay > 0f)
 		{
@@ -111,25 +98,16 @@ public static class Util_zh
 	/// </summary>
 	public static void DoTweenKill(GameObject obj)
 	{
-		if (obj == null)
-		{
-			return;
-		}
 		DOTween.Kill(obj);
 		DOTween.Kill(obj.transform);
 	}
 
 	/// <summary>
 	/// 透明度渐变：先把物体的透明度设为 from，再在 time 秒内线性变到 to。
-	/// Only the object itself is faded (its tk2d sprite, tk2d text, TextMesh, SpriteRenderer, or else
-	/// its renderer's material), not its children. A time of 0 or less sets to at once.
+	/// 只改物体自身（tk2d 精灵、tk2d 文字、TextMesh、SpriteRenderer，都没有时改渲染器的材质），不改子物体。
 	/// </summary>
 	public static void AlphaTo(GameObject obj, float from, float to, float time)
 	{
-		if (obj == null)
-		{
-			return;
-		}
 		SetAlpha(obj, from);
 		if (time <= 0f)
 		{
@@ -141,10 +119,6 @@ public static class Util_zh
 
 	static void SetAlpha(GameObject obj, float alpha)
 	{
-		if (obj == null)
-		{
-			return;
-		}
 		tk2dBaseSprite sprite = obj.GetComponent<tk2dBaseSprite>();
 		if (sprite != null)
 		{
@@ -259,13 +233,10 @@ public static class Util_zh
 		maxWidth = 0;
 		if (string.IsNullOrEmpty(str))
 		{
-			if (text != null)
-			{
-				text.text = string.Empty;
-			}
+			text.text = string.Empty;
 			return string.Empty;
 		}
-		int fontSize = (text != null && text.fontSize > 0) ? text.fontSize : DefaultFontSize;
+		int fontSize = text.fontSize > 0 ? text.fontSize : DefaultFontSize;
 		StringBuilder sb = new StringBuilder(str.Length + 8);
 		float curWidth = 0f;
 		lineNum = 1;
@@ -310,10 +281,7 @@ public static class Util_zh
 			i++;
 		}
 		maxWidth = Mathf.Max(maxWidth, Mathf.CeilToInt(curWidth));
-		if (text != null)
-		{
-			text.text = sb.ToString();
-		}
+		text.text = sb.ToString();
 		return sb.ToString();
 	}
 
@@ -372,10 +340,6 @@ public static class Util_zh
 	/// </summary>
 	public static Dictionary<string, object> JsonToDic(string json)
 	{
-		if (string.IsNullOrEmpty(json))
-		{
-			return null;
-		}
 		return MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
 	}
 

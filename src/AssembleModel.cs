@@ -29,11 +29,6 @@ public class AssembleModel : MonoSingleton<AssembleModel>
     public void SpawnInitial(string path, string poolName = DefaultPool)
     {
         GameObject prefab = Resources.Load(path) as GameObject;
-        if (prefab == null)
-        {
-            Debuger.LogError("AssembleModel: no prefab at " + path);
-            return;
-        }
         string prefabName = path.Substring(path.LastIndexOf('/') + 1);
         GetPrefabs(poolName)[prefabName] = prefab;
     }
@@ -53,15 +48,7 @@ public class AssembleModel : MonoSingleton<AssembleModel>
     /// </summary>
     public Transform Spawner(string prefabName, Vector3 position, Quaternion rotation, string parentName, string poolName)
     {
-        if (string.IsNullOrEmpty(poolName))
-        {
-            poolName = DefaultPool;
-        }
         GameObject prefab = GetPrefab(prefabName, poolName);
-        if (prefab == null)
-        {
-            return null;
-        }
 
         Transform instance = TakeDespawned(prefabName, poolName);
         if (instance == null)
@@ -99,10 +86,6 @@ public class AssembleModel : MonoSingleton<AssembleModel>
     /// </summary>
     public void Despawn(Transform instance, string poolName)
     {
-        if (instance == null)
-        {
-            return;
-        }
         KeyValuePair<string, string> owner;
         if (!spawned.TryGetValue(instance, out owner))
         {
@@ -123,18 +106,13 @@ public class AssembleModel : MonoSingleton<AssembleModel>
     {
         Dictionary<string, GameObject> pool = GetPrefabs(poolName);
         GameObject prefab;
-        if (pool.TryGetValue(prefabName, out prefab) && prefab != null)
+        if (pool.TryGetValue(prefabName, out prefab))
         {
             return prefab;
         }
         // Not registered with SpawnInitial: the prefab is loaded from the default folder once and
         // kept in the pool from then on.
         prefab = Resources.Load(DefaultPrefabFolder + prefabName) as GameObject;
-        if (prefab == null)
-        {
-            Debuger.LogError("AssembleModel: prefab " + prefabName + " is not in pool " + poolName);
-            return null;
-        }
         pool[prefabName] = prefab;
         return prefab;
     }
@@ -206,7 +184,7 @@ public class AssembleModel : MonoSingleton<AssembleModel>
     private Transform GetPoolRoot(string poolName)
     {
         Transform root;
-        if (!poolRoots.TryGetValue(poolName, out root) || root == null)
+        if (!poolRoots.TryGetValue(poolName, out root))
         {
             GameObject go = new GameObject("Pool_" + poolName);
             root = go.transform;

@@ -24,15 +24,9 @@ public class BadEgg : SkillManager {
 	/// </summary>
 	void OnEnable () {
 		isBroken = false;
-		if(collider != null){
-			collider.enabled = true;
-		}
-		if(eggTrigger != null){
-			eggTrigger.gameObject.SetActive(true);
-		}
-		if(anim != null){
-			anim.Play("BadEgg");
-		}
+		collider.enabled = true;
+		eggTrigger.gameObject.SetActive(true);
+		anim.Play("BadEgg");
 	}
 
 	public void BreakEgg () {
@@ -41,15 +35,9 @@ public class BadEgg : SkillManager {
 			return;
 		}
 		isBroken = true;
-		if(collider != null){
-			collider.enabled = false;
-		}
-		if(eggTrigger != null){
-			eggTrigger.gameObject.SetActive(false);
-		}
-		if(anim != null){
-			anim.Play("BadEggBreak");
-		}
+		collider.enabled = false;
+		eggTrigger.gameObject.SetActive(false);
+		anim.Play("BadEggBreak");
 		StartCoroutine(RecycleEgg());
 	}
 

@@ -17,13 +17,7 @@ public class Character : MonoBehaviour
 {
     public delegate void DeathAfter();
 
-    /// <summary>
-    /// 角色死亡。
-    /// </summary>
     public event DeathAfter CharacterDeath;
-    /// <summary>
-    /// 角色复活。
-    /// </summary>
     public event DeathAfter ReviveEvent;
     /// <summary>
     /// 角色死亡时销毁它释放中的技能。
@@ -85,7 +79,7 @@ public class Character : MonoBehaviour
     /// <summary>
     /// Layer of the racers; racers on it pass through each other.
     /// </summary>
-    internal const int CharacterLayer = 8;
+    private const int CharacterLayer = 8;
     /// <summary>
     /// Layer of the traps and drops while they fall; racers run through them until they land.
     /// </summary>
@@ -97,7 +91,7 @@ public class Character : MonoBehaviour
     /// <summary>
     /// Seconds a running racer may spend off the ground before it counts as falling.
     /// </summary>
-    internal const float FallDelay = 0.15f;
+    public const float FallDelay = 0.15f;
     private const float FinishBrakeTime = 1.2f;     //冲线后减速到停下的时间
     private const float RebornHeight = 0.5f;        //复活点高出地面
     private const float CastTime = 0.3f;            //施法动作时间
@@ -219,24 +213,17 @@ public class Character : MonoBehaviour
 
     void Start()
     {
-        if (characterAttribute == null)
-        {
-            characterAttribute = GetComponent<CharacterAttribute>();
-        }
         if (IsMainPlayer)
         {
             isPlayer = true;
         }
-        if (characterConstantVelocity <= 0f && characterAttribute != null)
+        if (characterConstantVelocity <= 0f)
         {
             characterConstantVelocity = characterAttribute.velocity;
         }
         mLastGroundPos = transform.position;
-        if (GameManager.intance != null)
-        {
-            GameManager.intance.StartRun += StartRun;
-            GameManager.intance.ForceToEnd += ForceToEnd;
-        }
+        GameManager.intance.StartRun += StartRun;
+        GameManager.intance.ForceToEnd += ForceToEnd;
     }
 
     void OnDestroy()
@@ -270,11 +257,7 @@ public class Character : MonoBehaviour
             Buff buff = mBuffMgr.AddBuff(giver, BuffID.DECEMAGIC, DecemagicTime, cookie.subSpeed);
             if (buff != null)
             {
-                CharacterAttributeOfMainPlayer instance = CharacterAttributeOfMainPlayer.instance;
-                if (instance != null)
-                {
-                    instance.TriggerNonKillEvent(cookie.conjure, transform);
-                }
+                CharacterAttributeOfMainPlayer.instance.TriggerNonKillEvent(cookie.conjure, transform);
                 cookie.SetDestoryCallBack(() => EndBuff(buff));
             }
         }
@@ -286,10 +269,7 @@ public class Character : MonoBehaviour
             Character giver = mess.conjure != null ? mess.conjure.GetComponent<Character>() : null;
             mBuffMgr.AddBuff(giver, BuffID.DISABLEJUMPONE, messTime, OperateType.JUMPONE.ToString());
             mBuffMgr.AddBuff(giver, BuffID.DISABLEJUMPTWO, messTime, OperateType.JUMPTWO.ToString());
-            if (CharacterAttributeOfMainPlayer.instance != null)
-            {
-                CharacterAttributeOfMainPlayer.instance.TriggerNonKillEvent(mess.conjure, transform);
-            }
+            CharacterAttributeOfMainPlayer.instance.TriggerNonKillEvent(mess.conjure, transform);
         }
         //加速带、减速带：在上面时加速或减速
         if (collision.GetComponent<AccelerationBelt>() != null)
@@ -334,7 +314,7 @@ public class Character : MonoBehaviour
     /// <summary>
     /// 比赛为这个角色结束：停下站好，不再能被攻击。
     /// </summary>
-    internal void StopRace()
+    public void StopRace()
     {
         mStopped = true;
         isEndRace = true;
@@ -349,7 +329,7 @@ public class Character : MonoBehaviour
     #region 状态查询
     public StateName currentState
     {
-        get { return mFSM.CurrentState != null ? mFSM.CurrentState.Name : StateName.ReadyState; }
+        get { return mFSM.CurrentState.Name; }
     }
 
     public bool isMount
@@ -502,33 +482,33 @@ public class Character : MonoBehaviour
         return mStarted && !mStopped && !isfinal && state != StateName.DeathState && state != StateName.HeartState;
     }
 
-    internal CharacterAnim Anim
+    public CharacterAnim Anim
     {
         get { return mAnim; }
     }
 
-    internal float AirTime
+    public float AirTime
     {
         get { return mAirTime; }
         set { mAirTime = value; }
     }
 
-    internal float VerticalSpeed
+    public float VerticalSpeed
     {
         get { return mVerticalSpeed; }
     }
 
-    internal DeathStyle LastDeathStyle
+    public DeathStyle LastDeathStyle
     {
         get { return mDeathStyle; }
     }
 
-    internal HeartStyle LastHeartStyle
+    public HeartStyle LastHeartStyle
     {
         get { return mHeartStyle; }
     }
 
-    internal bool FellOut
+    public bool FellOut
     {
         get { return mFellOut; }
     }
@@ -537,22 +517,21 @@ public class Character : MonoBehaviour
     /// 当前跑速：基础速度加上技能加速、增益、加速带和骑乘加成（不超过最高速度），再乘以减速比例（减速带、缠住；
     /// 减速抵抗可抵消一部分），冲线后逐渐减到 0。
     /// </summary>
-    internal float RunSpeed()
+    public float RunSpeed()
     {
         float boost = mAccelerate + AddBuffSpeed + (mOnAccelerationBelt ? BeltBoost : 0f);
-        if (mIsMount && characterAttribute != null && characterAttribute.mountBean != null)
+        if (mIsMount && characterAttribute.mountBean != null)
         {
             // 骑乘宠物时的速度加成
             boost += characterAttribute.mountBean.speedPlus;
         }
         float speed = characterConstantVelocity + boost;
-        if (boost > 0f && characterAttribute != null && characterAttribute.maxVelocity > 0f)
+        if (boost > 0f && characterAttribute.maxVelocity > 0f)
         {
             speed = Mathf.Min(speed, Mathf.Max(characterAttribute.maxVelocity, characterConstantVelocity));
         }
         float slow = Mathf.Clamp01(SubBuffSpeed) * mTiedFactor * (mOnDecelerationBelt ? BeltSlow : 1f);
-        float avoid = characterAttribute != null ? characterAttribute.decAvoidVelocity : 0f;
-        slow = 1f - (1f - slow) * (1f - avoid);
+        slow = 1f - (1f - slow) * (1f - characterAttribute.decAvoidVelocity);
         speed *= slow;
         if (isEndRace)
         {
@@ -564,7 +543,7 @@ public class Character : MonoBehaviour
     /// <summary>
     /// 一帧的移动：水平按给定速度，竖直受重力；记录最后站立的位置，掉出地图就死亡。
     /// </summary>
-    internal void Simulate(float horizontalSpeed)
+    public void Simulate(float horizontalSpeed)
     {
         float dt = Time.deltaTime;
         if (dt <= 0f || mLostOut)
@@ -591,10 +570,10 @@ public class Character : MonoBehaviour
     /// <summary>
     /// 落地：回到跑动（比赛未开始或已结束时站立），联网时把落点告诉其他玩家。
     /// </summary>
-    internal void Land()
+    public void Land()
     {
         mDoubleJumped = false;
-        if (IsNetworked && IsAuthority && KBEMgr.Instance != null)
+        if (IsNetworked && IsAuthority)
         {
             KBEMgr.Instance.reqTriggerEvent((int)SkillProcessType.JumpFinish, BotID, 0, KBEMgr.Instance.tomato.PosToString(transform.position));
         }
@@ -611,7 +590,7 @@ public class Character : MonoBehaviour
     /// <summary>
     /// 冲线后在地面上减速，停下后站着做名次动作。
     /// </summary>
-    internal void CheckFinishStop()
+    public void CheckFinishStop()
     {
         if (!isEndRace || mStopped)
         {
@@ -626,7 +605,7 @@ public class Character : MonoBehaviour
         }
     }
 
-    internal float DeathSlideSpeed()
+    public float DeathSlideSpeed()
     {
         mDeathSlide = Mathf.MoveTowards(mDeathSlide, 0f, 6f * Time.deltaTime);
         return mDeathSlide;
@@ -659,7 +638,7 @@ public class Character : MonoBehaviour
         {
             return;
         }
-        Transform killer = CharacterMessage.intance != null ? CharacterMessage.intance.GetCharacterByID(attackID) : null;
+        Transform killer = CharacterMessage.intance.GetCharacterByID(attackID);
         transform.position = new Vector3(pos.x, pos.y, transform.position.z);
         Die((DeathStyle)deathStyle, killer, (SkillName)skillID, 0f, objectID, rebornPos, null);
     }
@@ -778,7 +757,7 @@ public class Character : MonoBehaviour
     IEnumerator RebirthCountDown(float time)
     {
         yield return new WaitForSeconds(time);
-        if (IsNetworked && KBEMgr.Instance != null)
+        if (IsNetworked)
         {
             KBEMgr.Instance.reqTriggerEvent((int)SkillProcessType.RebornStart, BotID, 0, string.Empty);
         }
@@ -848,24 +827,20 @@ public class Character : MonoBehaviour
     /// </summary>
     private void CauseDamage(int onlyID)
     {
-        if (onlyID <= 0 || CharacterMessage.intance == null)
+        if (onlyID <= 0)
         {
             return;
         }
         GameObject skill;
         if (CharacterMessage.intance.skillLibrary.TryGetValue(onlyID, out skill) && skill != null)
         {
-            SkillManager manager = skill.GetComponent<SkillManager>();
-            if (manager != null)
-            {
-                manager.CauseDamage();
-            }
+            skill.GetComponent<SkillManager>().CauseDamage();
         }
     }
 
     private void SendDeath(DeathStyle deathStyle, Vector3 rebornPos, int onlyID, SkillName skillName, Transform killer)
     {
-        if (!IsNetworked || KBEMgr.Instance == null)
+        if (!IsNetworked)
         {
             return;
         }
@@ -909,10 +884,6 @@ public class Character : MonoBehaviour
     private void SpawnReborn(float time)
     {
         GameObject prefab = Resources.Load(RebornPrefabPath) as GameObject;
-        if (prefab == null || prefab.GetComponent<Reborn>() == null)
-        {
-            return;
-        }
         prefab.GetComponent<Reborn>().RebornTime = time;
         GameObject reborn = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
         reborn.transform.parent = transform;
@@ -938,7 +909,7 @@ public class Character : MonoBehaviour
             UseShield();
             return;
         }
-        if (IsNetworked && KBEMgr.Instance != null)
+        if (IsNetworked)
         {
             TomatoTools tomato = KBEMgr.Instance.tomato;
             string param = tomato.PosToString(transform.position) + "," + (int)heartStyle + "," + num.ToString(CultureInfo.InvariantCulture) + ","
@@ -1045,7 +1016,7 @@ public class Character : MonoBehaviour
                 mTiedFactor = Mathf.Clamp01(1f - num);
                 RefreshRunAnimation();
                 GameObject woolObj;
-                if (onlyID > 0 && CharacterMessage.intance != null && CharacterMessage.intance.skillLibrary.TryGetValue(onlyID, out woolObj) && woolObj != null)
+                if (onlyID > 0 && CharacterMessage.intance.skillLibrary.TryGetValue(onlyID, out woolObj) && woolObj != null)
                 {
                     Wool wool = woolObj.GetComponent<Wool>();
                     if (wool != null)
@@ -1064,15 +1035,8 @@ public class Character : MonoBehaviour
                 // num seconds slowed by the fraction num2.
                 mBuffMgr.AddBuff(null, BuffID.SUBSPEED, num, num2.ToString(CultureInfo.InvariantCulture));
                 Transform leaf = AssembleModel.Instance.Spawner("LeafEffect", transform.position, Quaternion.identity, string.Empty, Pool);
-                if (leaf != null)
-                {
-                    leaf.parent = transform;
-                    Leafeffect leafEffect = leaf.GetComponent<Leafeffect>();
-                    if (leafEffect != null)
-                    {
-                        leafEffect.Play(num, this);
-                    }
-                }
+                leaf.parent = transform;
+                leaf.GetComponent<Leafeffect>().Play(num, this);
                 break;
             case HeartStyle.Silentmagic:
                 // num is the caster's skill level; both skill buttons are silenced.
@@ -1080,15 +1044,8 @@ public class Character : MonoBehaviour
                 mBuffMgr.AddBuff(null, BuffID.DISABLESKILLONE, silentTime, OperateType.SKILLONE.ToString());
                 mBuffMgr.AddBuff(null, BuffID.DISABLESKILLTWO, silentTime, OperateType.SKILLTWO.ToString());
                 Transform silent = AssembleModel.Instance.Spawner("SilentmagicEffect", transform.position, Quaternion.identity, string.Empty, Pool);
-                if (silent != null)
-                {
-                    silent.parent = transform;
-                    SilentmagicEffect silentEffect = silent.GetComponent<SilentmagicEffect>();
-                    if (silentEffect != null)
-                    {
-                        silentEffect.Play(silentTime, this);
-                    }
-                }
+                silent.parent = transform;
+                silent.GetComponent<SilentmagicEffect>().Play(silentTime, this);
                 break;
         }
     }
@@ -1116,7 +1073,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public bool ReleaseSkill(int skillID, int slot)
     {
-        if (!CanMove() || isEndRace || characterAttribute == null)
+        if (!CanMove() || isEndRace)
         {
             return false;
         }
@@ -1174,7 +1131,7 @@ public class Character : MonoBehaviour
     /// <summary>
     /// 角色的第 skillID 个技能：有角色时为 SkillName 中该角色的 6 个技能之一，电脑对手查 NpcSkills。
     /// </summary>
-    internal static bool TryGetSkillName(BaseCharacterID roleID, int skillID, out SkillName skillName)
+    public static bool TryGetSkillName(BaseCharacterID roleID, int skillID, out SkillName skillName)
     {
         if (roleID == BaseCharacterID.none)
         {
@@ -1192,7 +1149,7 @@ public class Character : MonoBehaviour
     /// <summary>
     /// 这个技能有实现，可以释放。
     /// </summary>
-    internal static bool CanRelease(SkillName skillName)
+    public static bool CanRelease(SkillName skillName)
     {
         return SkillScripts.ContainsKey(skillName) || BuiltInSkills.Contains(skillName);
     }
@@ -1216,16 +1173,11 @@ public class Character : MonoBehaviour
         {
             return false;
         }
-        // The skill object comes from Skill/<SkillName>; a prefab without the script gets it here.
+        // The skill object comes from Skill/<SkillName>, which carries the script.
         GameObject prefab = Resources.Load(SkillPrefabFolder + skillName) as GameObject;
-        GameObject skillObj = prefab != null ? Instantiate(prefab, transform.position, Quaternion.identity) as GameObject : new GameObject();
+        GameObject skillObj = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
         skillObj.name = script.Name;
-        SkillManager skill = skillObj.GetComponent<SkillManager>();
-        if (skill == null)
-        {
-            skill = skillObj.AddComponent(script) as SkillManager;
-        }
-        skill.Init(transform, null);
+        skillObj.GetComponent<SkillManager>().Init(transform, null);
         return true;
     }
 
@@ -1235,10 +1187,6 @@ public class Character : MonoBehaviour
     private void CastKaqiu()
     {
         AnimOfReleseSkill(SkillName.Kaqiu);
-        if (CharacterMessage.intance == null)
-        {
-            return;
-        }
         foreach (Transform other in CharacterMessage.intance.character.ToArray())
         {
             if (other == null || other == transform)
@@ -1247,7 +1195,7 @@ public class Character : MonoBehaviour
             }
             float ahead = other.position.x - transform.position.x;
             Character target = other.GetComponent<Character>();
-            if (ahead < 0f || ahead > KaqiuRange || target == null || !target.GetIsNormalNoProtected())
+            if (ahead < 0f || ahead > KaqiuRange || !target.GetIsNormalNoProtected())
             {
                 continue;
             }
@@ -1263,16 +1211,9 @@ public class Character : MonoBehaviour
     {
         AnimOfReleseSkill(SkillName.Arrowmagic);
         Transform arrow = AssembleModel.Instance.Spawner("Arrow", transform.position + new Vector3(ArrowStart, 0.4f, 0f), Quaternion.identity, string.Empty, Pool);
-        if (arrow == null)
-        {
-            return;
-        }
         SkillManager skill = arrow.GetComponent<SkillManager>();
-        if (skill != null)
-        {
-            skill.Init(transform, null, null, (ArrowStart + ArrowBehind).ToString(CultureInfo.InvariantCulture));
-            skill.Fire();
-        }
+        skill.Init(transform, null, null, (ArrowStart + ArrowBehind).ToString(CultureInfo.InvariantCulture));
+        skill.Fire();
     }
 
     /// <summary>
@@ -1288,16 +1229,10 @@ public class Character : MonoBehaviour
                 break;
             }
             Transform bullet = AssembleModel.Instance.Spawner("MachinegunBullet", transform.position + new Vector3(0.5f, 0.4f, 0f), Quaternion.identity, string.Empty, Pool);
-            if (bullet != null)
-            {
-                SkillManager skill = bullet.GetComponent<SkillManager>();
-                if (skill != null)
-                {
-                    skill.conjure = transform;
-                    skill.attribute_1 = MachinegunRange;
-                    skill.attribute_2 = 0f;
-                }
-            }
+            SkillManager skill = bullet.GetComponent<SkillManager>();
+            skill.conjure = transform;
+            skill.attribute_1 = MachinegunRange;
+            skill.attribute_2 = 0f;
             yield return new WaitForSeconds(MachinegunInterval);
         }
     }
@@ -1311,7 +1246,7 @@ public class Character : MonoBehaviour
     public bool ReleaseMount(out bool attack)
     {
         attack = false;
-        if (!CanMove() || isEndRace || !mOperateEnable[(int)OperateType.MOUNT] || characterAttribute == null)
+        if (!CanMove() || isEndRace || !mOperateEnable[(int)OperateType.MOUNT])
         {
             return false;
         }
@@ -1339,17 +1274,14 @@ public class Character : MonoBehaviour
         mIsMount = true;
         mMountAttackUsed = false;
         GameObject prefab = Resources.Load(MountPrefabFolder + characterAttribute.mountID) as GameObject;
-        if (prefab != null)
+        mMountObj = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
+        mMountObj.transform.parent = transform;
+        mMountObj.transform.localPosition = Vector3.zero;
+        if (characterAttribute.mountBean != null)
         {
-            mMountObj = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
-            mMountObj.transform.parent = transform;
-            mMountObj.transform.localPosition = Vector3.zero;
             MountTools tools = mMountObj.GetComponent<MountTools>();
-            if (tools != null && characterAttribute.mountBean != null)
-            {
-                tools.mountData = characterAttribute.mountBean;
-                tools.Initial();
-            }
+            tools.mountData = characterAttribute.mountBean;
+            tools.Initial();
         }
         float time = characterAttribute.mountBean != null ? characterAttribute.mountBean.lastTime : DefaultMountTime;
         StopCoroutine("MountTime");
@@ -1374,11 +1306,8 @@ public class Character : MonoBehaviour
         }
         mIsMount = false;
         StopCoroutine("MountTime");
-        if (mMountObj != null)
-        {
-            Destroy(mMountObj);
-            mMountObj = null;
-        }
+        Destroy(mMountObj);
+        mMountObj = null;
         if (killed && MountDeath != null)
         {
             MountDeath();
@@ -1395,33 +1324,15 @@ public class Character : MonoBehaviour
     /// </summary>
     private void MountAttack()
     {
-        if (mMountObj != null)
-        {
-            MountScriptLWF mountScript = mMountObj.GetComponentInChildren<MountScriptLWF>();
-            if (mountScript != null)
-            {
-                mountScript.CarAttack();
-            }
-        }
-        if (CharacterMessage.intance == null)
-        {
-            return;
-        }
+        mMountObj.GetComponentInChildren<MountScriptLWF>().CarAttack();
         Transform target = CharacterMessage.intance.GetBehindTarget(transform, 1);
         if (target == null || target.position.x - transform.position.x > MountAttackRange)
         {
             return;
         }
         Transform shell = AssembleModel.Instance.Spawner("CarSheel", transform.position + Vector3.up * 0.5f, Quaternion.identity, string.Empty, Pool);
-        if (shell != null)
-        {
-            shell.DOMove(target.position, 0.3f).OnComplete(() => AssembleModel.Instance.Despawn(shell, Pool));
-        }
-        Character targetCharacter = target.GetComponent<Character>();
-        if (targetCharacter != null)
-        {
-            targetCharacter.DeathEvent(DeathStyle.Boom, transform, SkillName.Mount);
-        }
+        shell.DOMove(target.position, 0.3f).OnComplete(() => AssembleModel.Instance.Despawn(shell, Pool));
+        target.GetComponent<Character>().DeathEvent(DeathStyle.Boom, transform, SkillName.Mount);
     }
     #endregion
 
@@ -1444,10 +1355,6 @@ public class Character : MonoBehaviour
     /// </summary>
     public void SetRankMessage(int dbid)
     {
-        if (KBEMgr.Instance == null)
-        {
-            return;
-        }
         TomatoTools tomato = KBEMgr.Instance.tomato;
         float spendTime = Time.time - mRaceStartTime;
         KBEMgr.Instance.reqTriggerRoomEvent((int)KBEngine.EEventType.EventType_RUNFINISH, dbid, 0,
@@ -1478,10 +1385,7 @@ public class Character : MonoBehaviour
         {
             isEndRace = true;
             mFinishBrake = 1f;
-            if (ShowRoleRankInGame.instance != null)
-            {
-                ShowRoleRankInGame.instance.RoleArriveFinish();
-            }
+            ShowRoleRankInGame.instance.RoleArriveFinish();
         }
         if (IsMainPlayer)
         {
@@ -1504,14 +1408,8 @@ public class Character : MonoBehaviour
         StopRace();
         if (IsMainPlayer)
         {
-            if (GameManager.intance != null)
-            {
-                GameManager.intance.OnForceToEnd();
-            }
-            if (CameraMove_zh.Instance != null)
-            {
-                CameraMove_zh.Instance.ForceToEnd();
-            }
+            GameManager.intance.OnForceToEnd();
+            CameraMove_zh.Instance.ForceToEnd();
         }
     }
     #endregion
@@ -1533,18 +1431,18 @@ public class Character : MonoBehaviour
             {
                 return true;
             }
-            return characterAttribute != null && characterAttribute.dbid < 0 && KBEMgr.Instance != null && KBEMgr.Instance.PVPSystem.IsMaster();
+            return characterAttribute.dbid < 0 && KBEMgr.Instance.PVPSystem.IsMaster();
         }
     }
 
     private int BotID
     {
-        get { return characterAttribute != null ? (int)characterAttribute.dbid : 0; }
+        get { return (int)characterAttribute.dbid; }
     }
 
     private bool IsMainPlayer
     {
-        get { return CharacterAttributeOfMainPlayer.instance != null && CharacterAttributeOfMainPlayer.instance.mainPlayer == transform; }
+        get { return CharacterAttributeOfMainPlayer.instance.mainPlayer == transform; }
     }
 
     /// <summary>
@@ -1552,7 +1450,7 @@ public class Character : MonoBehaviour
     /// </summary>
     private bool IsRegistered
     {
-        get { return CharacterMessage.intance == null || CharacterMessage.intance.character.Contains(transform); }
+        get { return CharacterMessage.intance.character.Contains(transform); }
     }
 
     private void RefreshRunAnimation()
@@ -1566,7 +1464,7 @@ public class Character : MonoBehaviour
     private void SpawnEffect(string effectName, Vector3 pos, float life)
     {
         Transform effect = AssembleModel.Instance.Spawner(effectName, pos, Quaternion.identity, string.Empty, Pool);
-        if (effect != null && life > 0f)
+        if (life > 0f)
         {
             StartCoroutine(DespawnLater(effect, life));
         }
@@ -1592,28 +1490,22 @@ public class Character : MonoBehaviour
         private Action mPending;
         private bool mReady;
 
-        internal CharacterAnim(Character owner)
+        public CharacterAnim(Character owner)
         {
             mOwner = owner;
         }
 
-        /// <summary>
-        /// 下落动作。
-        /// </summary>
         public void SetToFallAnimation(GameObject target)
         {
             Play(target, a => a.SetAnimationToFallJump());
         }
 
-        /// <summary>
-        /// 站立动作。
-        /// </summary>
         public void SetAnimationToIdle(GameObject target)
         {
             Play(target, a => a.SetAnimationToIdle());
         }
 
-        internal void Flush()
+        public void Flush()
         {
             if (mReady)
             {
@@ -1628,12 +1520,12 @@ public class Character : MonoBehaviour
             }
         }
 
-        internal void Idle(Character owner)
+        public void Idle(Character owner)
         {
             Play(owner.gameObject, a => a.SetAnimationToIdle());
         }
 
-        internal void Run(Character owner)
+        public void Run(Character owner)
         {
             if (owner.isMount)
             {
@@ -1657,7 +1549,7 @@ public class Character : MonoBehaviour
             }
         }
 
-        internal void Jump(Character owner)
+        public void Jump(Character owner)
         {
             if (owner.isMount)
             {
@@ -1673,7 +1565,7 @@ public class Character : MonoBehaviour
             }
         }
 
-        internal void DoubleJump(Character owner)
+        public void DoubleJump(Character owner)
         {
             if (owner.isMount)
             {
@@ -1689,7 +1581,7 @@ public class Character : MonoBehaviour
             }
         }
 
-        internal void Fall(Character owner)
+        public void Fall(Character owner)
         {
             if (owner.isMount)
             {
@@ -1698,7 +1590,7 @@ public class Character : MonoBehaviour
             Play(owner.gameObject, a => a.SetAnimationToFallJump());
         }
 
-        internal void Death(Character owner, DeathStyle deathStyle)
+        public void Death(Character owner, DeathStyle deathStyle)
         {
             switch (deathStyle)
             {
@@ -1722,7 +1614,7 @@ public class Character : MonoBehaviour
             }
         }
 
-        internal void Heart(Character owner, HeartStyle heartStyle)
+        public void Heart(Character owner, HeartStyle heartStyle)
         {
             if (heartStyle == HeartStyle.Electric)
             {
@@ -1734,12 +1626,12 @@ public class Character : MonoBehaviour
             }
         }
 
-        internal void Cast()
+        public void Cast()
         {
             Play(mOwner.gameObject, a => a.SetAnimationToCast());
         }
 
-        internal void PlaceLoop(int place)
+        public void PlaceLoop(int place)
         {
             switch (place)
             {
@@ -1758,7 +1650,7 @@ public class Character : MonoBehaviour
             }
         }
 
-        internal void Opacity(float opacity)
+        public void Opacity(float opacity)
         {
             Play(mOwner.gameObject, a => a.SetCharacterOpacity(opacity));
         }

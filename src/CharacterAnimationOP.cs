@@ -17,18 +17,8 @@ public class CharacterAnimationOP : MonoBehaviour {
 		characterSpriteAnimationHelper = GetComponent<CharacterSpriteAnimationHelperLWF>();
 	}
 
-	//Awake 之前就被调用时也能拿到
-	private CharacterSpriteAnimationHelperLWF Helper{
-		get{
-			if(characterSpriteAnimationHelper == null){
-				characterSpriteAnimationHelper = GetComponent<CharacterSpriteAnimationHelperLWF>();
-			}
-			return characterSpriteAnimationHelper;
-		}
-	}
-
 	private void Play(CharacterAnimations animation, bool loop){
-		Helper.SetAnimation(animation, loop);
+		characterSpriteAnimationHelper.SetAnimation(animation, loop);
 	}
 
 	public void SetAnimationToIdle(){
@@ -77,7 +67,7 @@ public class CharacterAnimationOP : MonoBehaviour {
 	}
 
 	public void SetAnimationToGooWalkDiagonal(){
-		Helper.SetAnimationToGooWalkDiagonal();
+		characterSpriteAnimationHelper.SetAnimationToGooWalkDiagonal();
 	}
 
 	public void SetAnimationToCast(){
@@ -130,7 +120,7 @@ public class CharacterAnimationOP : MonoBehaviour {
 	/// 人物透明度 0~1（无敌闪烁、复活时用）
 	/// </summary>
 	public void SetCharacterOpacity(float opacity){
-		Helper.SetOpacity(opacity);
+		characterSpriteAnimationHelper.SetOpacity(opacity);
 	}
 
 	/// <summary>
@@ -142,8 +132,8 @@ public class CharacterAnimationOP : MonoBehaviour {
 		if(topSpeed > 0){
 			rate = Mathf.Clamp(Mathf.Abs(currentSpeed) / topSpeed, minRunAnimationRate, 1f);
 		}
-		if(Helper != null && Helper.GetCurrentAnimation() == CharacterAnimations.Run){
-			Helper.SetTickRate(runTickRate / rate);
+		if(characterSpriteAnimationHelper.GetCurrentAnimation() == CharacterAnimations.Run){
+			characterSpriteAnimationHelper.SetTickRate(runTickRate / rate);
 		}
 		return rate;
 	}

@@ -68,11 +68,11 @@ public class CharacterAttribute : MonoBehaviour
     /// </summary>
     private const int SkillsPerRole = 6;
 
-    internal float maxVelocity;         //加速后的最高速度
-    internal float decAvoidVelocity;    //减速抵抗，0~1
-    internal float invincibleTime;      //复活后的无敌时间
-    internal float reviveTime;          //死亡到复活的时间
-    internal int mountStarNeed;         //召唤宠物需要的星星数
+    public float maxVelocity;           //加速后的最高速度
+    public float decAvoidVelocity;      //减速抵抗，0~1
+    public float invincibleTime;        //复活后的无敌时间
+    public float reviveTime;            //死亡到复活的时间
+    public int mountStarNeed;           //召唤宠物需要的星星数
 
     private Character character;
 
@@ -86,11 +86,6 @@ public class CharacterAttribute : MonoBehaviour
     /// </summary>
     public void Init()
     {
-        if (character == null)
-        {
-            character = GetComponent<Character>();
-        }
-
         velocity = BaseVelocity;
         maxVelocity = 0f;
         float decAvoidPercent = 0f;
@@ -211,21 +206,8 @@ public class CharacterAttribute : MonoBehaviour
     /// </summary>
     private void ShowName()
     {
-        Transform people = transform.FindChild("People");
-        if (people == null)
-        {
-            return;
-        }
-        Transform display = people.FindChild("DisplayName");
-        if (display == null)
-        {
-            return;
-        }
-        TextMesh text = display.GetComponent<TextMesh>();
-        if (text != null)
-        {
-            text.text = playerName;
-        }
+        Transform display = transform.FindChild("People").FindChild("DisplayName");
+        display.GetComponent<TextMesh>().text = playerName;
         tk2dTextMesh tk2dText = display.GetComponent<tk2dTextMesh>();
         if (tk2dText != null)
         {

@@ -41,15 +41,7 @@ public class CharacterAttributeOfMainPlayer : MonoBehaviour
     /// </summary>
     public int starMountNeed
     {
-        get
-        {
-            if (mainPlayer == null)
-            {
-                return 0;
-            }
-            CharacterAttribute attribute = mainPlayer.GetComponent<CharacterAttribute>();
-            return attribute != null ? attribute.mountStarNeed : 0;
-        }
+        get { return mainPlayer.GetComponent<CharacterAttribute>().mountStarNeed; }
     }
 
     /// <summary>
@@ -81,10 +73,6 @@ public class CharacterAttributeOfMainPlayer : MonoBehaviour
 
     void Update()
     {
-        if (mainPlayer == null || CharacterMessage.intance == null)
-        {
-            return;
-        }
         rankCheckTimer += Time.deltaTime;
         if (rankCheckTimer < RankCheckTime)
         {
@@ -136,9 +124,6 @@ public class CharacterAttributeOfMainPlayer : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// 主角死亡。
-    /// </summary>
     public void MainDeathEvent()
     {
         deathNum++;
@@ -166,23 +151,20 @@ public class CharacterAttributeOfMainPlayer : MonoBehaviour
     /// <summary>
     /// 有角色死亡：找出击杀者（直接击杀者，或刚刚命中过它的人），发出击杀事件并计入主角的战绩。
     /// </summary>
-    internal static void OnCharacterDeath(Transform killer, Transform deather)
+    public static void OnCharacterDeath(Transform killer, Transform deather)
     {
         CharacterAttributeOfMainPlayer self = instance;
-        if (self != null)
+        KeyValuePair<Transform, float> hit;
+        if ((killer == null || killer == deather) && self.lastHit.TryGetValue(deather, out hit) && hit.Key != null && Time.time - hit.Value <= AssistTime)
         {
-            KeyValuePair<Transform, float> hit;
-            if ((killer == null || killer == deather) && self.lastHit.TryGetValue(deather, out hit) && hit.Key != null && Time.time - hit.Value <= AssistTime)
-            {
-                killer = hit.Key;
-            }
-            self.lastHit.Remove(deather);
+            killer = hit.Key;
         }
+        self.lastHit.Remove(deather);
         if (killer == null || killer == deather)
         {
             return;
         }
-        if (self != null && killer == self.mainPlayer)
+        if (killer == self.mainPlayer)
         {
             self.MainKill();
         }
@@ -195,13 +177,10 @@ public class CharacterAttributeOfMainPlayer : MonoBehaviour
     /// <summary>
     /// 主角冲线：把名次和战绩交给结算。
     /// </summary>
-    internal void RaceFinished(int finishRank, float time)
+    public void RaceFinished(int finishRank, float time)
     {
         rank = finishRank;
-        if (StatResultManager.instance != null)
-        {
-            StatResultManager.instance.SetResult(finishRank, getStar, killNum, deathNum, time, skillCount, mountCount);
-        }
+        StatResultManager.instance.SetResult(finishRank, getStar, killNum, deathNum, time, skillCount, mountCount);
     }
 
     private void MainKill()

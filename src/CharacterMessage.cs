@@ -35,7 +35,7 @@ public class CharacterMessage : MonoBehaviour
     public int GetRank(Transform value)
     {
         Character self = value.GetComponent<Character>();
-        if (self != null && self.rank > 0)
+        if (self.rank > 0)
         {
             return self.rank;
         }
@@ -48,8 +48,7 @@ public class CharacterMessage : MonoBehaviour
             {
                 continue;
             }
-            Character otherCharacter = other.GetComponent<Character>();
-            if (otherCharacter != null && otherCharacter.rank > 0)
+            if (other.GetComponent<Character>().rank > 0)
             {
                 rank++;
             }
@@ -104,10 +103,7 @@ public class CharacterMessage : MonoBehaviour
         {
             offLine.Add(value);
         }
-        if (ShowRoleRankInGame.instance != null)
-        {
-            ShowRoleRankInGame.instance.RoleOffLine(value);
-        }
+        ShowRoleRankInGame.instance.RoleOffLine(value);
     }
 
     /// <summary>
@@ -115,10 +111,7 @@ public class CharacterMessage : MonoBehaviour
     /// </summary>
     public void StartGameEndCountDown()
     {
-        if (StatResultManager.instance != null)
-        {
-            StatResultManager.instance.ShowCountDown();
-        }
+        StatResultManager.instance.ShowCountDown();
     }
 
     /// <summary>
@@ -134,20 +127,17 @@ public class CharacterMessage : MonoBehaviour
                 continue;
             }
             Character racer = character[i].GetComponent<Character>();
-            if (racer != null && !racer.isEndRace)
+            if (!racer.isEndRace)
             {
-                if (CharacterAttributeOfMainPlayer.instance != null && character[i] == CharacterAttributeOfMainPlayer.instance.mainPlayer)
+                if (character[i] == CharacterAttributeOfMainPlayer.instance.mainPlayer)
                 {
                     mainUnreached = true;
                 }
                 racer.StopRace();
             }
         }
-        if (GameManager.intance != null)
-        {
-            GameManager.intance.OnForceToEnd();
-        }
-        if (mainUnreached && CameraMove_zh.Instance != null)
+        GameManager.intance.OnForceToEnd();
+        if (mainUnreached)
         {
             CameraMove_zh.Instance.ForceToEnd();
         }
@@ -157,7 +147,7 @@ public class CharacterMessage : MonoBehaviour
     /// <summary>
     /// 按比赛编号找角色（联网时为座位号），找不到返回 null。
     /// </summary>
-    internal Transform GetCharacterByID(int characterID)
+    public Transform GetCharacterByID(int characterID)
     {
         for (int i = 0; i < character.Count; i++)
         {
@@ -165,8 +155,7 @@ public class CharacterMessage : MonoBehaviour
             {
                 continue;
             }
-            CharacterAttribute attribute = character[i].GetComponent<CharacterAttribute>();
-            if (attribute != null && attribute.characterID == characterID)
+            if (character[i].GetComponent<CharacterAttribute>().characterID == characterID)
             {
                 return character[i];
             }
@@ -189,7 +178,7 @@ public class CharacterMessage : MonoBehaviour
                 continue;
             }
             Character racer = t.GetComponent<Character>();
-            if (racer != null && (racer.rank > 0 || racer.isEndRace))
+            if (racer.rank > 0 || racer.isEndRace)
             {
                 if (!onlyRunning)
                 {

@@ -42,9 +42,9 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	private bool isAnimationSet;
 
 	void Awake () {
-		lwfSprite = FindSprite(lwfSprite, BodySpriteName);
-		lwfSpriteHead = FindSprite(lwfSpriteHead, HeadSpriteName);
-		lwfSpriteFace = FindSprite(lwfSpriteFace, FaceSpriteName);
+		lwfSprite = FindSprite(BodySpriteName);
+		lwfSpriteHead = FindSprite(HeadSpriteName);
+		lwfSpriteFace = FindSprite(FaceSpriteName);
 	}
 
 	void Start () {
@@ -54,23 +54,8 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Inspector 没有指定时，按名字在子物体里找；找不到就建一个子物体
-	/// </summary>
-	private LWFPlayerAnimatedSprite FindSprite(LWFPlayerAnimatedSprite sprite, string spriteName){
-		if(sprite != null){
-			return sprite;
-		}
-		Transform child = FindInChildren(transform, spriteName);
-		if(child == null){
-			child = new GameObject(spriteName).transform;
-			child.SetParent(transform, false);
-		}
-		sprite = child.GetComponent<LWFPlayerAnimatedSprite>();
-		if(sprite == null){
-			sprite = child.gameObject.AddComponent<LWFPlayerAnimatedSprite>();
-		}
-		return sprite;
+	private LWFPlayerAnimatedSprite FindSprite(string spriteName){
+		return FindInChildren(transform, spriteName).GetComponent<LWFPlayerAnimatedSprite>();
 	}
 
 	private static Transform FindInChildren(Transform parent, string childName){
@@ -96,7 +81,7 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 
 	private static Texture2D LoadTexture(string textureName){
 		Texture2D texture;
-		if(!textureCache.TryGetValue(textureName, out texture) || texture == null){
+		if(!textureCache.TryGetValue(textureName, out texture)){
 			texture = Resources.Load(TexturePath + textureName) as Texture2D;
 			if(texture == null){
 				//没有美术资源：用一张空贴图占住这个名字
@@ -109,9 +94,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	}
 
 	private void ReplaceTexture(LWFPlayerAnimatedSprite sprite, string slot, string textureName){
-		if(sprite == null){
-			return;
-		}
 		sprite.ReplaceTexture(slot, string.IsNullOrEmpty(textureName) ? null : LoadTexture(textureName));
 	}
 
@@ -184,15 +166,9 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	private void PlayAnimation(CharacterAnimations animation, string animationName, bool loop){
 		isAnimationSet = true;
 		currentAnimation = animation;
-		if(lwfSprite != null){
-			lwfSprite.Play(animationName, loop);
-		}
-		if(lwfSpriteHead != null){
-			lwfSpriteHead.Play(animationName, loop);
-		}
-		if(lwfSpriteFace != null){
-			lwfSpriteFace.Play(animationName, loop);
-		}
+		lwfSprite.Play(animationName, loop);
+		lwfSpriteHead.Play(animationName, loop);
+		lwfSpriteFace.Play(animationName, loop);
 	}
 
 	public CharacterAnimations GetCurrentAnimation(){
@@ -243,28 +219,16 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	/// <summary>
 	/// 三层动画的每帧时间
 	/// </summary>
-	internal void SetTickRate(float rate){
-		if(lwfSprite != null){
-			lwfSprite.SetTickRate(rate);
-		}
-		if(lwfSpriteHead != null){
-			lwfSpriteHead.SetTickRate(rate);
-		}
-		if(lwfSpriteFace != null){
-			lwfSpriteFace.SetTickRate(rate);
-		}
+	public void SetTickRate(float rate){
+		lwfSprite.SetTickRate(rate);
+		lwfSpriteHead.SetTickRate(rate);
+		lwfSpriteFace.SetTickRate(rate);
 	}
 
-	internal void SetOpacity(float opacity){
-		if(lwfSprite != null){
-			lwfSprite.Opacity = opacity;
-		}
-		if(lwfSpriteHead != null){
-			lwfSpriteHead.Opacity = opacity;
-		}
-		if(lwfSpriteFace != null){
-			lwfSpriteFace.Opacity = opacity;
-		}
+	public void SetOpacity(float opacity){
+		lwfSprite.Opacity = opacity;
+		lwfSpriteHead.Opacity = opacity;
+		lwfSpriteFace.Opacity = opacity;
 	}
 
 	#endregion
@@ -273,9 +237,6 @@ public class CharacterSpriteAnimationHelperLWF : MonoBehaviour {
 	/// 手（拿道具处）在本物体坐标里的位置。技能道具挂在人物下面，用它跟着手走
 	/// </summary>
 	public Vector3 GetHeldItemLocalPosition(){
-		if(lwfSprite == null){
-			return heldItemPosition;
-		}
 		return transform.InverseTransformPoint(lwfSprite.transform.TransformPoint(heldItemPosition));
 	}
 }

@@ -42,10 +42,6 @@ public class CharacterStateMachine
 
     public void SetCurrentState(CharacterState state)
     {
-        if (state == null)
-        {
-            return;
-        }
         if (mCurrentState != null)
         {
             mCurrentState.Exit(mOwner);
@@ -56,9 +52,6 @@ public class CharacterStateMachine
 
     public void Update()
     {
-        if (mCurrentState != null)
-        {
-            mCurrentState.Execute(mOwner);
-        }
+        mCurrentState.Execute(mOwner);
     }
 }

@@ -30,10 +30,7 @@ public class CountDownEffect : MonoBehaviour
                 initScale = transform.localScale;
                 isInit = true;
             }
-            if (numText != null)
-            {
-                numText.text = numValue.ToString();
-            }
+            numText.text = numValue.ToString();
             // 数字从放大状态弹回原大小
             transform.localScale = initScale * popScale;
             transform.DOScale(initScale, 0.25f).SetEase(Ease.OutBack);

@@ -103,7 +103,7 @@ public class LWFPlayerAnimatedSprite : MonoBehaviour {
 	/// <summary>
 	/// 切换到指定动画并从头播放
 	/// </summary>
-	internal void Play(string name, bool loop){
+	public void Play(string name, bool loop){
 		animationName = name;
 		isLoop = loop;
 		Play();
@@ -123,14 +123,14 @@ public class LWFPlayerAnimatedSprite : MonoBehaviour {
 		tickRate = rate;
 	}
 
-	internal bool IsPlaying{
+	private bool IsPlaying{
 		get{ return isPlaying; }
 	}
 
 	/// <summary>
 	/// 整体透明度 0~1
 	/// </summary>
-	internal float Opacity{
+	public float Opacity{
 		get{ return opacity; }
 		set{ opacity = Mathf.Clamp01(value); }
 	}
@@ -138,7 +138,7 @@ public class LWFPlayerAnimatedSprite : MonoBehaviour {
 	/// <summary>
 	/// 替换动画里某个槽位（身体、衣服、帽子...）用的贴图，null 表示去掉
 	/// </summary>
-	internal void ReplaceTexture(string slotName, Texture2D texture){
+	public void ReplaceTexture(string slotName, Texture2D texture){
 		if(texture == null){
 			textures.Remove(slotName);
 		}

@@ -24,12 +24,6 @@ public class MountScriptLWF : MonoBehaviour {
 
 	void Awake () {
 		lwfSprite = GetComponent<LWFPlayerAnimatedSprite>();
-		if(lwfSprite == null){
-			lwfSprite = GetComponentInChildren<LWFPlayerAnimatedSprite>();
-		}
-		if(lwfSprite == null){
-			lwfSprite = gameObject.AddComponent<LWFPlayerAnimatedSprite>();
-		}
 		lwfSprite.animationCompleteDelegate += OnAnimationComplete;
 	}
 
@@ -41,7 +35,7 @@ public class MountScriptLWF : MonoBehaviour {
 
 	void LateUpdate () {
 		//LWF动画在子物体上时，偏移就是它的位置；在本物体上时偏移只影响绘制
-		if(lwfSprite != null && lwfSprite.gameObject != gameObject){
+		if(lwfSprite.gameObject != gameObject){
 			lwfSprite.transform.localPosition = lwfSpriteOffset;
 		}
 	}
@@ -91,7 +85,7 @@ public class MountScriptLWF : MonoBehaviour {
 	/// <summary>
 	/// 宠物技能动作，播完回到跑或攻击
 	/// </summary>
-	internal void PlaySkill(){
+	public void PlaySkill(){
 		Play(SkillAnimation, false);
 	}
 

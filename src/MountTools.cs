@@ -18,20 +18,16 @@ public class MountTools : MonoBehaviour {
 		if(mountScript == null){
 			mountScript = GetComponentInChildren<MountScriptLWF>();
 		}
-		if(mountScript != null){
-			mountScript.PlayRun();
-		}
+		mountScript.PlayRun();
 		StopCoroutine("RideTime");
-		if(mountData != null && gameObject.activeInHierarchy){
+		if(gameObject.activeInHierarchy){
 			StartCoroutine("RideTime", mountData.lastTime);
 		}
 	}
 
 	private IEnumerator RideTime (float time) {
 		yield return new WaitForSeconds(time);
-		if(mountScript != null){
-			mountScript.PlayEndJump();
-		}
+		mountScript.PlayEndJump();
 	}
 
 }

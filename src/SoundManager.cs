@@ -8,7 +8,7 @@ using System.Collections;
 public class SoundManager : MonoBehaviour
 {
 	/// <summary>
-	/// 不知道时长的音效（如缺少资源）按这个时长处理
+	/// 不知道时长的音效（时长为 0）按这个时长处理
 	/// </summary>
 	private const float DefaultClipLength = 1f;
 
@@ -69,7 +69,7 @@ public class SoundManager : MonoBehaviour
 
 	private GameObject CreateSource(AudioClip clip, float volume, bool isLoop, float delay)
 	{
-		GameObject go = new GameObject("Audio_" + (clip != null ? clip.name : "null"));
+		GameObject go = new GameObject("Audio_" + clip.name);
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.clip = clip;
 		source.loop = isLoop;
@@ -86,7 +86,7 @@ public class SoundManager : MonoBehaviour
 		}
 		if (!isLoop)
 		{
-			float length = (clip != null && clip.length > 0f) ? clip.length : DefaultClipLength;
+			float length = clip.length > 0f ? clip.length : DefaultClipLength;
 			Destroy(go, Mathf.Max(0f, delay) + length);
 		}
 		return go;
@@ -109,8 +109,7 @@ public class SoundManager : MonoBehaviour
 	{
 		get
 		{
-			bool on;
-			return !bool.TryParse(PlayerPrefs.GetString("SoundSetting", "True"), out on) || on;
+			return bool.Parse(PlayerPrefs.GetString("SoundSetting", "True"));
 		}
 	}
 

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 关卡（练习）模式的任务显示：开赛前显示本关的任务说明，点击开始后开始比赛并显示任务进度；
 /// 比赛结束时判定每个任务是否完成，交给结算界面（每完成一个任务得一颗星）。
-/// The goals are the level's minor competitions (checkPoint[levelDifficulty][levelIndex]): a goal
-/// with isUpper passes when its value is at most the condition (rank, time, times knocked out),
-/// otherwise when it is at least the condition (kills, stars, skills, pets). Outside practice mode
-/// there are no goals and the panels stay hidden; the rank is still taken.
+/// 任务是本关的小目标：isUpper 的任务数值不超过条件即完成，其余达到条件即完成。非练习模式没有任务，面板不显示。
 /// </summary>
 public class TaskShowManager : MonoBehaviour
 {
@@ -24,9 +21,6 @@ public class TaskShowManager : MonoBehaviour
 	public GameObject taskProgress;
 	public TextMesh[] progressTexts;
 
-	/// <summary>
-	/// 本关数据
-	/// </summary>
 	public CheckPointData checkPointData;
 
 	private int _mainRoleRank = 1;
@@ -60,28 +54,18 @@ public class TaskShowManager : MonoBehaviour
 
 		if (GlobalData.gameModeType == GameModeType.Practice)
 		{
-			List<CheckPointData> levels = Singleton<LoadingResources>.Instance.checkPoint[GlobalData.levelDifficulty];
-			if (levels != null && GlobalData.levelIndex >= 0 && GlobalData.levelIndex < levels.Count)
-			{
-				checkPointData = levels[GlobalData.levelIndex];
-			}
+			checkPointData = Singleton<LoadingResources>.Instance.checkPoint[GlobalData.levelDifficulty][GlobalData.levelIndex];
 		}
 	}
 
 	void OnEnable()
 	{
-		if (startBtn != null)
-		{
-			startBtn.OnClick += ClickStart;
-		}
+		startBtn.OnClick += ClickStart;
 	}
 
 	void OnDisable()
 	{
-		if (startBtn != null)
-		{
-			startBtn.OnClick -= ClickStart;
-		}
+		startBtn.OnClick -= ClickStart;
 	}
 
 	void Start()
@@ -89,21 +73,12 @@ public class TaskShowManager : MonoBehaviour
 		GameManager.intance.StartRun += StartRun;
 		GameManager.intance.EndRun += EndRun;
 		CharacterAttributeOfMainPlayer.KillEvent += CharacterKillEvent;
-		if (CharacterMainPlayrtInputAndOutput.intance != null)
-		{
-			CharacterMainPlayrtInputAndOutput.intance.SkillRelease += SkillRelease;
-			CharacterMainPlayrtInputAndOutput.intance.PetRelease += PetRelease;
-		}
+		CharacterMainPlayrtInputAndOutput.intance.SkillRelease += SkillRelease;
+		CharacterMainPlayrtInputAndOutput.intance.PetRelease += PetRelease;
 
 		ShowTaskInfo();
-		if (taskPanel != null)
-		{
-			taskPanel.SetActive(TaskCount > 0 && !isStarted);
-		}
-		if (taskProgress != null)
-		{
-			taskProgress.SetActive(isStarted && TaskCount > 0);
-		}
+		taskPanel.SetActive(TaskCount > 0 && !isStarted);
+		taskProgress.SetActive(isStarted && TaskCount > 0);
 	}
 
 	void OnDestroy()
@@ -140,34 +115,22 @@ public class TaskShowManager : MonoBehaviour
 			return;
 		}
 		isStarted = true;
-		if (taskPanel != null)
-		{
-			taskPanel.SetActive(false);
-		}
-		if (taskProgress != null)
-		{
-			taskProgress.SetActive(TaskCount > 0);
-		}
+		taskPanel.SetActive(false);
+		taskProgress.SetActive(TaskCount > 0);
 		FreshProgress();
 		GameManager.intance.OnReadyRun();
 	}
 
-	/// <summary>
-	/// 隐藏任务进度
-	/// </summary>
 	public void HideTaskProgress()
 	{
-		if (taskProgress != null)
-		{
-			taskProgress.SetActive(false);
-		}
+		taskProgress.SetActive(false);
 	}
 
 	int TaskCount
 	{
 		get
 		{
-			if (checkPointData == null || checkPointData.minorCompetitionType == null || checkPointData.minorCompetitionTypeCondition == null)
+			if (checkPointData == null)
 			{
 				return 0;
 			}
@@ -177,13 +140,7 @@ public class TaskShowManager : MonoBehaviour
 
 	bool IsUpper(int index)
 	{
-		if (checkPointData.isUpper != null && index < checkPointData.isUpper.Count)
-		{
-			return checkPointData.isUpper[index];
-		}
-		// 没有配置时，名次、用时、被击败次数越小越好
-		MinorCompetitionType type = checkPointData.minorCompetitionType[index];
-		return type == MinorCompetitionType.Rank || type == MinorCompetitionType.RaceTime || type == MinorCompetitionType.BeHit;
+		return checkPointData.isUpper[index];
 	}
 
 	float GetTaskValue(MinorCompetitionType type)
@@ -197,7 +154,7 @@ public class TaskShowManager : MonoBehaviour
 			case MinorCompetitionType.StrikeKill:
 				return killNum;
 			case MinorCompetitionType.Score:
-				return CharacterAttributeOfMainPlayer.instance != null ? (float)CharacterAttributeOfMainPlayer.instance.getStar : 0f;
+				return CharacterAttributeOfMainPlayer.instance.getStar;
 			case MinorCompetitionType.BeHit:
 				return beKilledNum;
 			case MinorCompetitionType.SkillThrow:
@@ -242,10 +199,6 @@ public class TaskShowManager : MonoBehaviour
 	/// </summary>
 	void ShowTaskInfo()
 	{
-		if (taskTexts == null)
-		{
-			return;
-		}
 		int count = TaskCount;
 		for (int i = 0; i < taskTexts.Length; i++)
 		{
@@ -266,10 +219,6 @@ public class TaskShowManager : MonoBehaviour
 	/// </summary>
 	void FreshProgress()
 	{
-		if (progressTexts == null)
-		{
-			return;
-		}
 		int count = TaskCount;
 		for (int i = 0; i < progressTexts.Length; i++)
 		{
@@ -309,7 +258,7 @@ public class TaskShowManager : MonoBehaviour
 		FreshProgress();
 
 		int count = TaskCount;
-		if (count == 0 || LevelEndStat.instance == null)
+		if (count == 0)
 		{
 			return;
 		}
@@ -331,7 +280,7 @@ public class TaskShowManager : MonoBehaviour
 
 	void CharacterKillEvent(Transform killer, Transform deather)
 	{
-		if (!isRunning || CharacterAttributeOfMainPlayer.instance == null || CharacterAttributeOfMainPlayer.instance.mainPlayer == null)
+		if (!isRunning)
 		{
 			return;
 		}

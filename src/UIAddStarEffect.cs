@@ -12,7 +12,7 @@ public class UIAddStarEffect : MonoBehaviour
     [SerializeField]
     private GameObject starPre;         //星星预设
     [SerializeField]
-    private Transform target;           //飞向的目标，不设时飞向宠物能量星
+    private Transform target;           //飞向的目标（宠物能量星）
     [SerializeField]
     private float flyTime = 0.6f;       //飞行时间
 
@@ -20,7 +20,7 @@ public class UIAddStarEffect : MonoBehaviour
     {
         instance = this;
         // A template kept under this object is only copied, never shown itself.
-        if (starPre != null && starPre.transform.parent == transform)
+        if (starPre.transform.parent == transform)
         {
             starPre.SetActive(false);
         }
@@ -28,22 +28,13 @@ public class UIAddStarEffect : MonoBehaviour
 
     public void CreateStar(Vector3 offset)
     {
-        GameObject star = starPre != null ? Instantiate(starPre) as GameObject : new GameObject("Star");
+        GameObject star = Instantiate(starPre) as GameObject;
         star.transform.parent = transform;
         star.transform.localPosition = new Vector3(offset.x, offset.y, 0f);
         star.SetActive(true);
 
-        Vector3 endPos = Vector3.zero;
-        Transform flyTarget = target;
-        if (flyTarget == null && UIPetEnergyProgress.instance != null)
-        {
-            flyTarget = UIPetEnergyProgress.instance.PetSprite.transform;
-        }
-        if (flyTarget != null)
-        {
-            endPos = transform.InverseTransformPoint(flyTarget.position);
-            endPos.z = 0f;
-        }
+        Vector3 endPos = transform.InverseTransformPoint(target.position);
+        endPos.z = 0f;
         star.transform.DOScale(star.transform.localScale * 0.5f, flyTime).SetEase(Ease.InQuad);
         star.transform.DOLocalMove(endPos, flyTime).SetEase(Ease.InQuad).OnComplete(() => Destroy(star));
     }

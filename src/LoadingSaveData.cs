@@ -419,11 +419,6 @@ public class LoadingSaveData
 		saveData.Clear();
 	}
 
-	public static int ReadInt(Dictionary<string, object> dic, string key, int fallback)
-	{
-		return dic.ContainsKey(key) ? Convert.ToInt32(dic[key]) : fallback;
-	}
-
 	public static List<int> ReadIntList(Dictionary<string, object> dic, string key)
 	{
 		List<int> result = new List<int>();

@@ -123,10 +123,6 @@ public class LWFPlayerAnimatedSprite : MonoBehaviour {
 		tickRate = rate;
 	}
 
-	private bool IsPlaying{
-		get{ return isPlaying; }
-	}
-
 	/// <summary>
 	/// 整体透明度 0~1
 	/// </summary>

@@ -111,7 +111,6 @@ public class TaskGrowthMgr : TaskManagerBase
                     taskBarList[i].TaskNameStr = growthData.explain;
                     taskBarList[i].taskGoalType = growthData.taskGoalType;
                     taskBarList[i].awardList = growthData.awardList;
-                taskBarList[i].SetAward();
                     taskBarList[i].SetAward();
                     taskBarList[i].goal = growthData.target;
                     taskBarList[i].completeValue = GrowthTaskManager.instance.ThisTaskSchedule(taskBarList[i].taskTypeIndex);

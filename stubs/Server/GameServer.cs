@@ -302,7 +302,8 @@ namespace StandIn.Server
             SeedMails(r, seed);
             SeedActivities(r, seed);
             SeedRooms(r, seed);
-            SeedMounts(r, seed);
+            SeedSlots(r.Mounts, seed, "mounts");
+            SeedSlots(r.Characters, seed, "characters");
             SeedEggs(r, seed);
         }
 

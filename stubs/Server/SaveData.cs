@@ -48,15 +48,15 @@ namespace StandIn.Server
         [Request("reqUpdateTaskInfo")]
         void ReqUpdateTaskInfo(Session s, Args a) { s.Account.Tasks[a.Int(0)] = a.Str(1); }
 
-        /// <summary>accounts.json "mounts": the account's mounts in slot order, each as the client saves it
-        /// ({"mountId", "level", "skillLevel"}).</summary>
-        void SeedMounts(AccountRecord r, Dictionary<string, object> seed)
+        /// <summary>accounts.json "mounts" or "characters": the account's mounts or characters in slot order, each as
+        /// the client saves it ({"mountId", "level", "skillLevel"}; a character as RoleAttribute reads it).</summary>
+        void SeedSlots(SortedDictionary<int, string> slots, Dictionary<string, object> seed, string key)
         {
             object v;
-            if (!seed.TryGetValue("mounts", out v) || !(v is List<object>)) return;
-            List<object> mounts = (List<object>)v;
-            for (int i = 0; i < mounts.Count; i++)
-                r.Mounts[i] = mounts[i] as string ?? MiniJSON.Json.Serialize(mounts[i]);
+            if (!seed.TryGetValue(key, out v) || !(v is List<object>)) return;
+            List<object> saved = (List<object>)v;
+            for (int i = 0; i < saved.Count; i++)
+                slots[i] = saved[i] as string ?? MiniJSON.Json.Serialize(saved[i]);
         }
 
         /// <summary>accounts.json "eggs": the eggs in the account's nest as the client saves them ({"quality",

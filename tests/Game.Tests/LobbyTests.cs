@@ -122,6 +122,10 @@ namespace Game.Tests
                 game.Do("click closeBtn");
                 game.Do("wait 0.5");
                 Assert.False((bool)((dynamic)game.GetStatic("ShowPlayerInfoMgr", "instance")).isOpen);
+                // A second card shows its own player's character (小明's, seeded at Lv.6).
+                game.Do("click playerLadder/Scroll/Content/RankBar_5/infoBtn");
+                game.Do("wait 1");
+                Assert.Contains("ShowPlayerInfo/mainCharacterLevelText: Lv.6", game.Show());
                 game.AssertNoExceptions();
             }
         }

@@ -93,6 +93,7 @@ public class NovicePractise: MonoBehaviour
             AccountInformation.Instance.isNewPlayer_ui = 2;
         }
         AccountInformation.Instance.SomeDataDeal();
+        Time.timeScale = 1;
         GlobalData.LoadLevel("PVELoadingScene", "UIScene");
     }
 

@@ -55,6 +55,8 @@ namespace Game.Tests
                 game.Do("click skipBtn");
                 game.WaitForScene("UIScene");
                 Assert.Equal("0,2", (string)Server(game).Find(Device(game)).SpecialData);
+                // Skipped from a prompt, which had paused play: the lobby's time runs.
+                Assert.Equal(1f, (float)game.GetStatic("UnityEngine.Time", "timeScale"));
                 game.AssertNoExceptions();
             }
         }

@@ -533,6 +533,7 @@ public class FriendManager : MonoBehaviour
 	public void ReqFriendBless(long dbID)
 	{
 		MonoSingleton<KBEMgr>.Instance.reqFriendBless (dbID);
+		PrmDataSystem.TriggerPrmDataUpdate(PrmPopType.GiveGift, 1);
 		// IndexOf returns -1 for an unknown dbID, which would make this index throw.
 		friendInfoList[FriendSystem.friendDBIDList.IndexOf(dbID)].giftTime = System.DateTime.Today;
 		UIHintManager.instance.CreateHint ("已发送好友礼包！");

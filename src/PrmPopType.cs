@@ -7,4 +7,9 @@ public static class PrmPopType
     /// 充值活动，进度字段 buyDiamondValue。
     /// </summary>
     public const int Power = 2;
+
+    /// <summary>
+    /// 好友送礼活动，进度字段 giveGiftValue。
+    /// </summary>
+    public const int GiveGift = 3;
 }

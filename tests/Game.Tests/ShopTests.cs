@@ -135,6 +135,16 @@ namespace Game.Tests
                 Assert.Contains("infoPanelReSignText: 已补签 1/1", screen);
                 Assert.DoesNotContain("reSignPanel", screen);
                 Assert.Equal("2,0,0", UserData(game, "January", 101, "reSignIn").Substring(0, 5));
+
+                // A gift sent to a friend in the session counts at once (2 seeded).
+                game.Do("click confirmBtn");
+                game.Do("click PromotionManager/closeBtn");
+                game.Do("click FriendBtn");
+                game.Do("click FriendBar(Clone)/giftBtn");
+                game.Do("key Escape");
+                game.Do("click PromotionBtn");
+                game.Do("click PrmBtn_4");
+                Assert.Contains("PrmGiveGiftToFrdTaskBar(Clone)/progressText: 3/5", game.Show());
                 game.AssertNoExceptions();
             }
         }

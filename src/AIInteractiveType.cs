@@ -331,7 +331,7 @@ public class AIInteractiveType : MonoBehaviour
             {
                 JumpTwiceChance(hit.collider.transform);
             }
-            else if (hit.collider.CompareTag("AIJump_11"))
+            else if (hit.collider.CompareTag("AIJump_11") && hit.collider.transform != downTarget)
             {
                 downTarget = hit.collider.transform;
                 StartCoroutine("WaitforTwiceJump", downTarget.tag);

@@ -71,7 +71,7 @@ public class Brick : SkillManager {
 	// 回收砖头方法
 	void Over () {	
 		//特殊特效处理
-		Destroy (sound);
+		sound.transform.parent = null;
 		// The rigidbody is removed here, so anything after this that uses rigidbody needs it added
 		// back first.
 		Destroy (this.gameObject.rigidbody);

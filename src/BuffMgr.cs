@@ -115,9 +115,9 @@ public class BuffMgr{
 
            if (mBuff.Count > 0)
            {
-               // Finish on these buffs calls RemoveBuff, which edits mBuff while it is being
-               // walked here.
-               foreach (Buff temp in mBuff.Values)
+               // Finish on these buffs calls RemoveBuff, which edits mBuff, so a copy of its
+               // values is walked here.
+               foreach (Buff temp in new List<Buff>(mBuff.Values))
                {
                    if (!temp.mFinished)
                    {

@@ -445,7 +445,7 @@ public class CharacterConTrolOfAI : MonoBehaviour
                 aiState = AIState.Silent;
                 JumpTwiceChance(hit.collider.transform);
             }
-            else if (hit.collider.CompareTag("AIJump_11"))
+            else if (hit.collider.CompareTag("AIJump_11") && hit.collider.transform != downTarget)
             {
                 downTarget = hit.collider.transform;
                 aiState = AIState.Silent;

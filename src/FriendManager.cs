@@ -450,7 +450,7 @@ public class FriendManager : MonoBehaviour
 				for(int i = 0; i < friendBarList.Count; i++)
 				{										
 					//如果未被选中
-					if(friendBarList[i].getState()!= 2 && !friendBarList[i].IsInvited)
+					if(friendBarList[i].getState()!= 1 && friendBarList[i].getState()!= 2 && !friendBarList[i].IsInvited)
 					{	
 						friendBarList[i].JudgeInvite(true,true);
 					}					
@@ -458,15 +458,16 @@ public class FriendManager : MonoBehaviour
 			}
 			else
 			{
-				// JudgeInvite(false) removes entries from inviteList during this loop, so j skips
-				// some; the following entries are left selected.
-				for(int j = 0; j < inviteList.Count; j++)
+				// JudgeInvite(false) removes entries from inviteList during this loop, so the list
+				// is walked from the end.
+				for(int j = inviteList.Count - 1; j >= 0; j--)
 				{
 					for(int i = 0; i < friendBarList.Count; i++)
 					{
 						if(friendBarList[i].dbID == inviteList[j])
 						{
 							friendBarList[i].JudgeInvite(true,false);
+							break;
 						}
 					}
 				}

@@ -194,9 +194,9 @@ public class FriendSystem
 			
 			if (friendDBIDList.Contains(friendData.dbID))
 			{
-				// A dbID already in the list stops the whole loop, so later entries in the same
-				// reply are skipped.
-				return;
+				// A dbID already in the list is skipped; later entries in the same reply are still
+				// handled.
+				continue;
 			}
 			
 			FriendListAdd(friendData);

@@ -17,9 +17,19 @@ public class GetAwardManager : MonoBehaviour {
 
     public bool isOpen = false;
 
+    private tk2dSpriteCollectionData[] defaultCollections;
+    private Vector3[] defaultScales;
+
     void Awake()
     {
         instance = this;
+        defaultCollections = new tk2dSpriteCollectionData[awardSprites.Length];
+        defaultScales = new Vector3[awardSprites.Length];
+        for (int i = 0; i < awardSprites.Length; i++)
+        {
+            defaultCollections[i] = awardSprites[i].Collection;
+            defaultScales[i] = awardSprites[i].scale;
+        }
     }
 
     void OnEnable()
@@ -85,6 +95,8 @@ public class GetAwardManager : MonoBehaviour {
 
         for (int i = 0; i < awardList.Count; i++)
         {
+            awardSprites[i].Collection = defaultCollections[i];
+            awardSprites[i].scale = defaultScales[i];
             if (awardList[i].awardType == AwardType.coin)
             {
                 awardSprites[i].SetSprite("coin");
@@ -103,8 +115,8 @@ public class GetAwardManager : MonoBehaviour {
             else if (awardList[i].awardType == AwardType.pet)
             {
                 // Pet, cloth, hat, face, effect and egg awards switch the slot to another sprite
-                // collection and scale, and coin, diamond and manual do not switch it back. A slot
-                // reused for coin after a pet can look up "coin" in the pet collection.
+                // collection and scale; each slot first gets its original collection and scale back,
+                // which coin, diamond and manual keep.
                 awardSprites[i].Collection = PetManager.instance.petItemPre.petSprite.Collection;
                 awardSprites[i].scale = new Vector3(1.18f, 1.18f, 1f);
                 awardSprites[i].SetSprite("PetHead_" +awardList[i].awardNum);

@@ -46,7 +46,7 @@ public class GuideControl : MonoBehaviour
         character.CharacterDeath += DeathEvent;
         character.ReviveEvent += ReviveEvent;
         GameManager.intance.StartRun += StartRun;
-        // EndRun and ForceToEnd are subscribed here, but OnDestroy does not unsubscribe them.
+        // EndRun and ForceToEnd are subscribed here and unsubscribed in OnDestroy.
         GameManager.intance.EndRun += EndRun;
         GameManager.intance.ForceToEnd += EndRun;
         GameControl.onDisableConnect += OnDisableConnect;
@@ -233,6 +233,8 @@ public class GuideControl : MonoBehaviour
             character.CharacterDeath -= DeathEvent;
             character.ReviveEvent -= ReviveEvent;
             GameManager.intance.StartRun -= StartRun;
+            GameManager.intance.EndRun -= EndRun;
+            GameManager.intance.ForceToEnd -= EndRun;
             GameControl.onDisableConnect -= OnDisableConnect;
         }
     }

@@ -329,13 +329,17 @@ public class HatsManager : MonoBehaviour
 		{
 			// Removing this manager's earlier bonuses first stops bonuses from stacking across hat
 			// changes.
-			TemporaryData.GetInstance().DecBouns(typeof(HatsManager));
+			bool owned = costumeHatSaveData.ContainsKey((HeadAccessoryID)id) && costumeHatSaveData[(HeadAccessoryID)id] == 1;
+			if(owned || id == 0 || id == GetRoleHeadsID(CharacterShow.instance.CurShowEleNum + 1))
+			{
+				TemporaryData.GetInstance().DecBouns(typeof(HatsManager));
+			}
 
 			if(id != GetRoleHeadsID(CharacterShow.instance.CurShowEleNum + 1) && id != 0)
 			{
 				// attributeType and attribute are parallel lists, so matching indices describe one
 				// bonus.
-				for(int i = 0; i < costumeHeadData[(HeadAccessoryID)id].attributeType.Count; i++)
+				for(int i = 0; owned && i < costumeHeadData[(HeadAccessoryID)id].attributeType.Count; i++)
 				{
 					TemporaryData.GetInstance().AddBouns(costumeHeadData[(HeadAccessoryID)id].attributeType[i], typeof(HatsManager), costumeHeadData[(HeadAccessoryID)id].attribute[i]);
 				}

@@ -184,7 +184,7 @@ public class MapLoader : MonoBehaviour
         // Reads column 3 of every theme-matching row, so each such row needs at least 4 fields.
         for (int i = 0; i < Array.GetLength(0); i++)
         {
-            if (Array[i][1] == StageID)
+            if (Array[i].Length > 1 && Array[i][1] == StageID)
             {
                 if (Mathf.Abs(int.Parse(Array[i][2]) - DifficultyLevel) <= 1)
                 {
@@ -278,7 +278,7 @@ public class MapLoader : MonoBehaviour
     {
         // Appends 50 more chunks after the current tempChunkObj. ChunkObjList is replaced, so only
         // this batch is tracked for recycling.
-        List<string> StageChunk = Read(StageID.ToString(), MapDifficulty, 50);
+        List<string> StageChunk = Read(StageID.ToString(), MapDifficulty, 50 * 100);
         ChunkObjList = new List<GameObject>();
 
         for (int i = 0; i < StageChunk.Count; i++)

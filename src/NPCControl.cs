@@ -368,7 +368,7 @@ public class NPCControl : MonoBehaviour {
 
                     JumpTwiceChance(hit.collider.transform);
                 }else
-                if (hit.collider.CompareTag("AIJump_11") )
+                if (hit.collider.CompareTag("AIJump_11") && hit.collider.transform != downTarget)
             {
                 downTarget = hit.collider.transform;
                 StartCoroutine("WaitforTwiceJump", downTarget.tag);

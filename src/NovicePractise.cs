@@ -740,6 +740,7 @@ public class NovicePractise: MonoBehaviour
         {
             yield return 1;
         }
+        if(state == stage) state = 0;
         SetTeachingState(stage);
     }
 

@@ -202,8 +202,11 @@ public class PVPEndStat : MonoBehaviour
         effect.transform.SetParent(PvpCreditDanBtn.transform);
         effect.transform.localPosition = Vector3.back * 0.03f;
         yield return new WaitForSeconds(2.0f);
-        // A click during the 2 s wait already ran ShowMove, so this starts Move a second time.
-        ShowMove();
+        // A click during the 2 s wait already ran ShowMove and hid the button, so Move is not started again.
+        if (PvpCreditDanBtn.gameObject.activeSelf)
+        {
+            ShowMove();
+        }
     }
     /// <summary>
     /// Shared by the button click and the end of the promotion coroutine; hides the button and

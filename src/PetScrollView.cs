@@ -70,8 +70,8 @@ public class PetScrollView : MonoBehaviour {
 		ButtonSlidePos  =  Input.mousePosition;                                 //取得手指滑动位置
 		ButtonSlideWorldPos = Camera.main.ScreenToWorldPoint(ButtonSlidePos);//取得鼠标滑动到哪一处的世界坐标
 		
-		// Past 0.05 world units the drag counts as a swipe. Past 0.2 a step fires on every frame
-		// the finger stays held, since the start point is not reset.
+		// Past 0.05 world units the drag counts as a swipe. Past 0.2 one step fires and
+		// the start point moves to the current point.
 		if(Mathf.Abs(ButtonSlideWorldPos.x - ButtonInitWorldPos.x) > 0.05f){
 			ClickArea.collider.enabled = true;
 			if(Mathf.Abs(ButtonSlideWorldPos.x - ButtonInitWorldPos.x) > 0.2f){
@@ -83,6 +83,7 @@ public class PetScrollView : MonoBehaviour {
 				else{
 					PetMove(1);
 				}
+				ButtonInitWorldPos = ButtonSlideWorldPos;
 			}
 		}
 	}

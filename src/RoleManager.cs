@@ -44,8 +44,12 @@ public class RoleManager : MonoBehaviour {
 
 		UIShowManager.OnTriggerRoleEvent (roleAttribute);
 		// This assignment raises a Level event that reaches LevelChange, but only when the level
-		// differs from the one already held.
-		roleDataModelMgr.Level = roleAttribute.level;
+		// differs from the one already held; otherwise LevelChange is called directly.
+		if (roleDataModelMgr.Level == roleAttribute.level) {
+			LevelChange (roleAttribute.level, roleAttribute.level);
+		} else {
+			roleDataModelMgr.Level = roleAttribute.level;
+		}
 	}
 
 	private void LevelChange(int oldValue , int newValue)

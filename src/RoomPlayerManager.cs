@@ -366,7 +366,7 @@ public class RoomPlayerManager : SenceModuleMove
             RoomControl.instance.RoomState = ROOMSTATE.readyMatch;
         }
 
-        // Only the new owner's slot is refreshed. The previous owner keeps isRoomOwner set.
+        // The new owner's slot is set and refreshed. A previous owner's flag is cleared and refreshed.
         for (int i = 0; i < roomPlayerObjs.Length; i++)
         {
             if (roomPlayerObjs[i] != null )
@@ -374,6 +374,11 @@ public class RoomPlayerManager : SenceModuleMove
                 if (roomPlayerObjs[i].DBID == dbid)
                 {
                     roomPlayerObjs[i].isRoomOwner = true;
+                    roomPlayerObjs[i].InitPlayerInfo();
+                }
+                else if (roomPlayerObjs[i].isRoomOwner)
+                {
+                    roomPlayerObjs[i].isRoomOwner = false;
                     roomPlayerObjs[i].InitPlayerInfo();
                 }
             }

@@ -47,10 +47,10 @@ public class ShieldBuff : Buff
         if (mFinished)
         {
 
-            // e.g. 3 granted with a total of 5, and 2 used leaving 3: remove |3 - 2| = 1.
+            // e.g. 3 granted with a total of 5, and 2 used leaving 3: remove 3 - 2 = 1, never below 0.
             int differenceVaule = mOriginVaule - mOwner.ShieldNum;
 
-            mOwner.ShieldNum -= Mathf.Abs(mShieldValue - differenceVaule);
+            mOwner.ShieldNum -= Mathf.Max(0, mShieldValue - differenceVaule);
 
             if (ValueChangeCallBack != null)
             {

@@ -71,6 +71,10 @@ public class Shuriken : SkillManager
 		// On the way back it gains upward speed within 8 units of the caster and more within 2,
 		// and is destroyed above y 20.
 		if(state == 3){
+			if(conjure == null){
+				Destroy(CacheGameObject);
+				return;
+			}
 			if(CacheTransform.position.x < conjure.position.x + 8){
 				velocity = CacheRigidbody.velocity;
 				velocity.y += 0.3f;

@@ -53,6 +53,9 @@ public class SilentmagicEffect : MonoBehaviour
 	IEnumerator DespawnSelf(float time)
 	{
 		yield return new WaitForSeconds(time);
+		if(mCharacter != null){
+			mCharacter.CharacterDeath -= HandleDeathEvent;
+		}
 		mCharacter = null;
 		if(!mOverFlag){
 			MonoSingleton<AssembleModel>.Instance.Despawn(this.transform);

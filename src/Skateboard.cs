@@ -98,6 +98,7 @@ public class Skateboard : SkillManager
 		
 		// Stops SkillTime so it cannot run a second teardown.
 		StopAllCoroutines();
+		isOver = true;
     	StopParticle();
         CacheRigidbody.useGravity = true;
 		CacheTransform.parent = null;

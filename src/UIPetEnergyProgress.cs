@@ -44,6 +44,9 @@ public class UIPetEnergyProgress : MonoBehaviour {
 				}else if(value > TotalProgressNum){
 					value = TotalProgressNum;
 				}
+				if(value == progressNum){
+					return;
+				}
 				progressNum = value;
 				// Full starts the pet; reaching 0 starts the drain, so the caller sets 0 to
 				// release the pet.

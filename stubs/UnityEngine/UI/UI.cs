@@ -141,6 +141,8 @@ namespace UnityEngine.UI
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
+        public virtual bool IsInteractable() { return m_Interactable; }
+
         /// <summary>The visual state the last transition asked for.</summary>
         public string State { get; private set; } = "Normal";
 

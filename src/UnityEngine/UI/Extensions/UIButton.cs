@@ -33,6 +33,8 @@ namespace UnityEngine.UI.Extensions
         {
             // A click is routed through OnSubmit so the base Button onClick still fires alongside
             // OnButtonClick.
+            if (!IsActive() || !IsInteractable())
+                return;
             base.OnSubmit(eventData);
             if (OnButtonClick != null)
                 OnButtonClick.Invoke(eventData.button);

@@ -318,15 +318,17 @@ public class FacesManager : MonoBehaviour
 
         if (save)                                                                //玩家选择修改
         {
-            // Previous face bonuses are always cleared before any new ones are added, so switching
-            // never stacks them.
-            TemporaryData.GetInstance().DecBouns(typeof(FacesManager));
+            // Previous face bonuses are cleared before any new ones are added, so switching never
+            // stacks them; a locked face keeps the bonuses of the one still worn.
+            bool owned = costumeFaceSaveData.ContainsKey((FaceAccessoryID)id) && costumeFaceSaveData[(FaceAccessoryID)id] == 1;
+            if (owned || id == 0 || id == GetRoleFacesID(CharacterShow.instance.CurShowEleNum + 1))
+                TemporaryData.GetInstance().DecBouns(typeof(FacesManager));
             
             if (id != GetRoleFacesID(CharacterShow.instance.CurShowEleNum + 1) && id != 0)
             {
                 // attributeType and attribute are read in parallel by index and must have the same
                 // length.
-                for (int j = 0; j < costumeFaceData[(FaceAccessoryID)id].attributeType.Count; j++)
+                for (int j = 0; owned && j < costumeFaceData[(FaceAccessoryID)id].attributeType.Count; j++)
                 {
                     TemporaryData.GetInstance().AddBouns(costumeFaceData[(FaceAccessoryID)id].attributeType[j], typeof(FacesManager), costumeFaceData[(FaceAccessoryID)id].attribute[j]);
                 }

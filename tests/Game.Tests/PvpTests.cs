@@ -93,8 +93,13 @@ namespace Game.Tests
                 Assert.Contains("SceneNameText: 好友战", room);
                 Assert.Contains("Player_0/playerNameText: January", room);
 
-                // 小明 is an online friend who accepts an invitation after 2 s (accounts.json).
+                // 小明 is an online friend who accepts an invitation after 2 s (accounts.json). A second press of
+                // invite-all picks nobody again.
                 game.Do("click inviteFriendBtn");
+                game.Do("click inviteAllBtn");
+                game.Do("click inviteAllBtn");
+                game.Do("click inviteSendBtn");
+                Assert.Contains("尚未邀请任何好友！", game.Show());
                 game.Do("click inviteAllBtn");
                 game.Do("click inviteSendBtn");
                 game.Do("wait 3");

@@ -17,6 +17,14 @@ namespace Game.Tests
             return string.Join(" ", slots);
         }
 
+        /// <summary>The stat bonuses that costumes and the account level give, by kind.</summary>
+        static string Bonuses(GameSession game)
+        {
+            List<string> values = new List<string>();
+            foreach (dynamic bonus in ((dynamic)game.CallStatic("TemporaryData", "GetInstance")).plus) values.Add(bonus.Key + " " + bonus.Value);
+            return string.Join(", ", values);
+        }
+
         const string Bear = "{\"mountId\":1,\"level\":3,\"skillLevel\":1}";
         const string Alpaca = "{\"mountId\":5,\"level\":1,\"skillLevel\":1}";
         const string Dragon = "{\"mountId\":8,\"level\":2,\"skillLevel\":1}";
@@ -136,7 +144,9 @@ namespace Game.Tests
                 int before = (int)june.Properties[currency];
                 game.Do("click ClothesBtn");
                 game.Do("wait 1");
+                string bonuses = Bonuses(game);
                 game.Do("click " + button);
+                Assert.Equal(bonuses, Bonuses(game));
                 string info = game.Show();
                 Assert.Contains("ClothesPanel/NameText: " + name, info);
                 Assert.Contains("ClothesPanel/BuyBtn/PriceText: " + price, info);

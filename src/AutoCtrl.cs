@@ -26,7 +26,7 @@ public class AutoCtrl : MonoSingleton<AutoCtrl> {
 		StopCoroutine("UIScene");
 		StopCoroutine("GameScene");
 		switch(index){
-		case 0:
+		case ConstTools.Scene_Name.LOGIN_SCENE:
 			StartCoroutine("loaginScene");
 			break;
 		case 1:

@@ -87,13 +87,13 @@ public class CharacterAttribute_UI : MonoBehaviour
 	{
 		instance = this;
 		ScreenAdaptation();
-		AttributeBars = new Transform[4];
-		AttributeNumTexts = new TextMesh[4];
-		AttributeNextNumTexts = new TextMesh[4];
-		AttributeNameTexts = new TextMesh[4];
-		AttributeArrows = new tk2dSprite[4];
-		AttributeMaxs = new tk2dSprite[4];
-		for (int i = 0; i < 4; i++)
+		AttributeBars = new Transform[attributeLength];
+		AttributeNumTexts = new TextMesh[attributeLength];
+		AttributeNextNumTexts = new TextMesh[attributeLength];
+		AttributeNameTexts = new TextMesh[attributeLength];
+		AttributeArrows = new tk2dSprite[attributeLength];
+		AttributeMaxs = new tk2dSprite[attributeLength];
+		for (int i = 0; i < attributeLength; i++)
 		{
 			AttributeBars[i] = base.transform.FindChild("Attribute/Bars/Attribute_" + i);
 			AttributeNumTexts[i] = AttributeBars[i].FindChild("NumText").GetComponent<TextMesh>();
@@ -102,20 +102,20 @@ public class CharacterAttribute_UI : MonoBehaviour
 			AttributeArrows[i] = AttributeBars[i].FindChild("Arrow").GetComponent<tk2dSprite>();
 			AttributeMaxs[i] = AttributeBars[i].FindChild("MaxSprite").GetComponent<tk2dSprite>();
 		}
-		SkillBars = new Transform[6];
-		SkillBtns = new tk2dUIItem[6];
-		SkillSprites = new tk2dSprite[6];
-		SkillLevelTexts = new tk2dTextMesh[6];
-		SkillNameTexts = new TextMesh[6];
-		SkillInfoTexts = new TextMesh[6];
-		SkillUpGradeBtns = new tk2dUIItem[6];
-		SkillUpGradePriceSprites = new tk2dSprite[6];
-		SkillUpGradePriceTexts = new tk2dTextMesh[6];
-		SkillMaxLevelText = new Transform[6];
-		SkillMaxLevelSprite = new Transform[6];
+		SkillBars = new Transform[skillLength];
+		SkillBtns = new tk2dUIItem[skillLength];
+		SkillSprites = new tk2dSprite[skillLength];
+		SkillLevelTexts = new tk2dTextMesh[skillLength];
+		SkillNameTexts = new TextMesh[skillLength];
+		SkillInfoTexts = new TextMesh[skillLength];
+		SkillUpGradeBtns = new tk2dUIItem[skillLength];
+		SkillUpGradePriceSprites = new tk2dSprite[skillLength];
+		SkillUpGradePriceTexts = new tk2dTextMesh[skillLength];
+		SkillMaxLevelText = new Transform[skillLength];
+		SkillMaxLevelSprite = new Transform[skillLength];
 		skillData = Singleton<LoadingResources>.Instance.skillData;
 		skillIntroduceData = Singleton<LoadingResources>.Instance.skillIntroduceData;
-		for (int j = 0; j < 6; j++)
+		for (int j = 0; j < skillLength; j++)
 		{
 			SkillBars[j] = base.transform.FindChild("SixSkills/Scroll/Content/Skill_" + j);
 			SkillBtns[j] = SkillBars[j].GetComponent<tk2dUIItem>();
@@ -452,7 +452,7 @@ public class CharacterAttribute_UI : MonoBehaviour
 		}
 		// Only 4 bar objects exist. If more than 4 stats are not -1, num goes past 4 and the label
 		// loop below indexes past the arrays.
-		for (int k = 0; k < 4; k++)
+		for (int k = 0; k < attributeLength; k++)
 		{
 			if (k < num)
 			{
@@ -489,7 +489,7 @@ public class CharacterAttribute_UI : MonoBehaviour
 			freshSkillData(charaterIndex, skillIndex);
 			return;
 		}
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < skillLength; i++)
 		{
 			freshSkillData(charaterIndex, i);
 		}

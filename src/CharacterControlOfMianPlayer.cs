@@ -402,7 +402,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
                 {
                     if (account != null && mainTransform != null)
                     {
-                        MonoSingleton<KBEMgr>.Instance.reqTriggerEvent(1, (Int32)characterAttribute.dbid, 1, "1");                   
+                        MonoSingleton<KBEMgr>.Instance.reqTriggerEvent((int)KBEngine.EEventType.EventType_Velocity, (Int32)characterAttribute.dbid, (int)KBEngine.EVelocity.JumpFlat, "1");                   
                     }
                 }
 
@@ -415,7 +415,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
                 {
                     if (account != null && mainTransform != null)
                     {
-                        MonoSingleton<KBEMgr>.Instance.reqTriggerEvent(1, (Int32)characterAttribute.dbid, 1, "2");                      
+                        MonoSingleton<KBEMgr>.Instance.reqTriggerEvent((int)KBEngine.EEventType.EventType_Velocity, (Int32)characterAttribute.dbid, (int)KBEngine.EVelocity.JumpFlat, "2");                      
                     }                    
                 }
 
@@ -467,7 +467,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
                         // Stops repeat requests within 0.5 s; ReturnSkill1Flag clears the flag.
                         if (!reqReleaseSkill1)
                         {
-                            MonoSingleton<KBEMgr>.Instance.reqTriggerEvent(3, (Int32)characterAttribute.dbid, 0, skillID.ToString());
+                            MonoSingleton<KBEMgr>.Instance.reqTriggerEvent((int)KBEngine.EEventType.EventType_SkillUse, (Int32)characterAttribute.dbid, 0, skillID.ToString());
                             reqReleaseSkill1 = true;
 
                             //触发请求技能cd
@@ -505,7 +505,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
                     {
                         if (!reqReleaseSkill2)
                         {
-                            MonoSingleton<KBEMgr>.Instance.reqTriggerEvent(3, (Int32)characterAttribute.dbid, 0, _SkillID.ToString());
+                            MonoSingleton<KBEMgr>.Instance.reqTriggerEvent((int)KBEngine.EEventType.EventType_SkillUse, (Int32)characterAttribute.dbid, 0, _SkillID.ToString());
                             reqReleaseSkill2 = true;
 
                             //触发请求技能cd
@@ -597,7 +597,7 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
         }
         else
         {
-            MonoSingleton<KBEMgr>.Instance.reqTriggerEvent(4, (Int32)characterAttribute.dbid, 0, string.Empty);
+            MonoSingleton<KBEMgr>.Instance.reqTriggerEvent((int)KBEngine.EEventType.EventType_ItemUse, (Int32)characterAttribute.dbid, (int)KBEngine.EItemUseType.UsePet, string.Empty);
         }
     }
 

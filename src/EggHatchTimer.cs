@@ -48,10 +48,10 @@ public class EggHatchTimer : MonoBehaviour
         IsHatching = false;
         CancelInvoke("JugeHatchRestTime");
         IsFinishHatch = isFinished;
-        // State 3 is set on both the item and MountSystemManager, whether or not the hatch
-        // finished.
-        petNest.SetStateNum(3);
-        MountSystemManager.instance.SetEggState(petNest.eggNum, 3);
+        // The finished state is set on both the item and MountSystemManager, whether or not the
+        // hatch finished.
+        petNest.SetStateNum(MountSystemManager.EggStateFinish);
+        MountSystemManager.instance.SetEggState(petNest.eggNum, MountSystemManager.EggStateFinish);
         //此为孵化的当前蛋
         if (petNest == EggInfoManager.instance.GetCurEgg())
         {
@@ -61,8 +61,8 @@ public class EggHatchTimer : MonoBehaviour
 
     void JugeCountTime()
     {
-        // Only an egg in state 2 resumes its countdown on start.
-        if (petNest.GetState() == 2)
+        // Only a hatching egg resumes its countdown on start.
+        if (petNest.GetState() == MountSystemManager.EggStateHatching)
         {
             NormalCountTime();
         }

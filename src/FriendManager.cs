@@ -320,17 +320,17 @@ public class FriendManager : MonoBehaviour
 		for(int i=0; i<friendBarList.Count; i++) 
 		{
 			tempV3.y =1.38f- i * friendBarOffsetY;
-			// Counted as online unless the state code is 2, so offline (0) friends also add to
-			// this count.
-			if(friendBarList[i].getState()!=2)
+			// Counted as online unless the bar is offline, so friends in a game also add to this
+			// count.
+			if(friendBarList[i].getState()!=(int)FriendState.Offline)
 			{
 				fOnlineNum ++;
 			}
 			if(isInviting)
 			{
-				// In invite mode state 1 and 2 bars are pushed back on z = 2, and only the rest
-				// count as invitable.
-				if(friendBarList[i].getState()==1||friendBarList[i].getState()==2)
+				// In invite mode bars in a game or offline are pushed back on z = 2, and only the
+				// rest count as invitable.
+				if(friendBarList[i].getState()==(int)FriendState.InGame||friendBarList[i].getState()==(int)FriendState.Offline)
 				{
 					tempV3.z = 2.0f;
 				}
@@ -450,7 +450,7 @@ public class FriendManager : MonoBehaviour
 				for(int i = 0; i < friendBarList.Count; i++)
 				{										
 					//如果未被选中
-					if(friendBarList[i].getState()!= 1 && friendBarList[i].getState()!= 2 && !friendBarList[i].IsInvited)
+					if(friendBarList[i].getState()!= (int)FriendState.InGame && friendBarList[i].getState()!= (int)FriendState.Offline && !friendBarList[i].IsInvited)
 					{	
 						friendBarList[i].JudgeInvite(true,true);
 					}					

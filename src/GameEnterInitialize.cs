@@ -89,7 +89,7 @@ public class GameEnterInitialize : MonoBehaviour
             // Each racer placed by plot is recorded here; CheckAllReady compares this count with
             // the server's player list.
             this.current_polt.Add(plotID);
-            KBEMgr.Instance.reqTriggerRoomEvent(11, -1, 0, plotID + "," + info.mDbid, -1);
+            KBEMgr.Instance.reqTriggerRoomEvent((int)ServerEventType.Ready, -1, 0, plotID + "," + info.mDbid, -1);
             // Robots are placed in a coroutine so the room events for each robot are spaced 0.1
             // seconds apart.
             StartCoroutine("AddRobot");
@@ -141,7 +141,7 @@ public class GameEnterInitialize : MonoBehaviour
                 gamerPlayer.meplot = plot;
                 this.current_polt.Add(plot);
                 ServerPlayerInitial(gamerPlayer, plot, info);
-                KBEMgr.Instance.reqTriggerRoomEvent(11, 0, 0, plot + "," + info.mDbid, -1);
+                KBEMgr.Instance.reqTriggerRoomEvent((int)ServerEventType.Ready, 0, 0, plot + "," + info.mDbid, -1);
                 yield return new WaitForSeconds(0.1f);
             }
 
@@ -160,7 +160,7 @@ public class GameEnterInitialize : MonoBehaviour
         if(current_polt.Count == KBEMgr.Instance.PVPSystem.mPlayers.Count)
         {
             Debuger.Log("reqTriggerRoomEvent : ROOM_EVENT_READYFINISH");
-            KBEMgr.Instance.reqTriggerRoomEvent(12, -1, 0, "" + KBEMgr.Instance.GetDBID(), -1);
+            KBEMgr.Instance.reqTriggerRoomEvent((int)ServerEventType.ReadyFinish, -1, 0, "" + KBEMgr.Instance.GetDBID(), -1);
 
             // The master also reports ready on behalf of each robot, since robots have no client
             // of their own.
@@ -169,7 +169,7 @@ public class GameEnterInitialize : MonoBehaviour
                 var mRobots = KBEMgr.Instance.PVPSystem.GetRobotInfo();
                 for (int i = 0; i < mRobots.Count; i++)
                 {
-                    KBEMgr.Instance.reqTriggerRoomEvent(12, -1, 0, "" + mRobots[i].mDbid, -1);
+                    KBEMgr.Instance.reqTriggerRoomEvent((int)ServerEventType.ReadyFinish, -1, 0, "" + mRobots[i].mDbid, -1);
                 }
             }
         }

@@ -61,7 +61,7 @@ public class MasterBall : SkillManager {
 		CacheCollider.enabled = true;
 		// Set to 3 first so that SetDartState(STATE_1) is never skipped by its same-state check,
 		// even for a reused ball.
-		state = 3;
+		state = STATE_3;
 		CacheGameObject.layer = 14;
 		// 设置初始状态
 		SetDartState(STATE_1);

@@ -160,7 +160,7 @@ public class NovicePractise: MonoBehaviour
             mainPlayer.transform.position = new Vector3(4f, 6f, -1.22f);
             mainCharacter.isfinal = true;
 
-            StartCoroutine(waitToGoNextState(1f, 1));
+            StartCoroutine(waitToGoNextState(1f, State_1));
         }
         else if(GlobalData.gameModeType == GameModeType.Practice)
         {
@@ -266,7 +266,7 @@ public class NovicePractise: MonoBehaviour
                 CameraMove_zh.Instance.ShakeCamera(0.06f, 0.0005f);
                 isHaveFristLanding = true;
                 Invoke("SetMainPlayIdleAnim", 0.1f);
-                StartCoroutine(waitToGoNextState(1.5f, 2));
+                StartCoroutine(waitToGoNextState(1.5f, State_2));
             }
             // Trigger zones in the level, named Jump, Prop, Mine and Say, mark where each lesson
             // starts.
@@ -314,85 +314,85 @@ public class NovicePractise: MonoBehaviour
         state = newState;
         switch(newState)
         {
-            case 1:
+            case State_1:
                 StateOne();
                 break;
-            case 2:
+            case State_2:
                 StateTwo();
                 break;
-            case 3:
+            case State_3:
                 StateThree();
                 break;
-            case 4:
+            case State_4:
                 StateFour();
                 break;
-            case 5:
+            case State_5:
                 StateFive();
                 break;
-            case 6:
+            case State_6:
                 StateSix();
                 break;
-            case 7:
+            case State_7:
                 StateSeven();
                 break;
-            case 8:
+            case State_8:
                 StateEight();
                 break;
-            case 9:
+            case State_9:
                 StateNine();
                 break;
-            case 10:
+            case State_10:
                 StateTen();
                 break;
-            case 11:
+            case State_11:
                 StateEleven();
                 break;
-            case 12:
+            case State_12:
                 StateTwelve();
                 break;
-            case 13:
+            case State_13:
                 StateThirteen();
                 break;
-            case 14:
+            case State_14:
                 StateFourteen();
                 break;
-            case 15:
+            case State_15:
                 StateFifteen();
                 break;
-            case 16:
+            case State_16:
                 StateSixteen();
                 break;
-            case 17:
+            case State_17:
                 StateSeventeen();
                 break;
-            case 18:
+            case State_18:
                 StateEighteen();
                 break;
-            case 19:
+            case State_19:
                 StateNineteen();
                 break;
-            case 20:
+            case State_20:
                 StateTwenty();
                 break;
-            case 21:
+            case State_21:
                 StateTwentyOne();
                 break;
-            case 22:
+            case State_22:
                 StateTwentyTwo();
                 break;
-            case 23:
+            case State_23:
                 StateTwentyThree();
                 break;
-            case 24:
+            case State_24:
                 StateTwentyFour();
                 break;
-            case 25:
+            case State_25:
                 StateTwentyFive();
                 break;
-            case 26:
+            case State_26:
                 StateTwentySix();
                 break;
-            case 27:
+            case State_27:
                 StateTwentySeven();
                 break;
             default: break;
@@ -415,10 +415,10 @@ public class NovicePractise: MonoBehaviour
     /// Starts the frame-counted wait used while paused. It arms the click and queues nextState.
     /// Because stateId never moves backward, a smaller nextState leaves the queued step as it is.
     /// </summary>
-    void TimeKeep(int a, int nextState)
+    void TimeKeep(int frameCount, int nextState)
     {
         timeSpeed = 0;
-        timingLength = a;
+        timingLength = frameCount;
         isTiming = true;
         stateId = nextState;
     }
@@ -457,8 +457,7 @@ public class NovicePractise: MonoBehaviour
         guider.SetActive(true);
         guider_word.text = "欢迎来到酷跑世界，我将\n一步步把你培养成酷跑大师";
         sprite_guider.SetSprite("17");
-        // State_20 is used here as a frame count of 20, not as a state. The next step is 3.
-        TimeKeep(NovicePractise.State_20, 3);
+        TimeKeep(20, State_3);
     }
 
     private void StateThree()
@@ -573,7 +572,7 @@ public class NovicePractise: MonoBehaviour
         player.SetActive(true);
         sprite_player.SetSprite("13");
         player_word.text = "吃掉前面那个彩色球，\n你会随机获得一个技能";
-        TimeKeep(NovicePractise.State_20, NovicePractise.State_12);
+        TimeKeep(20, NovicePractise.State_12);
     }
 
     private void StateTwelve()
@@ -598,7 +597,7 @@ public class NovicePractise: MonoBehaviour
         lucencyMask.transform.position = new Vector3(skillBtn.transform.position.x, skillBtn.transform.position.y, -7.4f);
         sprite_guider.SetSprite("12");
         guider_word.text = "哇哦，是滑板技能";
-        TimeKeep(NovicePractise.State_20, NovicePractise.State_14);
+        TimeKeep(20, NovicePractise.State_14);
     }
 
     private void StateFourteen()

@@ -205,7 +205,7 @@ public class ShopSenceManager : SenceModuleMove
                 MonoSingleton<LORVOTEC>.Instance.CallPay(shopItem.priceValue * 100, shopItem.buyText.text);
                 // The request string is "3:<type>:<index>", where type is 0 for diamond, 1 for
                 // coin and 2 for stamina, matching the page order.
-                SvrEventReceiver.ReqEvent("3:0:" + shopItem.shopIndex, ShopItemClickCallBack, "Diamond");
+                SvrEventReceiver.ReqEvent(SvrEventReceiver.BuyShopDiamond + shopItem.shopIndex, ShopItemClickCallBack, "Diamond");
             }
             else
             {
@@ -214,11 +214,11 @@ public class ShopSenceManager : SenceModuleMove
         }
         else if (shopItem.shopType == ShopType.Coin)
         {
-            SvrEventReceiver.ReqEvent("3:1:" + shopItem.shopIndex, ShopItemClickCallBack, "Coin");
+            SvrEventReceiver.ReqEvent(SvrEventReceiver.BuyShopCoin + shopItem.shopIndex, ShopItemClickCallBack, "Coin");
         }
         else if (shopItem.shopType == ShopType.Manual)
         {
-            SvrEventReceiver.ReqEvent("3:2:" + shopItem.shopIndex, ShopItemClickCallBack, "Manual");
+            SvrEventReceiver.ReqEvent(SvrEventReceiver.BuyShopManual + shopItem.shopIndex, ShopItemClickCallBack, "Manual");
         }
     }
     /// <summary>

@@ -70,7 +70,7 @@ public class Shuriken : SkillManager
 		ImgTran.eulerAngles += EulerAngles;
 		// On the way back it gains upward speed within 8 units of the caster and more within 2,
 		// and is destroyed above y 20.
-		if(state == 3){
+		if(state == stateThree){
 			if(conjure == null){
 				Destroy(CacheGameObject);
 				return;

@@ -45,7 +45,7 @@ public class Spear : SkillManager
 	
 	void Update ()
 	{
-		if(state == 1 || state == 2)
+		if(state == STATE_1 || state == STATE_2)
 			transform.eulerAngles = new Vector3(0,0,Mathf.Atan(rigidbody.velocity.y / rigidbody.velocity.x) * 57.295776f);
 	}
 

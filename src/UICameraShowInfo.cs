@@ -69,7 +69,7 @@ public class UICameraShowInfo : MonoBehaviour {
 			characterAttribute = Characters[i].GetComponent<CharacterAttribute>();
 			// A zero roleID marks a computer character, so its npc value is used as the sprite ID
 			// instead.
-			if(characterAttribute.roleID != 0){
+			if(characterAttribute.roleID != BaseCharacterID.none){
 				RoleIDs[i] = characterAttribute.roleID.ToString();
 			}else{
 				RoleIDs[i] = characterAttribute.npc.ToString();

@@ -197,7 +197,7 @@ public class UIPetEnergyProgress : MonoBehaviour {
 
 	public void InitPetBtn(){
 		// mountID 0 and 1 both use sprite index 0; other IDs map to ID minus 1.
-		if(CharacterAttributeOfMainPlayer.instance.mainPlayer.GetComponent<CharacterAttribute>().mountID == 0){
+		if(CharacterAttributeOfMainPlayer.instance.mainPlayer.GetComponent<CharacterAttribute>().mountID == MOUNTID.Null){
 			mountNum = 0;
 		}else{
 			mountNum = (int)CharacterAttributeOfMainPlayer.instance.mainPlayer.GetComponent<CharacterAttribute>().mountID - 1;

@@ -54,7 +54,7 @@ namespace Host
                 At<tk2dSprite>(bar, "Arrow");
                 At<tk2dSprite>(bar, "MaxSprite");
             }
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < RoleAttribute.SkillCount; i++)
             {
                 tk2dUIItem skill = At<tk2dUIItem>(ui, "SixSkills/Scroll/Content/Skill_" + i);
                 GameObject bar = skill.gameObject;

@@ -81,7 +81,7 @@ namespace StandIn.Server
         /// <summary>Seconds since 1970-01-01 UTC by Clock.</summary>
         public uint UnixTime
         {
-            get { return (uint)Math.Max(0, (Clock() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds); }
+            get { return (uint)Math.Max(0, (Clock() - s_Epoch).TotalSeconds); }
         }
 
         public GameServer()

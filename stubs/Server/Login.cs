@@ -116,7 +116,7 @@ namespace StandIn.Server
             s.Call("onMountList", Session.Values(IdInfoList(r.Mounts)));
             s.Call("onMountEggsList", r.MountEggs);
             s.Call("onMailInfoReq", Session.Values(MailList(r)));
-            s.Call("onFriendListResp", Session.Values(FriendList(r)), 0);
+            s.Call("onFriendListResp", Session.Values(FriendList(r)), FriendErrorNone);
             s.Call("onPvpAllGameParam", Session.Values(PvpGameList()));
             s.Call("onUpdatePayState", r.PayState);
             s.Call("onCharacterList", Session.Values(IdInfoList(r.Characters)));

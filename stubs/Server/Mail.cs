@@ -146,7 +146,7 @@ namespace StandIn.Server
                 if (d.TryGetValue("attachment", out attachment) && attachment != null)
                     attachmentText = attachment is string ? (string)attachment : MiniJSON.Json.Serialize(attachment);
                 MailRecord m = AddMail(r, MailFromSystem, StrOf(d, "from", ""), StrOf(d, "title", ""), StrOf(d, "text", ""), attachmentText, IntOf(d, "days", 7));
-                m.State = IntOf(d, "state", 0);
+                m.State = IntOf(d, "state", MailUnread);
             }
         }
     }

@@ -702,8 +702,7 @@ public class CharacterAttribute_UI : MonoBehaviour
 	{
 		// SkillLevel counts from 1, so level 1 reads skilldata[0]. Only the first attribute string
 		// is parsed.
-		float result = float.Parse(skillData[SkillID].skilldata[SkillLevel - 1].skillAttribute[0]);
-		return result;
+		return float.Parse(skillData[SkillID].skilldata[SkillLevel - 1].skillAttribute[0]);
 	}
 
 	private string GetAttributeName(int AttributeIndex, int index)

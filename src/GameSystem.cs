@@ -14,7 +14,7 @@ public class GameSystem : MonoBehaviour
 	{
         // Keeps the screen awake for the whole session, since a race can run long stretches
         // without any touch input.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		installEvents();
 	}
 

@@ -129,7 +129,7 @@ public class GetAwardManager : MonoBehaviour {
                 awardSprites[i].Collection = ClothesManager.instance.ClothesPrefab.img.Collection;
                 awardSprites[i].scale = new Vector3(0.84f, 0.84f, 1f);
                 awardSprites[i].SetSprite("Clothes_" +awardList[i].awardNum);
-                ClothID clothID = (ClothID)ClothesManager.instance.GetClothIDFromAssort(awardList[i].awardNum-1);
+                ClothID clothID = ClothesManager.instance.GetClothIDFromAssort(awardList[i].awardNum-1);
                 ClothID tableClothID = (ClothID)ClothesManager.instance.GetTableDataId((int)clothID);
                 valueTexts[i].text = ClothesManager.instance.costumeBodyData[tableClothID].name;
             }

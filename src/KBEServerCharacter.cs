@@ -17,13 +17,12 @@ public class KBEServerCharacter
     public void ParseData(string info)
     {
         RoleAttribute attribute = new RoleAttribute(info);
-        // 经 int 转换，存档里的字段是枚举还是数字都能对上。
-        baseCharacterID = (BaseCharacterID)(int)attribute.baseCharacterID;
-        currentCloth = (ClothID)(int)attribute.currentCloth;
-        currentFace = (FaceAccessoryID)(int)attribute.currentFace;
-        currentHead = (HeadAccessoryID)(int)attribute.currentHead;
-        currentExhaust = (ExhaustAccessoryID)(int)attribute.currentExhaust;
-        level = (int)attribute.level;
+        baseCharacterID = attribute.baseCharacterID;
+        currentCloth = attribute.currentCloth;
+        currentFace = attribute.currentFace;
+        currentHead = attribute.currentHead;
+        currentExhaust = attribute.currentExhaust;
+        level = attribute.level;
         level_skill = new List<int>(attribute.level_skill);
     }
 }

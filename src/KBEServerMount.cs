@@ -10,8 +10,8 @@ public class KBEServerMount
     public void ParseData(string info)
     {
         MountData data = new MountData(info);
-        mountId = (MOUNTID)(int)data.mountId;
-        level = (int)data.level;
-        skillLevel = (int)data.skillLevel;
+        mountId = data.mountId;
+        level = data.level;
+        skillLevel = data.skillLevel;
     }
 }

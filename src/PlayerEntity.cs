@@ -64,10 +64,9 @@ public class PlayerEntity : MonoBehaviour
         // Depth is copied from the current position so the distance below measures only x and y
         // drift.
         netPos.z = curPos.z;
-        Vector3 tmpV = (curPos - netPos);
 
         // Squared distance avoids a square root; compare it against squared thresholds.
-        sqrDistance = (tmpV).sqrMagnitude;
+        sqrDistance = (curPos - netPos).sqrMagnitude;
     }
 
     /// <summary>

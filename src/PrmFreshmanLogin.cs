@@ -213,7 +213,7 @@ public class PrmFreshmanLoginTaskBar : PrmTaskBarMod
                 awardSprites[i].Collection = ClothesManager.instance.ClothesPrefab.img.Collection;
                 awardSprites[i].scale = new Vector3(0.84f, 0.84f, 1f);
                 awardSprites[i].SetSprite("Clothes_" + attribute.awardList[i].awardNum);
-                ClothID _id = (ClothID)ClothesManager.instance.GetClothIDFromAssort(attribute.awardList[i].awardNum - 1);
+                ClothID _id = ClothesManager.instance.GetClothIDFromAssort(attribute.awardList[i].awardNum - 1);
                 ClothID id = (ClothID)ClothesManager.instance.GetTableDataId((int)_id);                
                 awardNumTexts[i].text = ClothesManager.instance.costumeBodyData[id].name;
             }

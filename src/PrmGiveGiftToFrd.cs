@@ -143,7 +143,7 @@ public class PrmGiveGiftToFrd : PrmTask {
             {
                 if (giveGiftValue >= taskTargetValueArr[i])
                 {
-                    taskCurValueArr[i] = (int)taskTargetValueArr[i];
+                    taskCurValueArr[i] = taskTargetValueArr[i];
                 }
                 else
                 {

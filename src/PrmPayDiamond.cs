@@ -117,7 +117,7 @@ public class PrmPayDiamond : PrmTask {
             {
                 if (payDiamondValue >= taskTargetValueArr[i])
                 {
-                    taskCurValueArr[i] = (int)taskTargetValueArr[i];
+                    taskCurValueArr[i] = taskTargetValueArr[i];
                 }
                 else
                 {
@@ -164,7 +164,7 @@ public class PrmPayDiamond : PrmTask {
             {
                 if (payDiamondValue >= taskTargetValueArr[i])
                 {
-                    taskCurValueArr[i] = (int)taskTargetValueArr[i];
+                    taskCurValueArr[i] = taskTargetValueArr[i];
                 }
                 else
                 {

@@ -75,7 +75,7 @@ public class Promotion : MonoBehaviour
         prmName = info["name"] as string;
         prmTitle = info["title"] as string;
         prmContent = info["text"] as string;
-        prmData = info["prmData"] as object;
+        prmData = info["prmData"];
         userDataDic = userDataInfo;
         // prmData arrives as JSON text and is deserialized into a dictionary.
         prmDataDic = MiniJSON.Json.Deserialize(prmData.ToString()) as Dictionary<string, object>;

@@ -267,8 +267,7 @@ public class PromotionManager : MonoBehaviour {
 			// The award type name must also be a sprite name in the collection.
 			AwardsObj.FindChild("Award_"+i).GetComponent<tk2dSprite>().SetSprite(awardList[i].awardType.ToString());
 			TextMesh awardNumText = AwardsObj.FindChild("Award_"+i+"/Num").GetComponent<TextMesh>();
-			Award awardTemp = awardList[i];
-			awardNumText.text = awardTemp.awardNum.ToString();
+			awardNumText.text = awardList[i].awardNum.ToString();
 		}
 	}
 	private void CloseGiftBoxInfoPanel(){

@@ -117,9 +117,8 @@ public class RollingMgr : MonoBehaviour
         {
             if (recyclebar == rollingBarList[i])
             {
-                RollingBar newBar = recyclebar;
                 rollingBarList.RemoveAt(i);
-                Destroy(newBar.gameObject);
+                Destroy(recyclebar.gameObject);
 
                 // The background fades out only once the last bar has left.
                 if (rollingBarList.Count == 0)//隐藏

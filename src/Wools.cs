@@ -24,7 +24,7 @@ public class Wools : SkillManager {
             level = conjure.gameObject.GetComponent<CharacterAttribute>().roleLevel;
             // For NPCs, one extra ball is thrown per 10 levels: level 25 gives 3 balls and a 2.75
             // s tie.
-            times = (int)(level / 10) + 1;
+            times = level / 10 + 1;
 
             DecelerateTime = 1.5f + level * 0.05f;
             DecelerateSpeed = 0.2f;

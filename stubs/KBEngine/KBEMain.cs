@@ -31,8 +31,7 @@ public class KBEMain : MonoBehaviour
 
     static KBEMain()
     {
-        ipStr = new string[] { "127.0.0.1:" + GameServer.Port, "127.0.0.1:0" };
-        ipStr[1] = Web.HostPort;
+        ipStr = new string[] { "127.0.0.1:" + GameServer.Port, Web.HostPort };
     }
 
     protected virtual void Awake()

@@ -57,7 +57,7 @@ public static class ObjectPoolExtensions
 		if (!s_Pooled.TryGetValue(prefab, out list)) s_Pooled[prefab] = list = new List<GameObject>();
 		while (list.Count < initialPoolSize)
 		{
-			GameObject obj = (GameObject)Object.Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
+			GameObject obj = Object.Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
 			s_SpawnedFrom[obj] = prefab;
 			Store(obj, list);
 		}
@@ -75,7 +75,7 @@ public static class ObjectPoolExtensions
 		GameObject obj;
 		if (!s_Pooled.TryGetValue(prefab, out list))
 		{
-			obj = (GameObject)Object.Instantiate(prefab, position, prefab.transform.rotation);
+			obj = Object.Instantiate(prefab, position, prefab.transform.rotation);
 			obj.SetActive(true);
 			return obj;
 		}
@@ -90,7 +90,7 @@ public static class ObjectPoolExtensions
 		}
 		else
 		{
-			obj = (GameObject)Object.Instantiate(prefab, position, prefab.transform.rotation);
+			obj = Object.Instantiate(prefab, position, prefab.transform.rotation);
 			s_SpawnedFrom[obj] = prefab;
 			obj.SetActive(true);
 		}

@@ -151,7 +151,7 @@ namespace StandIn.Server
             return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        static object Empty(Type type) { return type == typeof(string) ? (object)"" : Activator.CreateInstance(type); }
+        static object Empty(Type type) { return type == typeof(string) ? "" : Activator.CreateInstance(type); }
 
         // ---- connections and sessions -------------------------------------------------------------------
 

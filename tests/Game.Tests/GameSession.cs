@@ -43,7 +43,7 @@ namespace Game.Tests
             SetStatic("StandIn.Engine", "DataPath", dataPath);
             if (beforeStart != null) beforeStart(this);
             Type playerType = Type("Host.Player");
-            player = Activator.CreateInstance(playerType, (TextWriter)output);
+            player = Activator.CreateInstance(playerType, output);
             execute = playerType.GetMethod("Execute");
             playerType.GetMethod("Start").Invoke(player, new object[] { scene });
         }

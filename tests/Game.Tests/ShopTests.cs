@@ -5,7 +5,7 @@ using static Game.Tests.GameSession;
 
 namespace Game.Tests
 {
-    /// <summary>The shop, the currencies and payment, the promotions and their awards (issue 7).</summary>
+    /// <summary>The shop, the currencies and payment, the promotions and their awards.</summary>
     public class ShopTests
     {
 

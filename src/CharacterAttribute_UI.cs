@@ -389,72 +389,72 @@ public class CharacterAttribute_UI : MonoBehaviour
 		// Nine stat slots in a fixed order. The slot number is kept in column 2 of AttributeDatas
 		// and chooses the label in GetAttributeName, so this order and that switch must change
 		// together.
-		float[] array = new float[9];
-		float[] array2 = null;
+		float[] currentValues = new float[9];
+		float[] nextValues = null;
 		// RoleDatas is indexed by level - 1, so level 1 reads entry 0. A level of 0 or below would
 		// throw here.
-		array[0] = RoleDatas[RoleAttributes.level - 1].velocityFront;
-		array[1] = RoleDatas[RoleAttributes.level - 1].maxVelocityFront;
-		array[2] = RoleDatas[RoleAttributes.level - 1].expPlus;
-		array[3] = RoleDatas[RoleAttributes.level - 1].goldBouns;
-		array[4] = RoleDatas[RoleAttributes.level - 1].pieceChance;
-		array[5] = RoleDatas[RoleAttributes.level - 1].decAvoidVelocityPlus;
-		array[6] = RoleDatas[RoleAttributes.level - 1].invincibleTime;
-		array[7] = RoleDatas[RoleAttributes.level - 1].mountStarNeed;
-		array[8] = RoleDatas[RoleAttributes.level - 1].reviveTime;
-		bool flag = false;
+		currentValues[0] = RoleDatas[RoleAttributes.level - 1].velocityFront;
+		currentValues[1] = RoleDatas[RoleAttributes.level - 1].maxVelocityFront;
+		currentValues[2] = RoleDatas[RoleAttributes.level - 1].expPlus;
+		currentValues[3] = RoleDatas[RoleAttributes.level - 1].goldBouns;
+		currentValues[4] = RoleDatas[RoleAttributes.level - 1].pieceChance;
+		currentValues[5] = RoleDatas[RoleAttributes.level - 1].decAvoidVelocityPlus;
+		currentValues[6] = RoleDatas[RoleAttributes.level - 1].invincibleTime;
+		currentValues[7] = RoleDatas[RoleAttributes.level - 1].mountStarNeed;
+		currentValues[8] = RoleDatas[RoleAttributes.level - 1].reviveTime;
+		bool isMaxLevel = false;
 		// A next-level row exists only while level < RoleDatas.Count. For example, with 10 rows,
-		// level 10 is the maximum: flag becomes true and array2 stays null.
+		// level 10 is the maximum: isMaxLevel becomes true and nextValues stays null.
 		if (RoleAttributes.level < RoleDatas.Count)
 		{
-			array2 = new float[9];
-			array2[0] = RoleDatas[RoleAttributes.level].velocityFront;
-			array2[1] = RoleDatas[RoleAttributes.level].maxVelocityFront;
-			array2[2] = RoleDatas[RoleAttributes.level].expPlus;
-			array2[3] = RoleDatas[RoleAttributes.level].goldBouns;
-			array2[4] = RoleDatas[RoleAttributes.level].pieceChance;
-			array2[5] = RoleDatas[RoleAttributes.level].decAvoidVelocityPlus;
-			array2[6] = RoleDatas[RoleAttributes.level].invincibleTime;
-			array2[7] = RoleDatas[RoleAttributes.level].mountStarNeed;
-			array2[8] = RoleDatas[RoleAttributes.level].reviveTime;
+			nextValues = new float[9];
+			nextValues[0] = RoleDatas[RoleAttributes.level].velocityFront;
+			nextValues[1] = RoleDatas[RoleAttributes.level].maxVelocityFront;
+			nextValues[2] = RoleDatas[RoleAttributes.level].expPlus;
+			nextValues[3] = RoleDatas[RoleAttributes.level].goldBouns;
+			nextValues[4] = RoleDatas[RoleAttributes.level].pieceChance;
+			nextValues[5] = RoleDatas[RoleAttributes.level].decAvoidVelocityPlus;
+			nextValues[6] = RoleDatas[RoleAttributes.level].invincibleTime;
+			nextValues[7] = RoleDatas[RoleAttributes.level].mountStarNeed;
+			nextValues[8] = RoleDatas[RoleAttributes.level].reviveTime;
 		}
 		else
 		{
-			flag = true;
+			isMaxLevel = true;
 		}
-		JugeUpgradeBtnState(flag, Index);
+		JugeUpgradeBtnState(isMaxLevel, Index);
 		// A value of exactly -1 marks a stat this character does not have. Only the other stats
 		// are counted and shown.
-		int num = 0;
-		for (int i = 0; i < array.Length; i++)
+		int shownCount = 0;
+		for (int i = 0; i < currentValues.Length; i++)
 		{
-			if (array[i] != -1f)
+			if (currentValues[i] != -1f)
 			{
-				num++;
+				shownCount++;
 			}
 		}
 		// Each row holds the current value, the next-level value (left at 0 when at max level),
 		// and the original slot index.
-		AttributeDatas = new float[num, 3];
-		int num2 = 0;
-		for (int j = 0; j < array.Length; j++)
+		AttributeDatas = new float[shownCount, 3];
+		int row = 0;
+		for (int j = 0; j < currentValues.Length; j++)
 		{
-			if (array[j] != -1f)
+			if (currentValues[j] != -1f)
 			{
-				AttributeDatas[num2, 0] = array[j];
-				if (!flag)
+				AttributeDatas[row, 0] = currentValues[j];
+				if (!isMaxLevel)
 				{
-					AttributeDatas[num2, 1] = array2[j];
+					AttributeDatas[row, 1] = nextValues[j];
 				}
-				AttributeDatas[num2, 2] = j;
-				num2++;
+				AttributeDatas[row, 2] = j;
+				row++;
 			}
 		}
-		// Only 4 bar objects exist. If more than 4 stats are not -1, num goes past 4 and the label
-		// loop below indexes past the arrays.
+		// Only 4 bar objects exist. If more than 4 stats are not -1, shownCount goes past 4 and the
+		// label loop below indexes past the arrays.
 		for (int k = 0; k < attributeLength; k++)
 		{
-			if (k < num)
+			if (k < shownCount)
 			{
 				AttributeNameTexts[k].transform.parent.gameObject.SetActive(true);
 			}
@@ -463,15 +463,15 @@ public class CharacterAttribute_UI : MonoBehaviour
 				AttributeNameTexts[k].transform.parent.gameObject.SetActive(false);
 			}
 		}
-		for (int l = 0; l < num; l++)
+		for (int l = 0; l < shownCount; l++)
 		{
 			AttributeNameTexts[l].text = GetAttributeName(l, (int)AttributeDatas[l, 2]);
 			AttributeNumTexts[l].text = AttributeDatas[l, 0].ToString();
 			// At max level the MAX sprite replaces the arrow and the next-value text is cleared,
 			// because column 1 holds no real data then.
-			AttributeMaxs[l].renderer.enabled = flag;
-			AttributeArrows[l].renderer.enabled = !flag;
-			if (!flag)
+			AttributeMaxs[l].renderer.enabled = isMaxLevel;
+			AttributeArrows[l].renderer.enabled = !isMaxLevel;
+			if (!isMaxLevel)
 			{
 				AttributeNextNumTexts[l].text = AttributeDatas[l, 1].ToString();
 			}
@@ -496,16 +496,16 @@ public class CharacterAttribute_UI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Refreshes one skill row. flag means the skill is at max level, flag2 means the character is
-	/// below the skill's unlock level, and active means the character is still locked. Locked
-	/// characters show no level, max or upgrade widgets.
+	/// Refreshes one skill row. isMaxLevel means the skill is at max level, isSkillLocked means the
+	/// character is below the skill's unlock level, and isCharacterLocked means the character is
+	/// still locked. Locked characters show no level, max or upgrade widgets.
 	/// </summary>
 	private void freshSkillData(int charaterIndex, int skillIndex)
 	{
-		bool flag = Skill_LevelUp.GetInstance().IsMaxLevel((BaseCharacterID)(charaterIndex + 1), skillIndex);
+		bool isMaxLevel = Skill_LevelUp.GetInstance().IsMaxLevel((BaseCharacterID)(charaterIndex + 1), skillIndex);
 		string[] word_CurrentData = Skill_LevelUp.GetInstance().GetWord_CurrentData((BaseCharacterID)(charaterIndex + 1), skillIndex);
-		bool flag2 = false;
-		bool active = !IsCharacterBuy();
+		bool isSkillLocked = false;
+		bool isCharacterLocked = !IsCharacterBuy();
 		// The value 22 is passed to GetWord both here and in showSkillInfo, so the two calls stay
 		// matched.
 		SkillStr word = Skill_LevelUp.GetInstance().GetWord((BaseCharacterID)(charaterIndex + 1), skillIndex, 22);
@@ -516,16 +516,16 @@ public class CharacterAttribute_UI : MonoBehaviour
 		int skillLevel = Skill_LevelUp.GetInstance().GetSkillLevel((BaseCharacterID)(CurShowEleNum + 1), skillIndex);
 		if (RoleAttributes.level < int.Parse(word.unlockLevel))
 		{
-			flag2 = true;
+			isSkillLocked = true;
 		}
 		else
 		{
-			flag2 = false;
+			isSkillLocked = false;
 		}
 		// The sprite name is built from the character index and skill index. The suffix _0 selects
 		// the art for a skill that is not yet unlocked.
 		string text = "UISkillButtonSprite_" + CurShowEleNum + "_" + skillIndex;
-		if (flag2)
+		if (isSkillLocked)
 		{
 			text += "_0";
 			SkillNameTexts[skillIndex].text = string.Format("{0}({1}级解锁)", word.name, word.unlockLevel);
@@ -539,7 +539,7 @@ public class CharacterAttribute_UI : MonoBehaviour
 			{
 				SkillNameTexts[skillIndex].text = string.Format("{0}(Lv.{1})", word.name, skillLevel);
 			}
-			else if (!flag)
+			else if (!isMaxLevel)
 			{
 				SkillNameTexts[skillIndex].text = string.Format("{0}(Lv.{1},角色下一级可升级)", word.name, skillLevel);
 			}
@@ -550,16 +550,16 @@ public class CharacterAttribute_UI : MonoBehaviour
 		}
 		SkillSprites[skillIndex].SetSprite(text);
 		SkillLevelTexts[skillIndex].text = skillLevel.ToString();
-		SkillLevelTexts[skillIndex].gameObject.SetActive(!active && !flag2 && !flag);
-		SkillMaxLevelText[skillIndex].gameObject.SetActive(!active && !flag2 && flag);
-		SkillMaxLevelSprite[skillIndex].gameObject.SetActive(!active && !flag2 && flag);
-		SkillUpGradeBtns[skillIndex].gameObject.SetActive(!active && !flag2 && !flag);
+		SkillLevelTexts[skillIndex].gameObject.SetActive(!isCharacterLocked && !isSkillLocked && !isMaxLevel);
+		SkillMaxLevelText[skillIndex].gameObject.SetActive(!isCharacterLocked && !isSkillLocked && isMaxLevel);
+		SkillMaxLevelSprite[skillIndex].gameObject.SetActive(!isCharacterLocked && !isSkillLocked && isMaxLevel);
+		SkillUpGradeBtns[skillIndex].gameObject.SetActive(!isCharacterLocked && !isSkillLocked && !isMaxLevel);
 		// The upgrade button styling and price below apply only to owned characters.
-		if (active)
+		if (isCharacterLocked)
 		{
 			return;
 		}
-		if (flag2)
+		if (isSkillLocked)
 		{
 			SkillUpGradeBtns[skillIndex].transform.FindChild("BtnSprite").GetComponent<tk2dSprite>().SetSprite("UpGradeBtn_0");
 		}
@@ -567,7 +567,7 @@ public class CharacterAttribute_UI : MonoBehaviour
 		{
 			SkillUpGradeBtns[skillIndex].transform.FindChild("BtnSprite").GetComponent<tk2dSprite>().SetSprite("UpGradeBtn_1");
 		}
-		if (!flag && !flag2)
+		if (!isMaxLevel && !isSkillLocked)
 		{
 			int num_ = Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(charaterIndex + 1), skillIndex).num_1;
 			if (Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(charaterIndex + 1), skillIndex).currency_1 == CurrencyType.Coin)
@@ -624,16 +624,16 @@ public class CharacterAttribute_UI : MonoBehaviour
 			SkillStr word = Skill_LevelUp.GetInstance().GetWord((BaseCharacterID)(CurShowEleNum + 1), skillIndex, 22);
 			SkillAttribute currency = Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(CurShowEleNum + 1), skillIndex);
 			string text = null;
-			bool flag = Skill_LevelUp.GetInstance().IsMaxLevel((BaseCharacterID)(CurShowEleNum + 1), skillIndex);
-			string[] array = null;
-			if (!flag)
+			bool isMaxLevel = Skill_LevelUp.GetInstance().IsMaxLevel((BaseCharacterID)(CurShowEleNum + 1), skillIndex);
+			string[] nextData = null;
+			if (!isMaxLevel)
 			{
-				array = Skill_LevelUp.GetInstance().GetWord_NextData((BaseCharacterID)(CurShowEleNum + 1), skillIndex);
-				// word.property and the next-level array are indexed by attribute_ui's positions,
+				nextData = Skill_LevelUp.GetInstance().GetWord_NextData((BaseCharacterID)(CurShowEleNum + 1), skillIndex);
+				// word.property and nextData are indexed by attribute_ui's positions,
 				// so they must hold at least as many entries as attribute_ui.
 				for (int i = 0; i < currency.attribute_ui.Length; i++)
 				{
-					text += string.Format("<color=#ffe375>{0}:</color> {1} → <color=#a9d774>{2}</color>\n", word.property[i], currency.attribute_ui[i], array[i]);
+					text += string.Format("<color=#ffe375>{0}:</color> {1} → <color=#a9d774>{2}</color>\n", word.property[i], currency.attribute_ui[i], nextData[i]);
 				}
 			}
 			else
@@ -652,27 +652,27 @@ public class CharacterAttribute_UI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// num stays -1 if btn is not one of the six upgrade buttons. The skill index is passed through
+	/// skillIndex stays -1 if btn is not one of the six upgrade buttons. It is passed through
 	/// the payment request as a string and parsed again in the callback.
 	/// </summary>
 	private void SkillUpGradeBtnClick(tk2dUIItem btn)
 	{
-		int num = -1;
+		int skillIndex = -1;
 		for (int i = 0; i < SkillUpGradeBtns.Length; i++)
 		{
 			if (btn == SkillUpGradeBtns[i])
 			{
-				num = i;
+				skillIndex = i;
 				break;
 			}
 		}
-		if (Skill_LevelUp.GetInstance().IsLevelUpEnable((BaseCharacterID)(CurShowEleNum + 1), num))
+		if (Skill_LevelUp.GetInstance().IsLevelUpEnable((BaseCharacterID)(CurShowEleNum + 1), skillIndex))
 		{
-			if (!Skill_LevelUp.GetInstance().IsMaxLevel((BaseCharacterID)(CurShowEleNum + 1), num))
+			if (!Skill_LevelUp.GetInstance().IsMaxLevel((BaseCharacterID)(CurShowEleNum + 1), skillIndex))
 			{
-				CurrencyType currency_ = Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(CurShowEleNum + 1), num).currency_1;
-				int num_ = Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(CurShowEleNum + 1), num).num_1;
-				SvrEventReceiver.ReqPayEvent(currency_, num_, SkillUpGradeBtnClickCallBack, num.ToString());
+				CurrencyType currency_ = Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(CurShowEleNum + 1), skillIndex).currency_1;
+				int num_ = Skill_LevelUp.GetInstance().GetCurrency((BaseCharacterID)(CurShowEleNum + 1), skillIndex).num_1;
+				SvrEventReceiver.ReqPayEvent(currency_, num_, SkillUpGradeBtnClickCallBack, skillIndex.ToString());
 			}
 		}
 		else
@@ -687,10 +687,10 @@ public class CharacterAttribute_UI : MonoBehaviour
 		{
 			// Only the skill whose index came back in the payment parameter is refreshed, not all
 			// six.
-			int num = int.Parse(param);
-			Skill_LevelUp.GetInstance().OnLevelUp((BaseCharacterID)(CurShowEleNum + 1), num);
+			int skillIndex = int.Parse(param);
+			Skill_LevelUp.GetInstance().OnLevelUp((BaseCharacterID)(CurShowEleNum + 1), skillIndex);
 			CharacterShow.instance.CharacterGradeUpEffect(CurShowEleNum);
-			FreshSkillData(CurShowEleNum, num);
+			FreshSkillData(CurShowEleNum, skillIndex);
 		}
 		else if (flag == 0)
 		{

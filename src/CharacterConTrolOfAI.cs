@@ -400,10 +400,10 @@ public class CharacterConTrolOfAI : MonoBehaviour
     }
     private void RayDownCreat()
     {
-        Ray rightray = new Ray(transform.position+ new Vector3(-0.07f, 0.2f, 0), Vector3.down);
+        Ray downRay = new Ray(transform.position+ new Vector3(-0.07f, 0.2f, 0), Vector3.down);
         RaycastHit hit;
         LayerMask mask = (1 << 9) | (1 << 14);
-		if (Physics.Raycast(rightray,out hit,1.3f,mask))
+		if (Physics.Raycast(downRay,out hit,1.3f,mask))
         {
             if (hit.collider.CompareTag("nail") && hit.collider.transform != downTarget)
             {
@@ -470,10 +470,10 @@ public class CharacterConTrolOfAI : MonoBehaviour
     }
     private float RayDown(string name)
     {
-        Ray rightray = new Ray(transform.position+ new Vector3(-0.07f, 0.2f, 0), Vector3.down);
+        Ray downRay = new Ray(transform.position+ new Vector3(-0.07f, 0.2f, 0), Vector3.down);
         RaycastHit hit;
         LayerMask mask = (1 << 9) | (1 << 14);
-		if (Physics.Raycast(rightray,out hit,1.5f,mask))
+		if (Physics.Raycast(downRay,out hit,1.5f,mask))
         {
             if (hit.collider.CompareTag(name))
             {

@@ -85,12 +85,12 @@ public class NPCControl : MonoBehaviour {
     /// Overrides the level table; the average speed also becomes the base velocity the gap formula
     /// in Update adds to.
     /// </summary>
-    public void SetSpeed(float a,float b,float c,float d)
+    public void SetSpeed(float average,float range,float fallDistance,float exceedDistance)
     {
-        averageSpeed = a;
-        rangeSpeed = b;
-        fallMeetDistance = c;
-        exceedMeetDistance = d;
+        averageSpeed = average;
+        rangeSpeed = range;
+        fallMeetDistance = fallDistance;
+        exceedMeetDistance = exceedDistance;
 
         initialVelocity = averageSpeed;
     }
@@ -449,10 +449,10 @@ public class NPCControl : MonoBehaviour {
     {
         // Trigger distance is random. A higher JumpLevel narrows the range toward about 1.2, e.g.
         // level 10 gives 0.9 to 1.3.
-        float time = GetFloatRandom(0.09f * JumpLevel, 2.5f - 0.12f * JumpLevel);
+        float triggerDistance = GetFloatRandom(0.09f * JumpLevel, 2.5f - 0.12f * JumpLevel);
         float distance = RayRight(name);
         // Waits frame by frame until the obstacle comes within the trigger distance.
-        while (distance > time)
+        while (distance > triggerDistance)
         {
             yield return 1;
             distance = RayRight(name);
@@ -485,9 +485,9 @@ public class NPCControl : MonoBehaviour {
     IEnumerator WaitforTwiceJump(string name)
     {
         // A higher JumpLevel narrows this range to 0.6–0.9 at level 10.
-        float time = GetFloatRandom(0.06f * JumpLevel, 1.5f - 0.06f * JumpLevel);
+        float triggerDistance = GetFloatRandom(0.06f * JumpLevel, 1.5f - 0.06f * JumpLevel);
         float distance = RayDown(name);
-        while (distance > time)
+        while (distance > triggerDistance)
         {
             yield return 1;
             distance = RayDown(name);

@@ -632,10 +632,10 @@ public class NovicePractise: MonoBehaviour
         Time.timeScale = 0;
         // A mine is placed 1.5 units ahead of the player for the lesson. Its conjure field is
         // cleared before its collider is resized.
-        Transform plants = MonoSingleton<AssembleModel>.Instance.Spawner("Mine", new Vector3(mainPlayer.transform.position.x + 1.5f, -1.66f, -1.1f), Quaternion.identity, string.Empty ,"prefabs");
-        plants.GetComponent<Mine>().conjure = null;
-        plants.FindChild("Collider").GetComponent<BoxCollider>().size = new Vector3(0.61f, 1.5f, 1f);
-        plants.FindChild("Collider").GetComponent<BoxCollider>().size = new Vector3(0, 0.7f, 0);
+        Transform mine = MonoSingleton<AssembleModel>.Instance.Spawner("Mine", new Vector3(mainPlayer.transform.position.x + 1.5f, -1.66f, -1.1f), Quaternion.identity, string.Empty ,"prefabs");
+        mine.GetComponent<Mine>().conjure = null;
+        mine.FindChild("Collider").GetComponent<BoxCollider>().size = new Vector3(0.61f, 1.5f, 1f);
+        mine.FindChild("Collider").GetComponent<BoxCollider>().size = new Vector3(0, 0.7f, 0);
         blackboard.GetComponent<tk2dSprite>().color = new Color(0f, 0f, 0f, 0.7f); 
         player.SetActive(true);
         sprite_player.SetSprite("10");//地雷特写

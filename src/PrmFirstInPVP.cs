@@ -23,7 +23,7 @@ public class PrmFirstInPVP : PrmTask
     public PrmFirstInPVPTaskBar getFirstBarPre;
     private PrmFirstInPVPTaskBar[] getFirstBarArr;
     //当前进度值
-    private int giveGiftValue;
+    private int getFirstValue;
 
     public UIScrollableArea_zh scroll;
 
@@ -36,7 +36,7 @@ public class PrmFirstInPVP : PrmTask
 
     protected override void InitData()
     {
-        giveGiftValue = Convert.ToInt32(userDataDic["getFirstValue"]);
+        getFirstValue = Convert.ToInt32(userDataDic["getFirstValue"]);
         string taskTargetValueStr = (prmDataDic["taskTgt"] as string);
         string taskCurValueStr = (userDataDic["taskCur"] as string);
         string[] taskTargetValueStrArr = taskTargetValueStr.Split(',');
@@ -98,13 +98,13 @@ public class PrmFirstInPVP : PrmTask
             if (taskCurValueArr[i] >= 0)
             {
                 //任务完成
-                if (giveGiftValue >= taskTargetValueArr[i])
+                if (getFirstValue >= taskTargetValueArr[i])
                 {
                     taskCurValueArr[i] = taskTargetValueArr[i];
                 }
                 else
                 {
-                    taskCurValueArr[i] = giveGiftValue;
+                    taskCurValueArr[i] = getFirstValue;
                 }
             }
             barMod.SetIndex(i); 

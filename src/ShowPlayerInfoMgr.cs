@@ -108,7 +108,7 @@ public class ShowPlayerInfoMgr : MonoBehaviour
     {
         // Old head and pet icons are destroyed and both lists cleared before the new ones are
         // built, so the card never shows icons from the previous player.
-        OpenMailPanel();
+        OpenInfoPanel();
         for (int i = 0; i < headSpriteList.Count; i++)
         {
             Destroy(headSpriteList[i].gameObject);
@@ -264,7 +264,7 @@ public class ShowPlayerInfoMgr : MonoBehaviour
         FriendManager.TriggerSelectFriend(playerDbid, playerName);
     }
 
-    void OpenMailPanel()
+    void OpenInfoPanel()
     {
         isOpen = true;
         float time = 0.3f;

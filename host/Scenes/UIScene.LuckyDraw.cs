@@ -28,10 +28,10 @@ namespace Host
                 At<TextMesh>(draw.LuckyDrawBtns[i].gameObject, "Text");
             }
             draw.LuckyDrawBtnArr = draw.LuckyDrawBtns;
-            draw.itemPre = LobbyPrefab<LuckyDrawAwardItem>("LuckyDrawAwardItem", go2 =>
+            draw.itemPre = LobbyPrefab<LuckyDrawAwardItem>("LuckyDrawAwardItem", item =>
             {
-                At<tk2dSprite>(go2, "Sprite");
-                At<TextMesh>(go2, "Value");
+                At<tk2dSprite>(item, "Sprite");
+                At<TextMesh>(item, "Value");
             });
             draw.hintDots = Dot(go, "hintDots");
             draw.awardSprite = At<tk2dSprite>(go, "AwardShow/awardSprite");

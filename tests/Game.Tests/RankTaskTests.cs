@@ -25,14 +25,14 @@ namespace Game.Tests
 
         /// <summary>January's daily tasks as saved on the server for today: the first task of each type drawn, with
         /// the given progress per type (the table's types: ladder, upgrades, races, characters, pets, the box).</summary>
-        static Action<GameSession> DailySave(int ladder, int upgrade, int game_, int role, int pet, int box)
+        static Action<GameSession> DailySave(int ladder, int upgrade, int races, int role, int pet, int box)
         {
             return game =>
             {
                 dynamic server = Server(game);
                 DateTime today = (DateTime)game.CallStatic("Util_zh", "GetTimer", (int)(uint)server.UnixTime);
                 server.Find("January").Tasks[1] = "{\"dateTime\":\"" + today.ToString("yyyy-MM-dd") + "\",\"dailyTask\":[0,0,0,0,0,0],"
-                    + "\"dailyTaskData\":[[" + ladder + ",0,0],[" + upgrade + ",0],[" + game_ + "],[" + role + ",0,0,0],[" + pet + ",0,0,0,0,0,0,0],[" + box + "]]}";
+                    + "\"dailyTaskData\":[[" + ladder + ",0,0],[" + upgrade + ",0],[" + races + "],[" + role + ",0,0,0],[" + pet + ",0,0,0,0,0,0,0],[" + box + "]]}";
             };
         }
 

@@ -263,9 +263,9 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
     void Update()
     {
         #region PC端快捷键
-        // Holding A adds a star every frame. The UI component uses A as the slot 1 skill shortcut
-        // too.
-        if (Input.GetKey(KeyCode.A))
+        // Holding F3 adds a star every frame. It is not A, which the UI component reads as the
+        // slot 1 skill shortcut.
+        if (Input.GetKey(KeyCode.F3))
         {
             #region 声音播放
             voice += 1;

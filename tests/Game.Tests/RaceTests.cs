@@ -140,6 +140,11 @@ namespace Game.Tests
                 Assert.False((bool)Race.Input(game).skillSprite.gameObject.activeSelf);
                 Assert.Equal(1, (int)Race.Private(game, "CharacterAttributeOfMainPlayer", "skillCount"));
                 game.Do("wait 3");
+                // A, the skill's key, picks up no star.
+                dynamic player = game.GetStatic("CharacterAttributeOfMainPlayer", "instance");
+                int stars = (int)player.getStar;
+                game.Do("key A");
+                Assert.Equal(stars, (int)player.getStar);
                 game.AssertNoExceptions();
             }
         }

@@ -473,8 +473,8 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
                             //触发请求技能cd
                             Invoke("ReturnSkill1Flag", 0.5f);
 
-                            // Tells OnSkillRelase which slot the server reply belongs to; a newer
-                            // request from the other slot overwrites it.
+                            // Tells OnSkillRelase which slot the server reply belongs to; while both
+                            // slots wait, OnSkillRelase tells them apart by the reply's skill.
                             btnID = id;
 
                             requestEnable = false;
@@ -543,6 +543,18 @@ public class CharacterControlOfMianPlayer : MonoBehaviour
     /// <param name="skillID"></param>
     public void OnSkillRelase(int skillID)
     {
+        // Online, a reply names its skill: the slot that asked for it and still waits takes it.
+        if (GlobalData.gameModeType == GameModeType.PVPNormal || GlobalData.gameModeType == GameModeType.PVPLadder)
+        {
+            if (isHaveSkill && !requestEnable && skillID == this.skillID)
+            {
+                btnID = 1;
+            }
+            else if (_IsHaveSkill && !_RequestEnable && skillID == _SkillID)
+            {
+                btnID = 2;
+            }
+        }
         if (btnID == 1)
         {
             if (character.ReleaseSkill(skillID, btnID))

@@ -217,6 +217,14 @@ namespace Game.Tests
                 Pvp.Until(game, () => (bool)Race.Input(game).skillReleaseEnable, 30f, "a prop box's skill");
                 game.Do("click skillBtn");
                 Assert.False((bool)Race.Input(game).skillSprite.gameObject.activeSelf);
+                // Both slots tapped in one frame: each echo fires its own slot.
+                dynamic input = Race.Input(game);
+                Pvp.Until(game, () => (bool)input.skillReleaseEnable && (bool)input._SkillReleaseEnable, 60f, "two skills");
+                input.skillBtn.SimulateClick();
+                input._SkillBtn.SimulateClick();
+                game.Do("wait 0.5");
+                Assert.False((bool)input.skillSprite.gameObject.activeSelf);
+                Assert.False((bool)input._SkillSprite.gameObject.activeSelf);
                 dynamic energy = game.GetStatic("UIPetEnergyProgress", "instance");
                 // A knocked-out racer cannot ride: wait until June is up again with the pet's stars full.
                 Pvp.Until(game, () => (bool)energy.petBtn.enabled && Race.State(game) != "DeathState", 60f, "the pet's stars");

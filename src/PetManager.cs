@@ -207,17 +207,13 @@ public class PetManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The use and show selection move to the first pet before removal; when the index is 0 they
-	/// still point at the removed item. The remaining items are then renumbered so petNum keeps
-	/// matching the list index and position.
+	/// The remaining items are renumbered so petNum keeps matching the list index and position;
+	/// then the use and show selection move to the first remaining pet, so that they never stay
+	/// on the removed item, also when the index is 0.
 	/// </summary>
 	public void DeletePet(int index){
 		MountSystemManager.instance.SellOneMount(index);
 		tempPetItem = petItemList[index];
-		if (CurUsePet == tempPetItem) {//如果删除的是正在使用的宠物
-			CurUsePet = petItemList[0];
-		}
-		curShowPet = petItemList[0];
 		
 		petItemList.RemoveAt(index);
 		PetToltalNum--;
@@ -228,6 +224,10 @@ public class PetManager : MonoBehaviour {
 			petItemList[i].petNum = i;
 			petItemList[i].name = "Pet_" + i;
 		}
+		if (CurUsePet == tempPetItem) {//如果删除的是正在使用的宠物
+			CurUsePet = petItemList[0];
+		}
+		curShowPet = petItemList[0];
 	}
 
 	/// <summary>

@@ -262,8 +262,8 @@ public class SettingSenceManager : SenceModuleMove {
 	}
 	
 	private void SwitchMusic() {
-		isMusicOn = !isMusicOn;
 		iTween.Stop(audio.gameObject);
+		isMusicOn = !isMusicOn;
 	}
 	
 	private void SwitchSound() {

@@ -75,6 +75,11 @@ public class TaskBar : MonoBehaviour
                         TaskSenceManager.instance.growthTaskMsgValue++;
                     }
                 }
+                else
+                {
+                    // Already past goal: clamped the same way, without counting the task again.
+                    value = goal;
+                }
 
                 _completeValue = value;
                 // Rounded to two places so the comparer sees 2/3 and 0.67 as equal.

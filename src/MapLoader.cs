@@ -19,7 +19,7 @@ public class MapLoader : MonoBehaviour
     public int MapLenth = 400;                             //人为设定的字段
     int[] level_Maps;
 
-    private Transform createChunkCube;              //关卡出生点容器
+    public Transform createChunkCube;              //关卡出生点容器
     private Transform MapContent;
 
     string mapPath = "GameMap/";
